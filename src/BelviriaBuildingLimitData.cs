@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class BelviriaBuildingLimitData  {
+
+	public SOBuildingData building;
+	public int total;
+}

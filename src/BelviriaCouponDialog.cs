@@ -1,0 +1,145 @@
+using TMPro;
+using UnityEngine;
+
+/// <summary>
+/// Coupon entry dialog.
+/// </summary>
+public class BelviriaCouponDialog : BelviriaCustomDialog
+{
+    public TMP_InputField inputField;
+
+    private string currentEnteredCoupon;
+
+    public BelviriaCouponNotifDialog notifDialog;
+
+    public override void Activate()
+    {
+        base.Activate();
+
+    }
+
+    /// <summary>
+    /// Shows a "claiming" dialog, then always reports failure after a random 1–3 s delay. The
+    /// entered code is only logged here.
+    /// </summary>
+    public void EnterCoupon()
+    {
+        string userCouponCode = inputField.text;
+        Debug.Log("Entering Coupon Code : " + userCouponCode);
+
+        BelviriaDialogController.core.AddDialog(0, string.Empty, "Claiming Coupon...", 0, null, null, "Ok", "Cancel");
+        Invoke("CouponFailed", Random.Range(1f, 3f));
+
+        if (BelviriaResource.core != null)
+            BelviriaResource.core.PlaySelectSFX();
+    }
+
+    private void CouponFailed()
+    {
+        BelviriaDialogController.core.RemoveAllDialog();
+        BelviriaDialogController.core.AddDialog(1, string.Empty, "Coupon Code Not Found!\nPlease try another one.", 1, null, null, "Ok", "Cancel");
+        if (BelviriaResource.core != null)
+            BelviriaResource.core.PlaySelectSFX();
+    }
+
+    /// <summary>
+    /// Parses the server reply. An error value of "0" means success, "-2" means expired, and any
+    /// other value means not found. A null document is treated as a connection failure.
+    /// </summary>
+    private void GetCouponFromServerComplete(BelviriaXML xmlDoc)
+    {
+        BelviriaDialogController.core.RemoveAllDialog();
+        if (xmlDoc != null)
+        {
+            BelviriaXMLNode belviriaXMLNode = new BelviriaXMLNode(xmlDoc.SelectNodes("Data")[0]);
+            if (belviriaXMLNode != null)
+            {
+                string attributes = belviriaXMLNode.GetAttributes("error");
+                if (attributes == "0")
+                {
+                    string attributes2 = belviriaXMLNode.GetAttributes("data");
+                    // Marks this code as claimed on the device before the reward is granted.
+                    PlayerPrefs.SetInt("CouponClaimed_" + currentEnteredCoupon, 1);
+                    // The data is expected as comma-separated key:value pairs in gold, diamonds,
+                    // item order. For example, "gold:100,diamonds:5,item:none" gives 100 and 5.
+                    string[] array = attributes2.Split(',');
+                    if (array.Length > 0)
+                    {
+                        int gold = int.Parse(array[0].Split(':')[1]);
+                        int diamonds = int.Parse(array[1].Split(':')[1]);
+                        string itemGot = array[2].Split(':')[1];
+
+                        if (gold > 0 || diamonds > 0)
+                        {
+                            BelviriaSavePlayer selectedPlayerData = BelviriaUserData.GetSelectedPlayerData();
+                            // Only gold is added to the balance. The diamond count appears only in
+                            // the message.
+                            selectedPlayerData.golds = (float)selectedPlayerData.golds + gold;
+                            selectedPlayerData.SaveGold();
+                            selectedPlayerData.SaveDiamond();
+                            selectedPlayerData.SaveEnergy();
+                            if (BelviriaResource.core != null)
+                            {
+                                BelviriaResource.core.PlaySE(BelviriaResource.core.getGoldSfx);
+                            }
+                            string changedData = string.Empty;
+                            if (gold > 0 && diamonds > 0)
+                            {
+                                // Diamonds are shown to the player as "Hints".
+                                changedData = gold + " Coins and " + diamonds + " Hints";
+                            }
+                            else if (gold > 0 && diamonds == 0)
+                            {
+                                changedData = gold + " Coins";
+                            }
+                            else if (gold == 0 && diamonds > 0)
+                            {
+                                changedData = diamonds + " Hints";
+                            }
+                            notifDialog.Activate("You got " + changedData + ".\nHave a nice day!", BelviriaCouponNotifDialog.CouponMode.CLAIMED);
+                            selectedPlayerData.Save();
+                        }
+                        else
+                        {
+                            if(!string.IsNullOrEmpty(itemGot) && itemGot != "none")
+                                Deactivate();
+                        }
+                    }
+                }
+                else if (attributes == "-2")
+                {
+                    notifDialog.Activate("Coupon code has expired.", BelviriaCouponNotifDialog.CouponMode.EXPIRED);
+                }
+                else
+                {
+                    notifDialog.Activate("Invalid coupon code!\nPlease check the coupon number again.", BelviriaCouponNotifDialog.CouponMode.NOT_FOUND);
+                }
+            }
+        }
+        else
+        {
+            notifDialog.Activate("Coupon code failed!\nPlease check your Internet Connection!", BelviriaCouponNotifDialog.CouponMode.NOT_FOUND);
+        }
+
+        if (BelviriaResource.core != null)
+            BelviriaResource.core.PlaySelectSFX();
+    }
+
+    /// <summary>
+    /// Shows the already-claimed notice instead of contacting the server.
+    /// </summary>
+    public void CouponAlreadyClaimed()
+    {
+        BelviriaDialogController.core.RemoveAllDialog();
+        notifDialog.Activate("You have claimed the coupon code.", BelviriaCouponNotifDialog.CouponMode.CLAIMED);
+        if (BelviriaResource.core != null)
+            BelviriaResource.core.PlaySelectSFX();
+    }
+
+    public override void Deactivate()
+    {
+        base.Deactivate();
+        if (BelviriaResource.core != null)
+            BelviriaResource.core.PlayCancelSFX();
+    }
+}

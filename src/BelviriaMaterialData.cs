@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[System.Serializable]
+public class BelviriaMaterialData  {
+	public SOItemData item;
+	public int quantity;
+}

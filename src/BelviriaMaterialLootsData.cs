@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[System.Serializable]
+public class BelviriaMaterialLootsData : BelviriaMaterialData {
+	public int percentage;
+	public bool randomizeValue;
+}

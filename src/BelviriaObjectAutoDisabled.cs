@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class BelviriaObjectAutoDisabled : MonoBehaviour {
+
+	public bool forceDisable = false;
+
+	// Use this for initialization
+	void Awake () {
+
+	}
+}

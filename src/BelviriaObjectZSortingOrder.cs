@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Does nothing at present.
+/// </summary>
+public class BelviriaObjectZSortingOrder : MonoBehaviour {
+	void Start () {
+	}
+	
+	void Update () {
+	}
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class BelviriaTabListGameOption : MonoBehaviour, BelviriaMenuList {
+    public int index;
+    public Button button;
+    public virtual void Selected () {
+        button.image.sprite = BelviriaMenuReferences.core.tab_enableSprite;
+        Vector2 v = button.GetComponent<RectTransform> ().sizeDelta;
+        v.y = 98.1f;
+        button.GetComponent<RectTransform> ().sizeDelta = v;
+    }
+    public virtual void Deselected () {
+        button.image.sprite = BelviriaMenuReferences.core.tab_disableSprite;
+        Vector2 v2 = button.GetComponent<RectTransform> ().sizeDelta;
+        v2.y = 89;
+        button.GetComponent<RectTransform> ().sizeDelta = v2;
+    }
+
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[System.Serializable]
+public class BelviriaUnitUpgradeData  {
+	public SOUnitData advancementTo;
+	public BelviriaMaterialData[] requirements;
+}
