@@ -351,7 +351,7 @@ public class Belviria2048Manager : MonoBehaviour
             Transform go = battlePool.Spawn(BelviriaTileResource.core.obstacleGO[((int)currentLevelData.goalData.obstacleType)].transform);
             gameplayUI.SetMissionObject(go, GoalObjectivePointRemaining);
         }
-        else if (currentLevelData.goalData.goalType == HGC.GoalType.TileValue || currentLevelData.goalData.goalType == HGC.GoalType.CollectDiamonds)
+        else if (currentLevelData.goalData.goalType == HGC.GoalType.CollectTiles || currentLevelData.goalData.goalType == HGC.GoalType.CollectDiamonds)
         {
             Belviria2048Tile curTile = GetTile(currentLevelData.goalData.tileValue, (int)currentLevelData.goalData.goalType);
             curTile.TileValue = currentLevelData.goalData.tileValue;
@@ -614,7 +614,7 @@ public class Belviria2048Manager : MonoBehaviour
                 SpawnTileAfterCombination();
                 // TileValue and CollectDiamonds goals end the game from AnimToUIFinish once the
                 // collected tile reaches the UI, so they are skipped here.
-                if (currentLevelData.goalData.goalType != HGC.GoalType.CollectDiamonds && currentLevelData.goalData.goalType != HGC.GoalType.TileValue && GoalObjectivePointRemaining <= 0)
+                if (currentLevelData.goalData.goalType != HGC.GoalType.CollectDiamonds && currentLevelData.goalData.goalType != HGC.GoalType.CollectTiles && GoalObjectivePointRemaining <= 0)
                 {
                     GameFinish();
                 }
@@ -2221,7 +2221,7 @@ public class Belviria2048Manager : MonoBehaviour
 
         // A tile that flew to the goal UI skips the scale-in, so that it does not play on the
         // flying tile.
-        if (!CheckGoal(newTile, combineAffectedObstacle) || (currentLevelData.goalData.goalType != HGC.GoalType.TileValue && currentLevelData.goalData.goalType != HGC.GoalType.CollectDiamonds))
+        if (!CheckGoal(newTile, combineAffectedObstacle) || (currentLevelData.goalData.goalType != HGC.GoalType.CollectTiles && currentLevelData.goalData.goalType != HGC.GoalType.CollectDiamonds))
         {
             newTile.transform.localScale = animStartVector;
             newTile.transform
@@ -2328,7 +2328,7 @@ public class Belviria2048Manager : MonoBehaviour
 		{
 			return false;
 		}
-		if (currentLevelData.goalData.goalType == HGC.GoalType.TileValue)
+		if (currentLevelData.goalData.goalType == HGC.GoalType.CollectTiles)
 		{
 			if (tile.TileValue == currentLevelData.goalData.tileValue)
 			{
@@ -2397,7 +2397,7 @@ public class Belviria2048Manager : MonoBehaviour
 
 	/// <summary>
 	/// Copies obs into neighbouring cells that lack that obstacle type. With the code below, Plus
-	/// reaches the 4 orthogonal cells, Horizontal only the 4 diagonals, and HorizontalOnly and
+	/// reaches the 4 orthogonal cells, Cross only the 4 diagonals, and HorizontalOnly and
 	/// VerticalOnly one axis. Any other mode reaches all 8. A spread obstacle that matches the goal
 	/// type is passed to CheckGoal.
 	/// </summary>
@@ -2416,7 +2416,7 @@ public class Belviria2048Manager : MonoBehaviour
 				{
 					spreadMode = customSpreadMode;
 				}
-				if (spreadMode == HGC.ObstacleSpreadMode.Horizontal)
+				if (spreadMode == HGC.ObstacleSpreadMode.Cross)
 				{
 					if (r == 0 || c == 0)
 					{
@@ -3642,12 +3642,12 @@ public class Belviria2048Manager : MonoBehaviour
 		bool isStar = false;
 		bool isRainbow = false;
 		Transform rainbowEffect = null;
-		if (type == (int)HGC.LevelTileTypeCombo.StarNormal)
+		if (type == (int)HGC.LevelTileTypeCombo.Star)
 		{
 			isStar = true;
 			type = (int)HGC.LevelTileTypeCombo.Normal;
 		}
-		else if (type == (int)HGC.LevelTileTypeCombo.RainbowNormal)
+		else if (type == (int)HGC.LevelTileTypeCombo.Rainbow)
 		{
 			isRainbow = true;
 			type = (int)HGC.LevelTileTypeCombo.Normal;

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using DG.Tweening;
-using HGC;
+using static HGC;
 using PathologicalGames;
 
 public class Belviria2048Obstacle : MonoBehaviour
@@ -73,7 +73,7 @@ public class Belviria2048Obstacle : MonoBehaviour
     /// An immortal obstacle loses no health but still plays the damage effect and restarts its
     /// regrowth count.
     /// </summary>
-    public void GetDamage(int damage)
+    public void GetDamage(int damage = 1)
     {
         if (!IsImmortal)
         {

@@ -1,5 +1,5 @@
 using DG.Tweening;
-using HGC;
+using static HGC;
 using PathologicalGames;
 using System.Collections.Generic;
 using TMPro;

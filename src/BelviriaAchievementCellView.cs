@@ -3,9 +3,7 @@ using UnityEngine.UI;
 using PathologicalGames;
 using EnhancedUI.EnhancedScroller;
 using TMPro;
-using PRIBEVAN;
-using PRIBEVAN.Extensions;
-using DarkTonic.MasterAudio;
+using static HGC;
 
 [System.Serializable]
 public class BelviriaAchievementCellViewData

@@ -1,6 +1,6 @@
 using EnhancedUI;
 using EnhancedUI.EnhancedScroller;
-using PRIBEVAN;
+using static HGC;
 
 /// <summary>
 /// Lists the achievements of one season in database order.

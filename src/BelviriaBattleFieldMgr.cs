@@ -1,5 +1,5 @@
 using DG.Tweening;
-using HGC;
+using static HGC;
 using PathologicalGames;
 using System;
 using System.Collections;
@@ -117,7 +117,7 @@ public class BelviriaBattleFieldMgr : MonoBehaviour
             gameStartInfo.SetMissionObject(obstacleTF, _2048Mgr.GoalObjectivePointRemaining, _2048Mgr.currentLevelData.goalData.goalType, _2048Mgr.currentLevelData.goalData.obstacleType);
         }
         else
-        if (_2048Mgr.currentLevelData.goalData.goalType == GoalType.ReachTileValue || _2048Mgr.currentLevelData.goalData.goalType == GoalType.CollectDiamonds)
+        if (_2048Mgr.currentLevelData.goalData.goalType == GoalType.CollectTiles || _2048Mgr.currentLevelData.goalData.goalType == GoalType.CollectDiamonds)
         {
             Belviria2048Tile tile = _2048Mgr.GetTile(_2048Mgr.currentLevelData.goalData.tileValue, (int)_2048Mgr.currentLevelData.goalData.goalType);
             tile.TileValue = _2048Mgr.currentLevelData.goalData.tileValue;
@@ -181,7 +181,7 @@ public class BelviriaBattleFieldMgr : MonoBehaviour
             BelviriaSaveCharacter.Skills2048 s = charSaveData.GetCharacterSkill2048Data(unit.unitData.skill2048s[i].id);
             if (s != null)
             {
-                if (s.data.skillCategory == SkillCategory.Active)
+                if (s.data.skillCategory == Skill2048Category.Active)
                 {
                     skill2048Mgr.SetActiveSkill(s.data, s.level);
                     break;
@@ -261,7 +261,7 @@ public class BelviriaBattleFieldMgr : MonoBehaviour
 
         uiCamera.depth = 0;
 
-        if (gameOverType == GameEndType.Complete)
+        if (gameOverType == GameEndType.SOLVED)
         {
             // A win plays the effect, which fills empty cells as a bonus, instead of opening the
             // menu right away.

@@ -3,8 +3,7 @@ using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
 using EnhancedUI.EnhancedScroller;
-using PRIBEVAN;
-using PRIBEVAN.Extensions;
+using static HGC;
 using TMPro;
 using PathologicalGames;
 

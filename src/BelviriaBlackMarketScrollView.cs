@@ -1,6 +1,6 @@
 using EnhancedUI;
 using EnhancedUI.EnhancedScroller;
-using PRIBEVAN;
+using static HGC;
 
 /// <summary>
 /// Lists the market's items in the order given by the passed data.

@@ -6,8 +6,8 @@ public class BelviriaCraftItem : MonoBehaviour {
     public Transform graphic;
     public Button bg;
     public Color disableColor = Color.white;
-    public PRIBEVAN.ItemCategory category;
-    public PRIBEVAN.ItemSubCategory subCategory;
+    public HGC.ItemCategory category;
+    public HGC.ItemSubCategory subCategory;
     public Image icon;
     public TMPro.TextMeshProUGUI quantityText;
     public TMPro.TextMeshProUGUI itemNameText;

@@ -5,8 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using EnhancedUI.EnhancedScroller;
 using TMPro;
-using PRIBEVAN;
-using PRIBEVAN.Extensions;
+using static HGC;
 
 /// <summary>
 /// One scroller row holding up to four craftable items.

@@ -1,6 +1,6 @@
 using EnhancedUI;
 using EnhancedUI.EnhancedScroller;
-using PRIBEVAN;
+using static HGC;
 using System.Collections.Generic;
 using UnityEngine;
 

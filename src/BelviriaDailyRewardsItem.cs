@@ -15,7 +15,7 @@ public class BelviriaDailyRewardsItem : MonoBehaviour {
     public TMPro.TextMeshProUGUI valueInfo;
     public Image claimedIcon;
     public Transform lockTransform;
-    public PRIBEVAN.RewardType rewardType;
+    public HGC.RewardType rewardType;
     public int rewardValue;
     public int indexInArray;
     public bool IsCompleted;

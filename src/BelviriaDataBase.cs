@@ -5,7 +5,7 @@ using System.Linq;
 using UnityEngine;
 
 using EasyEditor;
-using PRIBEVAN;
+using static HGC;
 
 #region Base Data Class
 /// <summary>
@@ -411,7 +411,7 @@ public class SOSkill2048Data : ScriptableObject
       {
         desc += "Multiple the smallest value tiles.";
       }
-      else if (skillTileType == Skill2048TileType.SpawnRandomTile)
+      else if (skillTileType == Skill2048TileType.SpawnTile)
       {
         index = level - 1;
         // Clamped the same way in every branch: an empty array makes the index -1 first, then 0,
@@ -488,7 +488,7 @@ public class SOSkill2048Data : ScriptableObject
       {
         desc += "Damage random obstacle(s) " + amt + " times.\n<color=#00FF00FF>Damage Power : " + dmg + "</color>";
       }
-      else if (skillExecuteMode == Skill2048ExecuteMode.ByHand)
+      else if (skillExecuteMode == Skill2048ExecuteMode.Manual)
       {
         desc += "Damage the choosen obstacle(s) " + amt + " times.\n<color=#00FF00FF>Damage Power : " + dmg + "</color>";
       }
@@ -499,7 +499,7 @@ public class SOSkill2048Data : ScriptableObject
       {
         desc += "Rearrange tile(s) from the lowest to highest value.";
       }
-      else if (skillFieldType == Skill2048FieldType.SuffleTiles)
+      else if (skillFieldType == Skill2048FieldType.SuffleAllTiles)
       {
         desc += "Suffle tile(s).";
       }

@@ -3,6 +3,9 @@ using PathologicalGames;
 using System.Collections.Generic;
 using UnityEngine;
 
+// Dialog kinds that callers pass to AddDialog by name: the BelviriaDialog type codes.
+public enum DialogType { TypeO = BelviriaDialog.WAIT, Ok = BelviriaDialog.OK, OkCancel = BelviriaDialog.CONFIRM }
+
 /// <summary>
 /// Stack of pooled dialogs. The last entry in activeDialogs is the top one.
 /// </summary>
@@ -30,6 +33,16 @@ public class BelviriaDialogController : BelviriaMonoBehaviour
     {
         showOverlay = true;
         overlay.SetActive(true);
+    }
+
+    public enum DialogType { OkCancel = BelviriaDialog.CONFIRM, PopupTwoSelections = BelviriaDialog.CONFIRM }
+
+    // Callers that name the dialog kind with an enum get the same dialog as its int code.
+    public void AddDialog(System.Enum _dialogType, string title, string text, int buttonMode = BelviriaDialog.NONE,
+        System.Action leftCallback = null, System.Action rightCallback = null, string leftBtnText = "Ok",
+        string rightBtnText = "Cancel")
+    {
+        AddDialog(System.Convert.ToInt32(_dialogType), title, text, buttonMode, leftCallback, rightCallback, leftBtnText, rightBtnText);
     }
 
     public void AddDialog(int _dialogType, string title, string text, int buttonMode = BelviriaDialog.NONE,

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using PathologicalGames;
-using SWS;
 
 public class BelviriaEditorInfoSelection : MonoBehaviour
 {

@@ -79,7 +79,7 @@ public class BelviriaEquipmentModifyMenu : BelviriaMenu
 				attributeBuilder.Append(">");
 				// An addType matching none of the three branches still gets an empty color tag
 				// pair, which leaves a blank line.
-				if (belviriaAttributesBonusData.addType == HGC.AdditionalType.AddValue)
+				if (belviriaAttributesBonusData.addType == HGC.AdditionalType.Flat)
 				{
 					attributeBuilder.Append("+");
 					attributeBuilder.Append(belviriaAttributesBonusData.value);

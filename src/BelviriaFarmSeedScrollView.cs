@@ -1,6 +1,6 @@
 using EnhancedUI;
 using EnhancedUI.EnhancedScroller;
-using PRIBEVAN;
+using static HGC;
 
 /// <summary>
 /// Lists every seed in the database in its stored order.

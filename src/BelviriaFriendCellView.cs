@@ -2,8 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using EnhancedUI.EnhancedScroller;
 using TMPro;
-using PRIBEVAN;
-using PRIBEVAN.Extensions;
+using static HGC;
 using Facebook.Unity;
 using PathologicalGames;
 

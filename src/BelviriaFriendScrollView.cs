@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using EnhancedUI;
 using EnhancedUI.EnhancedScroller;
-using PRIBEVAN;
+using static HGC;
 using UnityEngine;
 
 /// <summary>

@@ -5,6 +5,7 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using DG.Tweening;
 using TMPro;
+using EnhancedUI;
 using EnhancedUI.EnhancedScroller;
 
 public class BelviriaGachaScrollView : BelviriaEnhancedScrollView, IEnhancedScrollerDelegate

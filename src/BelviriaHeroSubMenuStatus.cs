@@ -1,5 +1,5 @@
 using UnityEngine;
-using HGC;
+using static HGC;
 using UnityEngine.UI;
 using CodeStage.AntiCheat.ObscuredTypes;
 

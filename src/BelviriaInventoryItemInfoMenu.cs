@@ -1,7 +1,7 @@
 using DG.Tweening;
 using EnhancedUI.EnhancedScroller;
 using Facebook.Unity;
-using HGC;
+using static HGC;
 using PathologicalGames;
 using System;
 using System.Text;
@@ -142,7 +142,7 @@ public class BelviriaInventoryItemInfoMenu : MonoBehaviour {
         if (unitData != null) {
             // Equipping needs a class match, the same category and subcategory as the open
             // inventory slot, and an item no hero is using.
-            if (unitData.job.baseClass == itemData.availableClass || itemData.availableClass == HGC.CharacterClass.Any) {
+            if (unitData.job.baseClass == itemData.availableClass || itemData.availableClass == HGC.UnitClass.All) {
                 if (category == BelviriaInventoryMenu.core.category &&
                    subCategory == BelviriaInventoryMenu.core.subCategory &&
                    itemData.category == HGC.ItemCategory.Equipment &&

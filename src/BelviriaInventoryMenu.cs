@@ -49,7 +49,7 @@ public class BelviriaInventoryMenu : MonoBehaviour {
     /// Called while already open with the same category, subcategory and hero, it returns and keeps
     /// the current state. Otherwise the old tab is deselected before the menu is rebuilt.
     /// </summary>
-    public void Activate(SOUnitData unitData, HGC.ItemCategory category, HGC.ItemSubCategory subCategory, BelviriaSavePlayer.InventorySaveData savData) {
+    public void Activate(SOUnitData unitData, HGC.ItemCategory category, HGC.ItemSubCategory subCategory, BelviriaSavePlayer.InventorySaveData savData = null) {
         if (gameObject.activeSelf) {
 
             if (this.category == category && this.subCategory == subCategory && this.unitData == unitData) {
@@ -232,7 +232,7 @@ public class BelviriaInventoryMenu : MonoBehaviour {
 
         // The All tab lists everything. Any other tab uses the category and subcategory passed to
         // Activate, not the tab's own values.
-        if (currentSelectedTab.category == HGC.ItemCategory.All) {
+        if (currentSelectedTab.category == HGC.InventoryTab.All) {
             inventoryScrollview.LoadData(unitData, HGC.ItemCategory.All, HGC.ItemSubCategory.All);
         } else {
             inventoryScrollview.LoadData(unitData, category, subCategory);

@@ -7,6 +7,7 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using DG.Tweening;
 using TMPro;
+using EnhancedUI;
 using EnhancedUI.EnhancedScroller;
 
 public class BelviriaInventoryCellView : EnhancedScrollerCellView

@@ -89,3 +89,5 @@ public class BelviriaIsometricTools : MonoBehaviour
         }
     }
 }
+
+public enum IsoDirection { North, East, South, West, Up, Down }

@@ -1,9 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using PRIBEVAN;
-using RPGM.Gameplay;
-using RPGM.UI;
+using static HGC;
 
 public class BelviriaItem : MonoBehaviour
 {
@@ -120,7 +118,7 @@ public class BelviriaItem : MonoBehaviour
                 // disableColor. With no unit, the slot is always at full colour.
                 if (targetUnitData != null)
                 {
-                    if (targetUnitData.job.baseClass == item.availableClass || item.availableClass == UnitClass.NONE)
+                    if (targetUnitData.job.baseClass == item.availableClass || item.availableClass == UnitClass.All)
                     {
                         if (category == BelviriaInventoryMenu.core.category && subCategory == BelviriaInventoryMenu.core.subCategory)
                         {

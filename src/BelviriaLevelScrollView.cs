@@ -6,6 +6,7 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using DG.Tweening;
 using TMPro;
+using EnhancedUI;
 using EnhancedUI.EnhancedScroller;
 public class BelviriaLevelCellView : EnhancedScrollerCellView
 {
@@ -87,7 +88,7 @@ public class BelviriaLevelCellView : EnhancedScrollerCellView
 		for (int num4 = 0; num4 < num3; num4++)
 		{
 			BelviriaRewardItem component = mapPool.Spawn(mapSelectionController.rewardItemRoot).GetComponent<BelviriaRewardItem>();
-			component.SetItemData(levelData.loots[num4].item, levelData.loots[num4].quantity, isBoss: false);
+			component.SetItemData(levelData.loots[num4].item, levelData.loots[num4].quantity, activateTrail: false);
 			component.transform.SetParent(dropsParent, worldPositionStays: false);
 			// z is reset after reparenting so the icon lies flat in the UI. Scale is 0.7 in x and
 			// y.

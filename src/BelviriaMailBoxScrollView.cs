@@ -6,6 +6,7 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using DG.Tweening;
 using TMPro;
+using EnhancedUI;
 using EnhancedUI.EnhancedScroller;
 
 public class BelviriaMailBoxCellView : EnhancedScrollerCellView
@@ -60,7 +61,7 @@ public class BelviriaMailBoxCellView : EnhancedScrollerCellView
 		img.SetNativeSize();
 		quantityText.text = cellData.saveData.itemRewardCount.ToString();
 		descText.text = "Received " + cellData.saveData.itemRewardCount + " " + cellData.saveData.itemRewardData.itemName + " from " + cellData.saveData.source.ToString().Replace("_", " ") + " Reward";
-		timeSync.Initialize(_data.saveData.expireElapsed, _data.saveData.encryptedDate, initializeImmidiately: false, null, DisableCallback, TickCallback, null);
+		timeSync.Initialize(_data.saveData.expireElapsed, _data.saveData.encryptedDate, autoRun: false, null, DisableCallback, TickCallback, null);
 		float num = timeSync.CalculateElapsedBasedOnLastTimeDate();
 		timeLeftText.text = BelviriaMath.GetSmartElapsedWithTimeFormat(num, isLimitedToMax: true);
 		// Claimed is checked before expiry, so a claimed mail always reads "Claimed". Both claimed

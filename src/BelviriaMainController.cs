@@ -3237,7 +3237,7 @@ public class BelviriaMainController : MonoBehaviour
 			BelviriaLevelUpMenu menu = menuObj.GetComponent<BelviriaLevelUpMenu>();
 			menu.IsLoadFromResource = true;
 			menu.resourceMenuName = BelviriaMenuResourcesRef.MenuName.Canvas_LevelUpDialog;
-			menu.Activate();
+			menu.Activate(level);
 
 			if (BelviriaServiceAnalytics.core != null)
 			{

@@ -772,7 +772,7 @@ public class BelviriaMapLevelSelectionController : MonoBehaviour {
 			BelviriaLevelUpMenu menu = refMenu.GetComponent<BelviriaLevelUpMenu> ();
 			menu.IsLoadFromResource = true;
 			menu.resourceMenuName = BelviriaMenuResourcesRef.MenuName.Canvas_LevelUpDialog;
-			menu.Activate ();
+			menu.Activate (level);
 		}
 
 		if(BelviriaResource.core != null)

@@ -4,9 +4,7 @@ using UnityEngine;
 using TMPro;
 using UnityEngine.UI;
 using DG.Tweening;
-using DiasGames.Components;
 using PathologicalGames;
-using HGC = BelviriaGameConstants;
 
 public class BelviriaMenuGameOver : BelviriaCustomDialog
 {

@@ -126,7 +126,7 @@ public class BelviriaMenuStartInfo : BelviriaCustomDialog
 		currentMissionObject.localScale = Vector3.zero;
 		currentMissionObject.DOScale (new Vector3 (0.8f, 0.8f, 0.8f), 0.3f);
 
-		if (goalType == HGC.GoalType.CollectSomeTiles) {
+		if (goalType == HGC.GoalType.CollectTiles) {
 			// CollectSomeTiles and GatherResource need _obj to carry a Belviria2048Tile component.
 			missionDescription.text = "Collect " + _obj.GetComponent<Belviria2048Tile> ().TileValue + "-Tile " + count + " time(s)";
 		} else if (goalType == HGC.GoalType.CollectDiamonds) {

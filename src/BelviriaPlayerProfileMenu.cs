@@ -34,7 +34,7 @@ public class BelviriaPlayerProfileMenu : BelviriaMenu {
         base.Init();
     }
 
-    public void Activate(GameObject lastActiveGO) {
+    public void Activate(GameObject lastActiveGO = null) {
         base.Activate(lastActiveGO);
 
         BelviriaSavePlayer saveData = BelviriaUserData.GetSelectedPlayerData();

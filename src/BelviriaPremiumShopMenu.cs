@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using EnhancedUI.EnhancedScroller;
 using CodeStage.AntiCheat.ObscuredTypes;
-using HGC = BelviriaEnum;
 
 public class BelviriaPremiumShopMenu : BelviriaMenu {
     public BelviriaTabListPremiumShop[] allTabs;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using ANMiniJSON;
-using GoogleMobileAds.Api;
 
 /// <summary>
 /// Empty component; it has no fields or behaviour.

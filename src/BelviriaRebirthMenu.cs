@@ -1,6 +1,5 @@
 using UnityEngine;
 using EnhancedUI.EnhancedScroller;
-using HGC = BelviriaEnum;
 
 public class BelviriaRebirthMenu : BelviriaMenu {
     public BelviriaRebirthScrollView heroesScrollview;

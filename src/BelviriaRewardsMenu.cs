@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using HGC = BelviriaEnum;
 
 public class BelviriaRewardsMenu : BelviriaCustomDialog {
     public static BelviriaRewardsMenu core;

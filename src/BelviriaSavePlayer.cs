@@ -2092,7 +2092,7 @@ public class BelviriaSavePlayer
                     // - 1 of them, starting from grade entry 1. Grades below D get none.
                     int maxBonusValue = (int)invData.gradeTier;
                    
-                    if (maxBonusValue >= (int)HGC.GradeTier.D)
+                    if (maxBonusValue >= (int)HGC.GradeTier.Common)
                     {
                         SOEquipmentPotentialAttributesData attrData = SOGameDatabase.core.GetEquipmentPotentialAttributesData(invData.item.subCategory);
                         if (attrData != null)
@@ -2561,7 +2561,7 @@ public class BelviriaSavePlayer
 	/// Adds the new building data
 	/// </summary>
 	/// <returns>The new building data.</returns>
-    public BuildingSaveData AddNewBuilding(BelviriaBuilding building, float restockTime, float upgradeTime, bool isUpgrading, bool isNewBuilding)
+    public BuildingSaveData AddNewBuilding(BelviriaBuilding building, float restockTime, float upgradeTime, bool isUpgrading, bool isNewBuilding = true)
     {
         BuildingSaveData save = new BuildingSaveData();
         save.id = "building" + BelviriaMath.GetUniqueRandomPrefix();
@@ -2611,7 +2611,7 @@ public class BelviriaSavePlayer
     /// Update the building data / mostly payout data
     /// </summary>
     /// <returns>The building.</returns>
-    public BuildingSaveData UpdateBuilding(BelviriaBuilding building, float restockTimeElapsed, float upgradeTime, bool isUpgrading, bool IsNewBuilding)
+    public BuildingSaveData UpdateBuilding(BelviriaBuilding building, float restockTimeElapsed = 0f, float upgradeTime = 0f, bool isUpgrading = false, bool IsNewBuilding = false)
     {
         for (int i = 0, s = this.buildingSaveData.Count; i < s; ++i)
         {
@@ -2637,7 +2637,7 @@ public class BelviriaSavePlayer
                 {
                     // Only farm buildings store a param, which holds their seed id. Every other
                     // building type saves an empty one.
-                    if (buildingData.buildingType == HGC.BuildingType.TypeFarm)
+                    if (buildingData.buildingType == HGC.BuildingType.Farm)
                     {
                         BelviriaBuildingFarm farmBuilding = building as BelviriaBuildingFarm;
                         s_building.param = farmBuilding.seedID;
@@ -3889,7 +3889,7 @@ public class BelviriaSavePlayer
 
                 // Increment adds, CopyValue keeps the highest value seen, Decremental subtracts,
                 // and IncrementalClamp adds but caps at the current tier's count.
-                if (achData.progressMode == HGC.AchievementProgressMode.Increment)
+                if (achData.progressMode == HGC.AchievementProgressMode.Incremental)
                 {
                     this.achievementSaveData[i].progress += progress;
                 }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GoogleMobileAds.Api;
 
 /// <summary>
 /// Ad hooks exposed through the static core; the show, hide and event methods have no body, and the

@@ -1,6 +1,5 @@
 using UnityEngine;
 using SA.Analytics.Google;
-using SA.AndroidNative;
 
 /// <summary>
 /// Sends analytics through the backend chosen by analyticType; only GOOGLE_ANALYTIC does any work
@@ -57,7 +56,7 @@ public class BelviriaServiceAnalytics : MonoBehaviour
 		}
 	}
 
-    public void Log(string log, string label = "-")
+    public void Log(string log, string parameter = "-")
     {
         if (BelviriaGameData.showLogs)
         {
@@ -68,7 +67,7 @@ public class BelviriaServiceAnalytics : MonoBehaviour
         {
             // Every event is sent under category "Game" with value 1, and is also logged to
             // Firebase under the same name.
-            Manager.Client.SendEventHit("Game", log, label, 1);
+            Manager.Client.SendEventHit("Game", log, parameter, 1);
             SA.AndroidNative.Firebase.Analytics.LogEvent(log);
         }
     }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using SimpleJSON;
 
 /// <summary>
 /// Android in-app billing wrapper. Only one purchase callback and one consume callback are held at
@@ -36,7 +35,7 @@ public class BelviriaServiceBilling : BelviriaMonoBehaviour
 	/// call subscribes the handlers again, so calling it twice makes purchase and consume events
 	/// fire twice.
 	/// </summary>
-	public void Activate(Action<BillingResult> retrieveCallback)
+	public void Activate(Action<BillingResult> retrieveCallback = null)
 	{
         for (int i = 0, len = SOGameDatabase.core.allPremiumShopData.Length; i < len; i++)
         {

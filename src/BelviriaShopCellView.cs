@@ -262,7 +262,7 @@ public class BelviriaShopCellView : EnhancedScrollerCellView {
 
 		// Decor and resource buildings, and any building under its limit or uncapped, keep showing
 		// the price; others at their limit show "Owned".
-		if(theData.subCategory == HGC.ShopSubCategory.Decor || theData.buildingType == HGC.BuildingType.Resource || bCount < maxBuilding || maxBuilding == infinity) {
+		if(theData.subCategory == HGC.ShopSubCategory.Decor || theData.buildingType == HGC.BuildingType.Mines || bCount < maxBuilding || maxBuilding == infinity) {
 			buyPriceText.text =	goldPrice.ToString ();
 			buyPriceText.ConvertToMoneyFormat ();
 

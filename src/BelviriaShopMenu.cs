@@ -1,6 +1,5 @@
 using UnityEngine;
 using EnhancedUI.EnhancedScroller;
-using HGC = BelviriaEnum;
 
 public class BelviriaShopMenu : BelviriaMenu {
     public static BelviriaShopMenu core;

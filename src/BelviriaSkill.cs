@@ -2,7 +2,6 @@ using System;
 using DG.Tweening;
 using PathologicalGames;
 using UnityEngine;
-using N_Skills;
 
 /// <summary>
 /// Base for skills. Per-level arrays are indexed by Level, with index 0 unused, so Level must stay

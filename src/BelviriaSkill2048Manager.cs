@@ -517,14 +517,14 @@ public class BelviriaSkill2048Manager : MonoBehaviour
 
         BelviriaSavePlayer savePlayer = BelviriaUserData.GetSelectedPlayerData();
 
-        if (skillData.skillType == HGC.Skill2048Type.Tile)
+        if (skillData.skillType == HGC.Skill2048Type.SpawnTile)
         {
             if (skillData.skillTileType == HGC.Skill2048TileType.MultipleTheSmallestTile)
             {
                 ResetSkillCharge();
                 return StartCoroutine(_2048Mgr.IEMultipleTheSmalestTiles(SkillExecutionFinish));
             }
-            else if (skillData.skillTileType == HGC.Skill2048TileType.SpawnRandomTile)
+            else if (skillData.skillTileType == HGC.Skill2048TileType.SpawnTile)
             {
                 // Same clamp as elsewhere: the level picks the entry, capped at the last one; an
                 // empty count table means 1 tile.
@@ -602,7 +602,7 @@ public class BelviriaSkill2048Manager : MonoBehaviour
                 ResetSkillCharge();
                 return StartCoroutine(_2048Mgr.IERearrangeAllTiles(SkillExecutionFinish));
             }
-            else if (skillData.skillFieldType == HGC.Skill2048FieldType.ShuffleTiles)
+            else if (skillData.skillFieldType == HGC.Skill2048FieldType.SuffleAllTiles)
             {
                 ResetSkillCharge();
                 return StartCoroutine(_2048Mgr.IEShuffleAllTiles(SkillExecutionFinish));

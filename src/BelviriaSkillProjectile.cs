@@ -1,5 +1,4 @@
 using DG.Tweening;
-using MapEditor;
 using UnityEngine;
 
 /// <summary>

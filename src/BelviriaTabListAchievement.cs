@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 public class BelviriaTabListAchievement : MonoBehaviour, BelviriaMenuList {
     public Button button;
-    public PRIBEVAN.AchievementSeason achievementSeason;
+    public HGC.AchievementSeason achievementSeason;
     /// <summary>
     /// Selected tabs grow to 98.1 units high and deselected ones drop to 89, leaving the width
     /// alone; the other tab classes use the same sizes.

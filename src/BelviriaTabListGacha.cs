@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 public class BelviriaTabListGacha : MonoBehaviour, BelviriaMenuList {
     public Button button;
-    public PRIBEVAN.GachaCategory category;
+    public HGC.GachaCategory category;
     public virtual void Selected () {
         button.image.sprite = BelviriaMenuReferences.core.tab_enableSprite;
         Vector2 v = button.GetComponent<RectTransform> ().sizeDelta;

@@ -5,7 +5,7 @@ public class BelviriaTabListHeroInfo : MonoBehaviour {
 
     public Button button;
     public TMPro.TextMeshProUGUI tabText;
-    public PRIBEVAN.HeroMenuInfo category;
+    public HGC.HeroMenuInfo category;
     public BelviriaSubMenu subMenu;
     /// <summary>
     /// Swaps the tab to the enabled sprite, opens its sub menu for the given unit and raises the

@@ -5,7 +5,7 @@ public class BelviriaTabListInventory : MonoBehaviour {
 
     public Button button;
     public Text tabText;
-    public PRIBEVAN.InventoryTab category;
+    public HGC.InventoryTab category;
     public Color enableColor = Color.white, disableColor = Color.white;
 
     /// <summary>

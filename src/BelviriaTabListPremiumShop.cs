@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 public class BelviriaTabListPremiumShop : MonoBehaviour, BelviriaMenuList {
     public Button button;
-    public PRIBEVAN.ItemSubCategory itemSubCategory;
+    public HGC.ItemSubCategory itemSubCategory;
     public virtual void Selected () {
         button.image.sprite = BelviriaMenuReferences.core.tab_enableSprite;
         Vector2 v = button.GetComponent<RectTransform> ().sizeDelta;

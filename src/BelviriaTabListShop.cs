@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 public class BelviriaTabListShop : MonoBehaviour, BelviriaMenuList {
     public Button button;
-    public PRIBEVAN.ShopSubCategory shopSubCategory;
+    public HGC.ShopSubCategory shopSubCategory;
     public virtual void Selected () {
         button.image.sprite = BelviriaMenuReferences.core.tab_enableSprite;
         Vector2 v = button.GetComponent<RectTransform> ().sizeDelta;

@@ -66,7 +66,7 @@ public static class BelviriaUI46Extension
     /// "1,234,567". Works on characters, not digits, so a sign or decimal point is grouped like any
     /// other character. Inputs shorter than 3 characters come back unchanged.
     /// </summary>
-    public static string BeautifyNumbers(string val)
+    public static string BeautifyNumbers(this string val)
     {
         int length = val.Length;
         if (length < 3)

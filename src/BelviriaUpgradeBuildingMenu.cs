@@ -4,7 +4,7 @@ using DG.Tweening;
 using TMPro;
 using System.Collections.Generic;
 using PathologicalGames;
-using HGC;
+using static HGC;
 
 /// <summary>
 /// Upgrade panel for one building: shows its current level, income and drops, lists the materials
@@ -72,7 +72,7 @@ public class BelviriaUpgradeBuildingMenu : BelviriaMenu {
 
     public BelviriaTimeSync timeSync;
 
-    public void Activate(BelviriaBuilding building, GameObject lastActiveGO) {
+    public void Activate(BelviriaBuilding building, GameObject lastActiveGO = null) {
         Activate(lastActiveGO, true);
 
         // The pool is looked up once and reused. UpgradeBuildingFinish spawns the upgrade particle

@@ -3,7 +3,10 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
 
-public class GameMenuSelectionList : BelviriaMonoBehaviour {
+// The Selected/Deselected pair that menu lists and tabs share.
+public interface BelviriaMenuList { void Selected(); void Deselected(); }
+
+public class GameMenuSelectionList : BelviriaMonoBehaviour, BelviriaMenuList {
 
 	public int id;
 	public string stringID;

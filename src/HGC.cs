@@ -607,6 +607,15 @@ public class HGC {
         BattleCry
     }
 
+    // Dialog kinds passed to BelviriaDialogController.AddDialog: the BelviriaDialog type codes.
+    public enum MsgDialogType { OK = BelviriaDialog.OK, YesNo = BelviriaDialog.CONFIRM }
+    public enum DialogType { Conditional = BelviriaDialog.CONFIRM }
+
+    // Tab index of the premium shop, as the int callers pass it (0 diamonds, 1 golds, 2 goods).
+    public enum PremiumShopTabIndex { Diamond = 0, Gold = 1, Goods = 2 }
+
+    public enum IsoTileType { Obstacle = BelviriaIsometricMgr.TILE_TYPE_RED }
+
     #endregion ENUM
 
     /// <summary>

@@ -1,0 +1,54 @@
+// Stand-in for Fungus (visual scripting): Flowchart, Block, Command, Say. The tutorial blocks live in scenes that are not
+// part of this build, so ExecuteBlock runs no block: it says which block it was asked for and returns.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Fungus
+{
+    public class Flowchart : MonoBehaviour
+    {
+        readonly Dictionary<string, string> stringVariables = new Dictionary<string, string>();
+
+        public virtual bool HasExecutingBlocks() => false;
+
+        /// <summary>Runs no block (there are none): logs the name and returns false (no block started).</summary>
+        public virtual bool ExecuteBlock(string blockName)
+        {
+            Debug.Log("Fungus: ExecuteBlock " + blockName);
+            return false;
+        }
+
+        public virtual void SetStringVariable(string key, string value) { stringVariables[key] = value; }
+        public virtual string GetStringVariable(string key) => stringVariables.TryGetValue(key, out var v) ? v : "";
+    }
+
+    public class Block : MonoBehaviour
+    {
+        [SerializeField] protected List<Command> commandList = new List<Command>();
+        public virtual List<Command> CommandList => commandList;
+    }
+
+    public abstract class Command : MonoBehaviour { }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public class CommandInfoAttribute : Attribute
+    {
+        public CommandInfoAttribute(string category, string commandName, string helpText, int priority = 0)
+        {
+            Category = category; CommandName = commandName; HelpText = helpText; Priority = priority;
+        }
+        public string Category { get; set; }
+        public string CommandName { get; set; }
+        public string HelpText { get; set; }
+        public int Priority { get; set; }
+    }
+
+    [CommandInfo("Narrative", "Say", "Writes text in a dialog box.")]
+    public class Say : Command
+    {
+        [SerializeField] protected string storyText = "";
+        public virtual string GetStandardText() => storyText;
+        public virtual void SetStandardText(string standardText) { storyText = standardText; }
+    }
+}

@@ -1,0 +1,426 @@
+// Stand-in for the Spine runtime (spine-csharp, namespace Spine): skeleton data, skins, slots, attachments and the
+// AnimationState timing model. Nothing is posed or drawn; skins, slots and animation names unknown to the data are added
+// on first use, and AnimationState raises Start/End/Complete/Event on game time as Spine does.
+using System;
+using System.Collections.Generic;
+using System.Text.Json;
+
+namespace Spine
+{
+    public class ExposedList<T> : List<T> { }
+
+    public class EventData
+    {
+        public string name;
+        public string Name => name;
+        public EventData(string name) { this.name = name; }
+    }
+
+    public class Event
+    {
+        public EventData data;
+        public float time;
+        public EventData Data => data;
+        public float Time => time;
+        public Event(float time, EventData data) { this.time = time; this.data = data; }
+    }
+
+    public class Animation
+    {
+        public string name;
+        public float duration;
+        public readonly List<Event> events = new List<Event>();
+        public string Name => name;
+        public float Duration { get => duration; set => duration = value; }
+        public Animation(string name, float duration) { this.name = name; this.duration = duration; }
+    }
+
+    public abstract class Attachment
+    {
+        public string name;
+        public string Name => name;
+        protected Attachment(string name) { this.name = name; }
+    }
+
+    public class RegionAttachment : Attachment
+    {
+        public float x, y, rotation, scaleX = 1f, scaleY = 1f, width, height;
+        public object RendererObject;
+        public float Rotation { get => rotation; set => rotation = value; }
+        public RegionAttachment(string name) : base(name) { }
+        /// <summary>Spine recomputes the quad's vertex offsets here; nothing is drawn in the stand-in.</summary>
+        public void UpdateOffset() { }
+    }
+
+    public class AtlasPage
+    {
+        public string name;
+        public object rendererObject;
+        public int width, height;
+    }
+
+    public class AtlasRegion
+    {
+        public AtlasPage page;
+        public string name;
+        public int width, height;
+    }
+
+    public class SlotData
+    {
+        public int index;
+        public string name, attachmentName;
+        public SlotData(int index, string name) { this.index = index; this.name = name; }
+    }
+
+    public class Slot
+    {
+        public SlotData data;
+        public Skeleton skeleton;
+        public Attachment attachment;
+        public float r = 1f, g = 1f, b = 1f, a = 1f;
+        public Slot(SlotData data, Skeleton skeleton) { this.data = data; this.skeleton = skeleton; }
+        public Attachment Attachment { get => attachment; set => attachment = value; }
+        public SlotData Data => data;
+    }
+
+    public class Skin
+    {
+        public string name;
+        readonly Dictionary<(int, string), Attachment> attachments = new Dictionary<(int, string), Attachment>();
+        public string Name => name;
+        public Skin(string name) { this.name = name; }
+        public void AddAttachment(int slotIndex, string name, Attachment attachment) { attachments[(slotIndex, name)] = attachment; }
+        public Attachment GetAttachment(int slotIndex, string name) => attachments.TryGetValue((slotIndex, name), out var a) ? a : null;
+        public IEnumerable<KeyValuePair<(int, string), Attachment>> Attachments => attachments;
+    }
+
+    public class SkeletonData
+    {
+        public string name;
+        public ExposedList<SlotData> slots = new ExposedList<SlotData>();
+        public ExposedList<Skin> skins = new ExposedList<Skin>();
+        public Skin defaultSkin;
+        public ExposedList<EventData> events = new ExposedList<EventData>();
+        public ExposedList<Animation> animations = new ExposedList<Animation>();
+        public Skin DefaultSkin => defaultSkin;
+        public ExposedList<Skin> Skins => skins;
+
+        public SkeletonData(string name) { this.name = name; }
+        /// <summary>Index of the slot; a slot the data does not know is added (the stand-in has no setup data for it).</summary>
+        public int FindSlotIndex(string slotName)
+        {
+            int i = slots.FindIndex(s => s.name == slotName);
+            if (i >= 0) return i;
+            slots.Add(new SlotData(slots.Count, slotName));
+            return slots.Count - 1;
+        }
+        public Skin FindSkin(string skinName) => skins.Find(s => s.name == skinName);
+        public Animation FindAnimation(string animationName) => animations.Find(a => a.name == animationName);
+
+        /// <summary>Reads skins, slots, events and animations of a Spine skeleton JSON (3.x, skins as an object or an
+        /// array). Every attachment is read as a RegionAttachment; an animation lasts as long as its last key ("time"),
+        /// 1 s when it has none. Without JSON the data has the "default" skin and one more ("stand-in").</summary>
+        public static SkeletonData Read(string json, string name)
+        {
+            var d = new SkeletonData(name);
+            if (string.IsNullOrWhiteSpace(json))
+            {
+                d.skins.Add(d.defaultSkin = new Skin("default"));
+                d.skins.Add(new Skin("stand-in"));
+                return d;
+            }
+            using (var doc = JsonDocument.Parse(json))
+            {
+                var root = doc.RootElement;
+                if (root.TryGetProperty("slots", out var slots))
+                    foreach (var s in slots.EnumerateArray()) d.slots[d.FindSlotIndex(Str(s, "name"))].attachmentName = Str(s, "attachment");
+                if (root.TryGetProperty("events", out var evs))
+                    foreach (var p in evs.EnumerateObject()) d.events.Add(new EventData(p.Name));
+                if (root.TryGetProperty("skins", out var skins))
+                {
+                    if (skins.ValueKind == JsonValueKind.Object)
+                        foreach (var p in skins.EnumerateObject()) d.ReadSkin(p.Name, p.Value);
+                    else
+                        foreach (var s in skins.EnumerateArray()) d.ReadSkin(Str(s, "name"), s.TryGetProperty("attachments", out var at) ? at : default);
+                }
+                if (root.TryGetProperty("animations", out var anims))
+                    foreach (var p in anims.EnumerateObject())
+                    {
+                        float end = MaxTime(p.Value);
+                        var anim = new Animation(p.Name, end > 0f ? end : 1f);
+                        if (p.Value.TryGetProperty("events", out var keys))
+                            foreach (var k in keys.EnumerateArray())
+                            {
+                                string en = Str(k, "name");
+                                anim.events.Add(new Event(Num(k, "time"), d.events.Find(e => e.name == en) ?? new EventData(en)));
+                            }
+                        d.animations.Add(anim);
+                    }
+            }
+            return d;
+        }
+        void ReadSkin(string skinName, JsonElement attachments)
+        {
+            var skin = new Skin(skinName);
+            if (attachments.ValueKind == JsonValueKind.Object)
+                foreach (var slot in attachments.EnumerateObject())
+                    foreach (var a in slot.Value.EnumerateObject())
+                        skin.AddAttachment(FindSlotIndex(slot.Name), a.Name, new RegionAttachment(a.Name)
+                        { rotation = Num(a.Value, "rotation"), width = Num(a.Value, "width"), height = Num(a.Value, "height") });
+            skins.Add(skin);
+            if (skinName == "default") defaultSkin = skin;
+        }
+        static string Str(JsonElement e, string p) => e.TryGetProperty(p, out var v) && v.ValueKind == JsonValueKind.String ? v.GetString() : null;
+        static float Num(JsonElement e, string p) => e.TryGetProperty(p, out var v) && v.ValueKind == JsonValueKind.Number ? v.GetSingle() : 0f;
+        static float MaxTime(JsonElement e)
+        {
+            float max = 0f;
+            if (e.ValueKind == JsonValueKind.Object)
+                foreach (var p in e.EnumerateObject())
+                    max = Math.Max(max, p.Name == "time" && p.Value.ValueKind == JsonValueKind.Number ? p.Value.GetSingle() : MaxTime(p.Value));
+            else if (e.ValueKind == JsonValueKind.Array)
+                foreach (var v in e.EnumerateArray()) max = Math.Max(max, MaxTime(v));
+            return max;
+        }
+    }
+
+    public class Skeleton
+    {
+        public SkeletonData data;
+        public ExposedList<Slot> slots = new ExposedList<Slot>();
+        public Skin skin;
+        public float r = 1f, g = 1f, b = 1f, a = 1f;
+        public bool flipX, flipY;
+
+        public Skeleton(SkeletonData data)
+        {
+            this.data = data ?? throw new ArgumentNullException(nameof(data));
+            SyncSlots();
+            SetSlotsToSetupPose();
+        }
+        public SkeletonData Data => data;
+        public Skin Skin => skin;
+        public ExposedList<Slot> Slots { get { SyncSlots(); return slots; } }
+        public float R { get => r; set => r = value; }
+        public float G { get => g; set => g = value; }
+        public float B { get => b; set => b = value; }
+        public float A { get => a; set => a = value; }
+        public bool FlipX { get => flipX; set => flipX = value; }
+        public bool FlipY { get => flipY; set => flipY = value; }
+
+        // Slots the shared data gained after this skeleton was built (see SkeletonData.FindSlotIndex).
+        void SyncSlots() { for (int i = slots.Count; i < data.slots.Count; i++) slots.Add(new Slot(data.slots[i], this)); }
+
+        /// <summary>The slot of that name; a name the data does not know gets a new empty slot.</summary>
+        public Slot FindSlot(string slotName)
+        {
+            int i = data.FindSlotIndex(slotName);
+            SyncSlots();
+            return slots[i];
+        }
+        /// <summary>A skin the data does not know is added to it (empty), as there is no real skeleton data to check.</summary>
+        public void SetSkin(string skinName)
+        {
+            var s = data.FindSkin(skinName);
+            if (s == null) data.skins.Add(s = new Skin(skinName));
+            SetSkin(s);
+        }
+        public void SetSkin(Skin newSkin)
+        {
+            if (newSkin != null && skin == null)
+            {
+                SyncSlots();
+                foreach (var slot in slots)
+                    if (slot.data.attachmentName != null) slot.attachment = newSkin.GetAttachment(slot.data.index, slot.data.attachmentName) ?? slot.attachment;
+            }
+            skin = newSkin;
+        }
+        public Attachment GetAttachment(int slotIndex, string attachmentName)
+            => skin?.GetAttachment(slotIndex, attachmentName) ?? data.defaultSkin?.GetAttachment(slotIndex, attachmentName);
+        public void SetAttachment(string slotName, string attachmentName)
+        {
+            var slot = FindSlot(slotName);
+            slot.attachment = attachmentName == null ? null : GetAttachment(slot.data.index, attachmentName)
+                ?? throw new Exception("Attachment not found: " + attachmentName + ", for slot: " + slotName);
+        }
+        public void SetToSetupPose() { SetBonesToSetupPose(); SetSlotsToSetupPose(); }
+        public void SetBonesToSetupPose() { }
+        public void SetSlotsToSetupPose()
+        {
+            SyncSlots();
+            foreach (var slot in slots)
+            {
+                slot.r = slot.g = slot.b = slot.a = 1f;
+                slot.attachment = slot.data.attachmentName == null ? null : GetAttachment(slot.data.index, slot.data.attachmentName);
+            }
+        }
+    }
+
+    public delegate void TrackEntryDelegate(TrackEntry trackEntry);
+    public delegate void TrackEntryEventDelegate(TrackEntry trackEntry, Event e);
+
+    public class TrackEntry
+    {
+        internal TrackEntry next;
+        internal int trackIndex;
+        internal Animation animation;
+        internal bool loop;
+        internal float delay, trackTime, timeScale = 1f;
+        public event TrackEntryDelegate Start, End, Complete;
+        public event TrackEntryEventDelegate Event;
+        public Animation Animation => animation;
+        public int TrackIndex => trackIndex;
+        public bool Loop { get => loop; set => loop = value; }
+        public float Delay { get => delay; set => delay = value; }
+        public float TrackTime { get => trackTime; set => trackTime = value; }
+        public float TimeScale { get => timeScale; set => timeScale = value; }
+        public float AnimationEnd => animation.duration;
+        public TrackEntry Next => next;
+        public bool IsComplete => trackTime >= animation.duration;
+        internal void OnStart() => Start?.Invoke(this);
+        internal void OnEnd() => End?.Invoke(this);
+        internal void OnComplete() => Complete?.Invoke(this);
+        internal void OnEvent(Event e) => Event?.Invoke(this, e);
+    }
+
+    public class AnimationStateData
+    {
+        public SkeletonData skeletonData;
+        public float defaultMix;
+        public SkeletonData SkeletonData => skeletonData;
+        public float DefaultMix { get => defaultMix; set => defaultMix = value; }
+        public AnimationStateData(SkeletonData skeletonData) { this.skeletonData = skeletonData; }
+    }
+
+    /// <summary>Tracks of entries timed on the deltas given to Update: a queued entry starts when the current one reaches
+    /// its delay; Complete fires each time an entry reaches the end of its animation (every loop when looping); events
+    /// fire when their key time is passed. Listeners run after the state change (entry listeners, then the state's).</summary>
+    public class AnimationState
+    {
+        readonly AnimationStateData data;
+        readonly ExposedList<TrackEntry> tracks = new ExposedList<TrackEntry>();
+        readonly List<Action> queue = new List<Action>();
+        bool draining;
+        public float timeScale = 1f;
+        public event TrackEntryDelegate Start, End, Complete;
+        public event TrackEntryEventDelegate Event;
+
+        public AnimationState(AnimationStateData data) { this.data = data ?? throw new ArgumentNullException(nameof(data)); }
+        public AnimationStateData Data => data;
+        public ExposedList<TrackEntry> Tracks => tracks;
+        public float TimeScale { get => timeScale; set => timeScale = value; }
+        public TrackEntry GetCurrent(int trackIndex) => trackIndex < tracks.Count ? tracks[trackIndex] : null;
+
+        /// <summary>Finds the animation; a name the data does not know becomes a 1 s animation.</summary>
+        Animation Find(string animationName)
+        {
+            var sd = data.skeletonData;
+            var anim = sd.FindAnimation(animationName);
+            if (anim == null) sd.animations.Add(anim = new Animation(animationName, 1f));
+            return anim;
+        }
+
+        public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop) => SetAnimation(trackIndex, Find(animationName), loop);
+        public TrackEntry SetAnimation(int trackIndex, Animation animation, bool loop)
+        {
+            if (animation == null) throw new ArgumentNullException(nameof(animation));
+            while (tracks.Count <= trackIndex) tracks.Add(null);
+            var old = tracks[trackIndex];
+            var entry = new TrackEntry { trackIndex = trackIndex, animation = animation, loop = loop };
+            tracks[trackIndex] = entry;
+            if (old != null) Enqueue(() => { old.OnEnd(); End?.Invoke(old); });
+            Enqueue(() => { entry.OnStart(); Start?.Invoke(entry); });
+            Drain();
+            return entry;
+        }
+
+        public TrackEntry AddAnimation(int trackIndex, string animationName, bool loop, float delay) => AddAnimation(trackIndex, Find(animationName), loop, delay);
+        public TrackEntry AddAnimation(int trackIndex, Animation animation, bool loop, float delay)
+        {
+            var last = GetCurrent(trackIndex);
+            if (last == null)
+            {
+                var first = SetAnimation(trackIndex, animation, loop);
+                first.delay = delay;
+                return first;
+            }
+            while (last.next != null) last = last.next;
+            if (delay <= 0f)
+            {
+                float d = last.animation.duration;
+                delay = d == 0f ? 0f : delay + (last.loop ? d * (1 + (int)(last.trackTime / d)) : d);
+            }
+            return last.next = new TrackEntry { trackIndex = trackIndex, animation = animation, loop = loop, delay = delay };
+        }
+
+        public void ClearTracks() { for (int i = 0; i < tracks.Count; i++) ClearTrack(i); }
+        public void ClearTrack(int trackIndex)
+        {
+            var cur = GetCurrent(trackIndex);
+            if (cur == null) return;
+            tracks[trackIndex] = null;
+            Enqueue(() => { cur.OnEnd(); End?.Invoke(cur); });
+            Drain();
+        }
+
+        public void Update(float delta)
+        {
+            delta *= timeScale;
+            for (int i = 0; i < tracks.Count; i++)
+            {
+                var cur = tracks[i];
+                if (cur == null) continue;
+                float d = delta * cur.timeScale;
+                if (cur.delay > 0f)
+                {
+                    cur.delay -= d;
+                    if (cur.delay > 0f) continue;
+                    d = -cur.delay;
+                    cur.delay = 0f;
+                }
+                float last = cur.trackTime, now = last + d, dur = cur.animation.duration;
+                cur.trackTime = now;
+                foreach (var e in cur.animation.events)
+                    if (Passed(e.time, last, now, dur, cur.loop)) { var ev = e; Enqueue(() => { cur.OnEvent(ev); Event?.Invoke(cur, ev); }); }
+                if (dur > 0f && (cur.loop ? Math.Floor(now / dur) > Math.Floor(last / dur) : last < dur && now >= dur))
+                    Enqueue(() => { cur.OnComplete(); Complete?.Invoke(cur); });
+                var next = cur.next;
+                if (next != null && now >= next.delay)
+                {
+                    next.trackTime = now - next.delay;
+                    next.delay = 0f;
+                    cur.next = null;
+                    tracks[i] = next;
+                    Enqueue(() => { cur.OnEnd(); End?.Invoke(cur); });
+                    Enqueue(() => { next.OnStart(); Start?.Invoke(next); });
+                }
+            }
+            Drain();
+        }
+
+        static bool Passed(float t, float last, float now, float dur, bool loop)
+        {
+            if (!loop || dur <= 0f) return t > last && t <= now;
+            for (double k = Math.Floor(last / dur); k * dur <= now; k++)
+                if (k * dur + t > last && k * dur + t <= now) return true;
+            return false;
+        }
+
+        /// <summary>Poses the skeleton from the current entries: the stand-in has no timelines, so nothing changes.</summary>
+        public bool Apply(Skeleton skeleton)
+        {
+            if (skeleton == null) throw new ArgumentNullException(nameof(skeleton));
+            return tracks.Exists(t => t != null);
+        }
+
+        void Enqueue(Action a) => queue.Add(a);
+        void Drain()
+        {
+            if (draining) return;
+            draining = true;
+            try { for (int i = 0; i < queue.Count; i++) queue[i](); }
+            finally { queue.Clear(); draining = false; }
+        }
+    }
+}

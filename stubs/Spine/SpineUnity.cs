@@ -1,0 +1,196 @@
+// Stand-in for spine-unity (Spine.Unity and Spine.Unity.Modules.AttachmentTools): the skeleton components keep a
+// Skeleton and an AnimationState and advance the state in Update on game time; nothing is drawn. A component without a
+// SkeletonDataAsset gets a blank one (see SkeletonData.Read); AttachmentTools builds regions/attachments from sprites.
+using System;
+using UnityEngine;
+
+namespace Spine.Unity
+{
+    public class SkeletonDataAsset : ScriptableObject
+    {
+        public TextAsset skeletonJSON;
+        public float scale = 0.01f;
+        public float defaultMix;
+        SkeletonData skeletonData;
+        AnimationStateData stateData;
+
+        public SkeletonData GetSkeletonData(bool quiet) => skeletonData ??= SkeletonData.Read(skeletonJSON != null ? skeletonJSON.text : null, name);
+        public AnimationStateData GetAnimationStateData() => stateData ??= new AnimationStateData(GetSkeletonData(true)) { defaultMix = defaultMix };
+        public void Clear() { skeletonData = null; stateData = null; }
+        internal static SkeletonDataAsset OrBlank(ref SkeletonDataAsset asset)
+            => asset != null ? asset : asset = CreateInstance<SkeletonDataAsset>();
+    }
+
+    [RequireComponent(typeof(MeshRenderer), typeof(MeshFilter))]
+    public class SkeletonRenderer : MonoBehaviour
+    {
+        public SkeletonDataAsset skeletonDataAsset;
+        public string initialSkinName;
+        public bool initialFlipX, initialFlipY;
+        [NonSerialized] public Skeleton skeleton;
+        // Instance the state was built for: Instantiate copies the stand-ins' fields, so a copy rebuilds its own.
+        [NonSerialized] int builtFor;
+
+        public SkeletonDataAsset SkeletonDataAsset => SkeletonDataAsset.OrBlank(ref skeletonDataAsset);
+        public Skeleton Skeleton { get { Initialize(false); return skeleton; } }
+        public bool valid => skeleton != null && builtFor == GetInstanceID();
+
+        public virtual void Awake() { Initialize(false); }
+
+        public virtual void Initialize(bool overwrite)
+        {
+            if (valid && !overwrite) return;
+            skeleton = new Skeleton(SkeletonDataAsset.GetSkeletonData(false)) { flipX = initialFlipX, flipY = initialFlipY };
+            if (!string.IsNullOrEmpty(initialSkinName) && initialSkinName != "default") skeleton.SetSkin(initialSkinName);
+            builtFor = GetInstanceID();
+        }
+    }
+
+    public class SkeletonAnimation : SkeletonRenderer
+    {
+        [NonSerialized] public AnimationState state;
+        public float timeScale = 1f;
+        public bool loop;
+        [SerializeField] protected string _animationName;
+
+        public AnimationState AnimationState { get { Initialize(false); return state; } }
+        public string AnimationName => state?.GetCurrent(0)?.Animation.Name ?? _animationName;
+
+        public override void Initialize(bool overwrite)
+        {
+            if (valid && !overwrite) return;
+            base.Initialize(overwrite);
+            state = new AnimationState(SkeletonDataAsset.GetAnimationStateData());
+            if (!string.IsNullOrEmpty(_animationName)) state.SetAnimation(0, _animationName, loop);
+        }
+
+        void Update()
+        {
+            if (!valid) return;
+            state.Update(Time.deltaTime * timeScale);
+            state.Apply(skeleton);
+        }
+    }
+
+    public class SkeletonGraphic : UnityEngine.UI.MaskableGraphic
+    {
+        public SkeletonDataAsset skeletonDataAsset;
+        public string initialSkinName;
+        public string startingAnimation;
+        public bool startingLoop;
+        public float timeScale = 1f;
+        public bool freeze;
+        [NonSerialized] Skeleton skeleton;
+        [NonSerialized] AnimationState state;
+        [NonSerialized] int builtFor;
+
+        public SkeletonDataAsset SkeletonDataAsset => SkeletonDataAsset.OrBlank(ref skeletonDataAsset);
+        public Skeleton Skeleton { get { Initialize(false); return skeleton; } }
+        public AnimationState AnimationState { get { Initialize(false); return state; } }
+        public bool IsValid => skeleton != null && builtFor == GetInstanceID();
+
+        void Awake() { Initialize(false); }
+
+        public void Initialize(bool overwrite)
+        {
+            if (IsValid && !overwrite) return;
+            skeleton = new Skeleton(SkeletonDataAsset.GetSkeletonData(false));
+            state = new AnimationState(SkeletonDataAsset.GetAnimationStateData());
+            builtFor = GetInstanceID();
+            if (!string.IsNullOrEmpty(initialSkinName) && initialSkinName != "default") skeleton.SetSkin(initialSkinName);
+            if (!string.IsNullOrEmpty(startingAnimation)) state.SetAnimation(0, startingAnimation, startingLoop);
+        }
+
+        void Update()
+        {
+            if (freeze || !IsValid) return;
+            state.Update(Time.deltaTime * timeScale);
+            state.Apply(skeleton);
+        }
+    }
+
+    /// <summary>Follows a bone of a skeleton; the stand-in has no bones, so the transform is left where it is.</summary>
+    public class BoneFollower : MonoBehaviour
+    {
+        public SkeletonRenderer skeletonRenderer;
+        public string boneName;
+        public bool followZPosition = true, followBoneRotation = true, followSkeletonFlip = true;
+        public SkeletonRenderer SkeletonRenderer { get => skeletonRenderer; set => skeletonRenderer = value; }
+    }
+
+    public static class SkeletonExtensions
+    {
+        public static void SetColor(this Skeleton skeleton, Color color) { skeleton.r = color.r; skeleton.g = color.g; skeleton.b = color.b; skeleton.a = color.a; }
+        public static void SetColor(this Skeleton skeleton, Color32 color) => SetColor(skeleton, (Color)color);
+    }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public class SpineSlot : PropertyAttribute
+    {
+        public string startsWith, dataField;
+        public bool containsBoundingBoxes, includeNone, fallbackToTextField;
+        public SpineSlot(string startsWith = "", string dataField = "", bool containsBoundingBoxes = false, bool includeNone = true, bool fallbackToTextField = false)
+        {
+            this.startsWith = startsWith; this.dataField = dataField; this.containsBoundingBoxes = containsBoundingBoxes;
+            this.includeNone = includeNone; this.fallbackToTextField = fallbackToTextField;
+        }
+    }
+}
+
+namespace Spine.Unity.Modules.AttachmentTools
+{
+    public static class SpriteAtlasRegionExtensions
+    {
+        public static AtlasPage ToSpineAtlasPage(this Material m)
+        {
+            var tex = m.mainTexture;
+            return new AtlasPage { name = m.name, rendererObject = m, width = tex != null ? tex.width : 0, height = tex != null ? tex.height : 0 };
+        }
+    }
+
+    public static class AttachmentRegionExtensions
+    {
+        public static AtlasRegion ToAtlasRegion(this Sprite s, AtlasPage page)
+            => new AtlasRegion { page = page, name = s.name, width = (int)s.rect.width, height = (int)s.rect.height };
+
+        public static AtlasRegion ToAtlasRegionPMAClone(this Sprite s, Shader shader, TextureFormat textureFormat = TextureFormat.RGBA32, bool mipmaps = false, Material materialPropertySource = null)
+            => s.ToAtlasRegion(new Material(shader) { name = s.name, mainTexture = s.texture }.ToSpineAtlasPage());
+
+        public static RegionAttachment ToRegionAttachment(this Sprite sprite, AtlasPage page, float rotation = 0f)
+        {
+            var att = new RegionAttachment(sprite.name)
+            {
+                width = sprite.rect.width / sprite.pixelsPerUnit, height = sprite.rect.height / sprite.pixelsPerUnit, rotation = rotation
+            };
+            att.SetRegion(sprite.ToAtlasRegion(page));
+            return att;
+        }
+
+        public static RegionAttachment ToRegionAttachmentPMAClone(this Sprite sprite, Shader shader, TextureFormat textureFormat = TextureFormat.RGBA32, bool mipmaps = false, Material materialPropertySource = null, float rotation = 0f)
+            => sprite.ToRegionAttachment(new Material(shader) { name = sprite.name, mainTexture = sprite.texture }.ToSpineAtlasPage(), rotation);
+
+        public static void SetRegion(this Attachment attachment, AtlasRegion region, bool updateOffset = true)
+        {
+            if (attachment is RegionAttachment ra)
+            {
+                ra.RendererObject = region;
+                if (updateOffset) ra.UpdateOffset();
+            }
+        }
+    }
+
+    public static class AtlasUtilities
+    {
+        /// <summary>A copy of the skin (same attachments) named newName, with a material on one new texture.</summary>
+        public static Skin GetRepackedSkin(this Skin o, string newName, Shader shader, out Material outputMaterial, out Texture2D outputTexture,
+            int maxAtlasSize = 1024, int padding = 2, TextureFormat textureFormat = TextureFormat.RGBA32, bool mipmaps = false,
+            Material materialPropertySource = null, bool clearCache = false)
+        {
+            var skin = new Skin(newName);
+            foreach (var kv in o.Attachments) skin.AddAttachment(kv.Key.Item1, kv.Key.Item2, kv.Value);
+            outputTexture = new Texture2D(maxAtlasSize, maxAtlasSize, textureFormat, mipmaps) { name = newName };
+            outputMaterial = new Material(materialPropertySource != null ? materialPropertySource.shader : shader) { name = newName, mainTexture = outputTexture };
+            return skin;
+        }
+    }
+}
