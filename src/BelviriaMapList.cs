@@ -22,6 +22,7 @@ public class BelviriaMapList : BelviriaMonoBehaviour {
 
 	/// <summary>Each level button reads its chapter through mapList, so it is linked here.</summary>
 	private void Awake() {
+		if (levelList == null) return;
 		for (int i = 0; i < levelList.Length; i++) {
 			levelList[i].mapList = this;
 		}

@@ -11,7 +11,8 @@ namespace UnityEngine.Events
     [Serializable]
     public abstract class UnityEventBase
     {
-        internal readonly List<Delegate> listeners = new List<Delegate>();
+        // Runtime listeners: Instantiate does not copy them, as in Unity.
+        [NonSerialized] internal readonly List<Delegate> listeners = new List<Delegate>();
         public void RemoveAllListeners() => listeners.Clear();
         public int GetPersistentEventCount() => 0;
         /// <summary>Calls the listeners in order; an exception is logged and the others still run, as Unity does.</summary>

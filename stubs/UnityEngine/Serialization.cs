@@ -28,9 +28,9 @@ namespace UnityEngine
         /// Fields declared by the stand-ins are all treated as serialized (they hold the engine's native state).</summary>
         internal static bool IsSerialized(FieldInfo f)
         {
-            if (f.IsStatic || f.IsLiteral) return false;
+            if (f.IsStatic || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false)) return false;
             if (!IsProjectType(f.DeclaringType)) return true;
-            if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) return false;
+            if (f.IsInitOnly) return false;
             if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) return false;
             return IsSerializableType(f.FieldType);
         }
