@@ -107,15 +107,6 @@ namespace Facebook.Unity
         public string Error { get; private set; }
         public string RawResult { get; }
         public bool Cancelled { get; private set; }
-        public IDictionary<string, object> ResultDictionary => string.IsNullOrEmpty(RawResult) ? null : Facebook.MiniJSON.Json.Deserialize(RawResult) as IDictionary<string, object>;
-    }
-}
-
-namespace Facebook.MiniJSON
-{
-    /// <summary>The SDK's JSON reader: the same MiniJSON reading as ANMiniJSON.</summary>
-    public static class Json
-    {
-        public static object Deserialize(string json) => ANMiniJSON.Json.Deserialize(json);
+        public IDictionary<string, object> ResultDictionary => string.IsNullOrEmpty(RawResult) ? null : ANMiniJSON.Json.Deserialize(RawResult) as IDictionary<string, object>;
     }
 }

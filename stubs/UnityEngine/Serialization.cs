@@ -125,6 +125,7 @@ namespace UnityEngine
         }
         internal static void CopyFields(object src, object dst, Dictionary<object, object> map, int depth)
         {
+            if (JsonFields.ExplicitNulls.TryGetValue(src, out var nulls)) JsonFields.ExplicitNulls.AddOrUpdate(dst, new HashSet<string>(nulls));
             foreach (var f in Ser.AllFields(src.GetType()))
                 if (Ser.IsSerialized(f)) f.SetValue(dst, CloneValue(f.GetValue(src), f.FieldType, map, depth));
         }
@@ -184,7 +185,8 @@ namespace UnityEngine
             {
                 if (!Ser.IsProjectType(f.DeclaringType) || !Ser.IsSerialized(f)) continue;
                 var v = f.GetValue(obj);
-                if (v == null || v is Object o && Object.IsNull(o))
+                if ((v == null || v is Object o && Object.IsNull(o))
+                    && !(JsonFields.ExplicitNulls.TryGetValue(obj, out var nulls) && nulls.Contains(f.Name)))
                 {
                     var nv = DefaultFor(f.FieldType, depth, objectRefs);
                     if (nv != null) f.SetValue(obj, nv);
@@ -220,7 +222,8 @@ namespace UnityEngine
             }
             if (typeof(Component).IsAssignableFrom(ft))
             {
-                var found = StandInPlayer.LiveObjects(ft, true).FirstOrDefault();
+                // A scene cannot reference objects kept from an earlier scene (DontDestroyOnLoad).
+                var found = StandInPlayer.LiveObjects(ft, true).FirstOrDefault(o => !((Component)o).gameObject.transform.root.gameObject.dontDestroyOnLoad);
                 if (found != null) return found;
                 if (ft.IsAbstract) return null;
                 var go = NewLive(ft.Name + " (placeholder)");
@@ -253,6 +256,9 @@ namespace UnityEngine
     /// <summary>Fills fields (or settable properties, for the stand-ins' own types) from a JSON object, as the Resources formats say.</summary>
     internal static class JsonFields
     {
+        /// <summary>Reference fields that the data sets to null on purpose (None in the inspector): wiring leaves them null.</summary>
+        internal static readonly System.Runtime.CompilerServices.ConditionalWeakTable<object, HashSet<string>> ExplicitNulls = new();
+
         internal static void Populate(object target, JObject jo, Func<string, Type, Object> resolveRef, int depth = 0)
         {
             var type = target.GetType();
@@ -260,6 +266,7 @@ namespace UnityEngine
             {
                 if (prop.Name.StartsWith("$")) continue;
                 var f = Ser.AllFields(type).FirstOrDefault(x => x.Name == prop.Name && !x.IsStatic);
+                if (f != null && prop.Value.Type == JTokenType.Null) ExplicitNulls.GetOrCreateValue(target).Add(f.Name);
                 if (f != null) { f.SetValue(target, Convert(prop.Value, f.FieldType, resolveRef, depth)); continue; }
                 var p = type.GetProperty(prop.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                 if (p != null && p.CanWrite) { p.SetValue(target, Convert(prop.Value, p.PropertyType, resolveRef, depth)); continue; }
