@@ -185,9 +185,9 @@ namespace UnityEngine
             {
                 if (!Ser.IsProjectType(f.DeclaringType) || !Ser.IsSerialized(f)) continue;
                 var v = f.GetValue(obj);
-                if ((v == null || v is Object o && Object.IsNull(o))
-                    && !(JsonFields.ExplicitNulls.TryGetValue(obj, out var nulls) && nulls.Contains(f.Name)))
+                if (v == null || v is Object o && Object.IsNull(o))
                 {
+                    if (JsonFields.ExplicitNulls.TryGetValue(obj, out var nulls) && nulls.Contains(f.Name)) continue;
                     var nv = DefaultFor(f.FieldType, depth, objectRefs);
                     if (nv != null) f.SetValue(obj, nv);
                 }
