@@ -22,7 +22,7 @@ public static class BelviriaHost
         Scenes.Register();
         StandInPlayer.LoadScene(Scenes.Boot);
         if (!StandInPlayer.RunUntil(TitleReady, 60f))
-            throw new InvalidOperationException("boot: the title scene's loading did not finish within 60 s of game time (scene '" + StandInPlayer.ActiveScene + "')");
+            throw new InvalidOperationException("boot: the title scene's loading did not finish within 60 s of game time (scene '" + StandInPlayer.ActiveScene + "', Resources folder " + Resources.RootFolder + ")");
     }
 
     static bool TitleReady()

@@ -3,6 +3,7 @@
 // field left unset (the scene's own object of the field's type, or a blank placeholder). A builder sets an inspector
 // value only where the code cannot run without one, and says why.
 using System;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -16,6 +17,7 @@ static class Scenes
         StandInPlayer.RegisterScene(Title, BuildTitle);
         StandInPlayer.RegisterScene(Gameplay, BuildGameplay);
         StandInPlayer.RegisterScene(MapSelection, BuildMapSelection);
+        StandInPlayer.RegisterScene(Battle, BuildBattle);
     }
 
     static GameObject Go(string name, Transform parent, params Type[] components)
@@ -39,7 +41,7 @@ static class Scenes
         var root = Go("Persistent", null, typeof(BelviriaPersistentObject), typeof(BelviriaRootController), typeof(BelviriaResource),
             typeof(AudioSource), typeof(BelviriaDialogController), typeof(HinolanguageMgr), typeof(BelviriaServiceVideoAds),
             typeof(BelviriaServiceAnalytics), typeof(BelviriaServiceCenter), typeof(BelviriaServiceBilling), typeof(BelviriaServiceAds),
-            typeof(BelviriaServiceSavedGames), typeof(BelviriaServiceQuestsAndEvents)).transform;
+            typeof(BelviriaServiceSavedGames), typeof(BelviriaServiceQuestsAndEvents), typeof(BelviriaServiceFB)).transform;  // FB: the friend menu's service
         // Objects the persistent components show and hide: children of the persistent root, so they outlive each scene.
         var loading = Go("StaticLoading", root);
         loading.SetActive(false);
@@ -51,6 +53,12 @@ static class Scenes
         dialogs.rootPanel = Go("Dialogs", root, typeof(Canvas)).transform;
         dialogs.overlay = Go("Overlay", dialogs.rootPanel, typeof(Image));
         dialogs.overlay.SetActive(false);
+        // Music and effects play from sources of their own: the options menu sets their volumes apart.
+        var sounds = root.GetComponent<BelviriaResource>();
+        sounds.bgmSource = New<AudioSource>("BGM", root);
+        sounds.sfxSource = New<AudioSource>("SFX", root);
+        dialogs.rootDialog = Resources.Load<BelviriaDialog>("UI/Dialog");   // the prefab AddDialog spawns from the "UI" pool
+        root.GetComponent<BelviriaResource>().placeBuildingEffect = Resources.Load<Transform>("Effects/placeBuilding");  // spawned on placing/selling
     }
 
     /// <summary>The title scene: the title screen and the loader that reads the game data.</summary>
@@ -74,14 +82,11 @@ static class Scenes
     static void BuildGameplay()
     {
         var main = New<BelviriaMainController>("MainController");
-        Go("Managers", null, typeof(BelviriaMenuResourcesRef), typeof(BelviriaMenuCoreInitialization), typeof(BelviriaMenuReferences),
-            typeof(BelviriaGameResource), typeof(BelviriaUnitPatrolRequestMgr), typeof(BelviriaNotificationBroadcastMgr),
-            typeof(BelviriaAchievementBroadcastMgr), typeof(BelviriaNativeBackBtnMgr));
-        Go("Events", null, typeof(BelviriaMenuEvents), typeof(Fungus.Flowchart), typeof(BelviriaRootTutorialUI));
-        var energy = Go("Energy", null, typeof(BelviriaEnergyTimeSync), typeof(BelviriaTimeSync));
-        energy.GetComponent<BelviriaEnergyTimeSync>().timeSync = energy.GetComponent<BelviriaTimeSync>();  // its own timer
-        Go("RewardsMenu", null, typeof(Canvas), typeof(BelviriaRewardsMenu)).SetActive(false);
-        Go("Cameras", null, typeof(Camera));
+        var managers = MenuManagers();
+        managers.AddComponent<BelviriaUnitPatrolRequestMgr>();
+        managers.AddComponent<BelviriaNativeBackBtnMgr>();
+        // Looks at the middle of the map (tile 10,10 in iso space), where the shop drops a new building.
+        Go("Cameras", null, typeof(Camera)).transform.position = new Vector3(0f, 6.4f, -500f);
         Go("UnitUI", null, typeof(BelviriaUnitUI));
 
         var iso = New<BelviriaIsometricMgr>("IsometricMgr");
@@ -90,6 +95,7 @@ static class Scenes
         iso.tileSize = 0.64f;               // world units per tile
         var selector = iso.selectorObject = New<BelviriaIsometricSelector>("Selector", iso.transform);
         selector.maxSizeX = selector.maxSizeY = 4;   // the largest building footprint; SetSize indexes up to it
+        selector.isoSelectorTF = Resources.Load<Transform>("Isometric/selector");   // the tile marker SetSize spawns (a SpriteRenderer)
         Go("MapGrid", null, typeof(BelviriaMapGrid));
 
         // HUD buttons: CheckDailyReward reads the unlock state of the daily rewards button.
@@ -99,15 +105,30 @@ static class Scenes
         main.achievementBtn = Go("AchievementBtn", hud, typeof(BelviriaNotifSignAchievement)).transform;
     }
 
-    /// <summary>Managers every menu scene uses through their static instances (the map scene has its own copies).</summary>
-    static void MenuManagers()
+    /// <summary>The reward popup (hidden until a reward shows): AddItem spawns the reward item prefab from the "UI" pool.</summary>
+    static void RewardsMenu()
     {
-        Go("Managers", null, typeof(BelviriaMenuResourcesRef), typeof(BelviriaMenuCoreInitialization), typeof(BelviriaMenuReferences),
+        var rewards = New<BelviriaRewardsMenu>("RewardsMenu");
+        rewards.gameObject.AddComponent<Canvas>();
+        rewards.rewardItemRoot = Resources.Load<Transform>("UI/RewardItem");
+        rewards.gameObject.SetActive(false);
+    }
+
+    /// <summary>Managers every menu scene uses through their static instances (each scene has its own copies).</summary>
+    static GameObject MenuManagers()
+    {
+        var managers = Go("Managers", null, typeof(BelviriaMenuResourcesRef), typeof(BelviriaMenuCoreInitialization), typeof(BelviriaMenuReferences),
             typeof(BelviriaGameResource), typeof(BelviriaNotificationBroadcastMgr), typeof(BelviriaAchievementBroadcastMgr));
+        // The banners the broadcast managers slide in and fade: they read each banner's CanvasGroup.
+        managers.GetComponent<BelviriaNotificationBroadcastMgr>().broadcastItem = Go("NotificationBanner", null, typeof(CanvasGroup), typeof(BelviriaNotificationBroadcastItem)).GetComponent<BelviriaNotificationBroadcastItem>();
+        managers.GetComponent<BelviriaAchievementBroadcastMgr>().broadcastItem = Go("AchievementBanner", null, typeof(CanvasGroup), typeof(BelviriaAchievementBroadcastItem)).GetComponent<BelviriaAchievementBroadcastItem>();
+        // The icon that flies to a counter (payouts in the village, XP on the map): needs its flight effect.
+        managers.GetComponent<BelviriaGameResource>().spawnerItemRoot = Resources.Load<BelviriaObjectToUISpawnerItem>("UI/SpawnerItem");
         Go("Events", null, typeof(BelviriaMenuEvents), typeof(Fungus.Flowchart), typeof(BelviriaRootTutorialUI));
         var energy = Go("Energy", null, typeof(BelviriaEnergyTimeSync), typeof(BelviriaTimeSync));
         energy.GetComponent<BelviriaEnergyTimeSync>().timeSync = energy.GetComponent<BelviriaTimeSync>();  // its own timer
-        Go("RewardsMenu", null, typeof(Canvas), typeof(BelviriaRewardsMenu)).SetActive(false);
+        RewardsMenu();
+        return managers;
     }
 
     /// <summary>The adventure map: the chapter and level selection controllers, one map page per chapter of the
@@ -124,12 +145,17 @@ static class Scenes
         menu.coverOverlay = Go("CoverOverlay", menu.transform);                   // raised by CheckEnergy
         menu.gameObject.SetActive(false);
 
+        // The chapter strip: its snap scroller measures the spacing of its first two pages and follows every page.
+        var snap = chapters.scrollSnap = New<BelviriaChapterHorizontalScrollSnap>("ChapterScroll", chapters.transform);
+        snap.center = Go("Center", snap.transform).GetComponent<RectTransform>();
         int n = world.chapterData.Length;
+        snap.contents = new RectTransform[n];
         chapters.allChapterList = new BelviriaChapterList[n];
         levels.mapList = new BelviriaMapList[n];
         for (int i = 0; i < n; i++)
         {
-            var chapter = chapters.allChapterList[i] = New<BelviriaChapterList>("Chapter" + (i + 1), chapters.transform);
+            var chapter = chapters.allChapterList[i] = New<BelviriaChapterList>("Chapter" + (i + 1), snap.transform);
+            snap.contents[i] = chapter.GetComponent<RectTransform>();
             chapter.lockImage = Go("Lock", chapter.transform).transform;         // SetLocked / SetFinished toggle these
             chapter.clearImage = Go("Clear", chapter.transform).transform;
 
@@ -152,5 +178,63 @@ static class Scenes
         var hero = levels.characterMainCharacter = UnityEngine.Object.Instantiate(Resources.Load<BelviriaUnit>("Characters/character"));
         hero.name = "Hero";
         hero.gameObject.AddComponent<BelviriaObjectFollowTargetSimple>();
+    }
+
+    /// <summary>The 2048 battle: the field, the board manager and its grid, the skill manager, the tile resources and
+    /// the battle dialogs (start info, game over, win panel).</summary>
+    static void BuildBattle()
+    {
+        MenuManagers();
+        var field = New<BelviriaBattleFieldMgr>("BattleField");
+        field.gameplayBGM = new[] { Resources.Load<AudioClip>("Audios/BGM/battle") };        // PlayBGM picks one at random
+        field.fieldColor = new Color[BelviriaGameData.currentSelectedWorldData.chapterData.Length]; // indexed by chapter id - 1
+        field.teamLeftSpawnPositions = new[] { Go("HeroSpawn", field.transform).transform };   // InitHeroes uses [0]
+        Go("Cameras", null, typeof(Camera));
+        var board = Go("Board", null, typeof(Belviria2048Manager), typeof(BelviriaSmartGridWithEdge));
+        var mgr = board.GetComponent<Belviria2048Manager>();
+        mgr.matchSfx = new AudioClip[1];                                                         // PlayMatchSound indexes it
+        mgr.trailEffect = mgr.trailEffectSmall = Resources.Load<Transform>("Battle/Effects/Trail"); // flying effects it animates
+        var grid = board.GetComponent<BelviriaSmartGridWithEdge>();
+        grid.tile_size = 1f;                                                                      // the board's cell spacing
+        var piece = Resources.Load<Transform>("Battle/GridPiece");                                // the board's cells and edges
+        grid.tile_center = grid.tile_center2 = grid.tile_edge_long = grid.tile_edge_short = grid.tile_corner_out = grid.tile_corner_in = piece;
+        var skills = New<BelviriaSkill2048Manager>("Skills");
+        skills.skillPanel = Go("SkillPanel", skills.transform).transform;                         // Enable/DisableSkill toggle it
+
+        var res = New<BelviriaTileResource>("TileResource");
+        res.tileGO = Resources.Load<GameObject>("Battle/Tile");
+        // Obstacle prefabs by LevelObstacle value, tile sprites by tile type (GetTileSprite indexes both).
+        res.obstacleGO = Enum.GetNames(typeof(HGC.LevelObstacle)).Where(n => n != "Any").Select(n => Resources.Load<GameObject>("Battle/Obstacles/" + n)).ToArray();
+        foreach (var f in typeof(BelviriaTileResource).GetFields().Where(f => f.FieldType == typeof(Sprite[])))
+            f.SetValue(res, Enumerable.Range(0, (int)HGC.LevelTileTypeCombo.HammerCross + 1).Select(t => Resources.Load<Sprite>("Battle/Tiles/" + f.Name.Substring(2) + "_" + t)).ToArray());
+        res.starTile = Resources.Load<Transform>("Battle/StarTile");
+        var rainbow = Resources.Load<Transform>("Battle/Rainbow");
+        res.rainbowNormal = res.rainbowVertical = res.rainbowHorizontal = res.rainbowCross = rainbow;
+        res.rainbowHammer = res.rainbowHammerVertical = res.rainbowHammerHorizontal = res.rainbowHammerCross = rainbow;
+
+        // Battle UI: the HUD, and the dialogs the field opens (hidden until then).
+        var ui = Go("BattleUI", null, typeof(Canvas), typeof(BelviriaGamePlayUI)).transform;
+        Go("StartInfo", ui, typeof(BelviriaMenuStartInfo)).SetActive(false);
+        var over = New<BelviriaMenuGameOver>("GameOver", ui);
+        // The star, medal and button rows the game-over animation steps through by index.
+        over.stars = Children(over.transform, "Star", 3);
+        over.starSfx = new AudioClip[3];
+        over.medalSprites = new Sprite[3];
+        over.buttons = Children(over.transform, "WinButton", 3);       // next, level selection, retry
+        over.loseButtons = Children(over.transform, "LoseButton", 2);  // level selection, retry
+        over.rewardItemRoot = Resources.Load<Transform>("UI/RewardItem"); // the loot prefab
+        over.characterDisplay = UnityEngine.Object.Instantiate(Resources.Load<BelviriaUnit>("Characters/character"), over.transform);
+        over.gameObject.SetActive(false);
+        var win = New<BelviriaWinPanelEffect>("WinPanel", ui);
+        win.fireworks = Children(win.transform, "Firework", 1).Select(t => t.gameObject).ToArray(); // fired one by one, at least one
+        win.fireWorksSfx = new AudioClip[1];
+        win.gameObject.SetActive(false);
+    }
+
+    static Transform[] Children(Transform parent, string name, int count)
+    {
+        var list = new Transform[count];
+        for (int i = 0; i < count; i++) { list[i] = Go(name + (i + 1), parent).transform; list[i].gameObject.SetActive(false); }
+        return list;
     }
 }

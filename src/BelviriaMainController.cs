@@ -2176,6 +2176,7 @@ public class BelviriaMainController : MonoBehaviour
                     else
                     {
 						currentDraggedBuilding.SetLevel(1);
+						currentDraggedBuilding.IsNewbuilding = false;
 						saveData = selectedPlayerData.AddNewBuilding(currentDraggedBuilding, data.upgradeData[0].restockTime, 0, false);
 					}
 

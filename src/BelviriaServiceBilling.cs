@@ -39,7 +39,7 @@ public class BelviriaServiceBilling : BelviriaMonoBehaviour
 	{
         for (int i = 0, len = SOGameDatabase.core.allPremiumShopData.Length; i < len; i++)
         {
-            if (SOGameDatabase.core.allPremiumShopData[i].shopItemData.item.subCategory == HGC.ItemSubCategory.InAppPurchase)
+            if (SOGameDatabase.core.allPremiumShopData[i].shopItemData.price.item.subCategory == HGC.ItemSubCategory.InAppPurchase)
             {
                 AddProduct(SOGameDatabase.core.allPremiumShopData[i].id);
             }

@@ -206,7 +206,28 @@ namespace UnityEngine
     {
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         public float speed { get; set; } = 1f;
-        public void SetTrigger(string name) { parameters[name] = true; }
+        /// <summary>Stand-in only (Unity keeps this in the controller asset and its clips): the animation events of the
+        /// clip a trigger plays. Each calls functionName on this GameObject's behaviours `time` seconds (over speed) after
+        /// the trigger, as the clip reaches it; a trigger with events is used up by playing its clip.</summary>
+        [Serializable] public sealed class StandInClipEvent { public string trigger = "", functionName = ""; public float time; }
+        public StandInClipEvent[] standInClipEvents = new StandInClipEvent[0];
+        static readonly List<(Animator animator, string function, double at)> playing = new List<(Animator, string, double)>();
+        static Animator() { StandInPlayer.OnFrame += FireEvents; StandInPlayer.OnReset += playing.Clear; }
+        public void SetTrigger(string name)
+        {
+            var events = standInClipEvents.Where(e => e.trigger == name).ToList();
+            if (events.Count == 0 || !isActiveAndEnabled) { parameters[name] = true; return; }
+            foreach (var e in events) playing.Add((this, e.functionName, StandInPlayer.time + e.time / Math.Max(speed, 0.001f)));
+        }
+        static void FireEvents()
+        {
+            foreach (var p in playing.Where(p => StandInPlayer.time >= p.at - 1e-9).ToList())
+            {
+                playing.Remove(p);
+                if (p.animator != null && p.animator.isActiveAndEnabled)
+                    foreach (var mb in p.animator.GetComponents<MonoBehaviour>()) StandInPlayer.CallMessage(mb, p.function);
+            }
+        }
         public void ResetTrigger(string name) { parameters.Remove(name); }
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;

@@ -275,7 +275,7 @@ namespace UnityEngine
             {
                 if (!invokes.Contains(p) || time < p.at - 1e-9 || frameCount <= p.frame) continue;
                 if (p.owner.destroyed) { invokes.Remove(p); continue; }
-                if (!p.owner.m_gameObject.activeInHierarchy) continue;
+                // As in Unity, a pending Invoke still fires while its object is inactive (SetActive does not cancel it).
                 if (p.repeat > 0f) { p.at += p.repeat; p.frame = frameCount; } else invokes.Remove(p);
                 CallMessage(p.owner, p.method);
             }

@@ -324,12 +324,12 @@ namespace UnityEngine
             var asms = AppDomain.CurrentDomain.GetAssemblies().OrderBy(a => a == Ser.EngineAssembly ? 1 : 0).ToList();
             t = asms.Select(a => a.GetType(name, false)).FirstOrDefault(x => x != null);
             if (t == null)
-                foreach (var a in asms)
-                {
-                    Type[] types; try { types = a.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types.Where(x => x != null).ToArray(); }
-                    t = types.FirstOrDefault(x => x.Name == name && typeof(Object).IsAssignableFrom(x)) ?? types.FirstOrDefault(x => x.Name == name);
-                    if (t != null) break;
-                }
+            {
+                // An object type of any assembly wins over a same-named type of an unrelated library (e.g. the test runner's).
+                var all = asms.SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null).ToArray(); } })
+                    .Where(x => x.Name == name).ToList();
+                t = all.FirstOrDefault(x => typeof(Object).IsAssignableFrom(x)) ?? all.FirstOrDefault();
+            }
             return typeCache[name] = t;
         }
     }

@@ -1,0 +1,117 @@
+using System;
+using System.Linq;
+using Xunit;
+
+/// <summary>Daily rewards, achievements, mailbox, energy and rewarded ads. The game reads DateTime.Now for days and
+/// timers; a test makes time pass by stamping a saved date earlier, through the game's own save code.</summary>
+public class RewardsTests
+{
+    static BelviriaSavePlayer P => Game.Player;
+    static T[] All<T>() where T : UnityEngine.Component => UnityEngine.Object.FindObjectsOfType<T>();
+    static string Dialog => BelviriaDialogController.core.activeDialogs.Last().dialogText.text;
+    static string Date(double secondsAgo) { var d = DateTime.Now.AddSeconds(-secondsAgo); return d.Year + ":" + d.Month + ":" + d.Day + ":" + d.Hour + ":" + d.Minute + ":" + d.Second; }
+
+    /// <summary>A save past the tutorials before the daily reward's (their Fungus blocks end with EventFinish; no button
+    /// does), restarted as a new process (the once-per-process flag unset): the village opens the menu by itself.</summary>
+    static string DayOne()
+    {
+        var save = Game.Village();
+        Game.Run("BelviriaMenuEvents.EventFinish Tutorial02", "BelviriaMenuEvents.EventFinish Tutorial26");
+        BelviriaGameData.dailyRewardsHasBeenShowedUp = false;
+        Game.Village(save);
+        return save;
+    }
+
+    /// <summary>The last reward stamped a day ago, saved as the game saves it.</summary>
+    static void DayPasses()
+    {
+        var d = DateTime.Now.AddDays(-1).AddMinutes(-1);
+        (P.lastRewardYear, P.lastRewardMonth, P.lastRewardDay, P.lastRewardHour, P.lastRewardMinutes, P.lastRewardSeconds) = (d.Year, d.Month, d.Day, d.Hour, d.Minute, d.Second);
+        P.SaveDailyRewards();
+    }
+
+    [Fact]
+    public void DailyRewardOpensByItselfSendsTheDaysRewardToTheMailboxAndTheNextOnlyOnALaterDay()
+    {
+        var save = DayOne();
+        var menu = Game.Live<BelviriaGameDailyRewards>();
+        Assert.Equal("Days Attended : 1 Day(s)", menu.dayDetailedInfoText.text);
+        Game.Run("BelviriaGameDailyRewards.GetReward BelviriaDailyRewardsItem#0", "BelviriaDialog.CallLeftCallback");
+        var mail = Assert.Single(P.mailboxSaveData);
+        Assert.Equal(("gold", 100, HGC.RewardSource.Daily_Login, 0f), (mail.itemRewardData.id, mail.itemRewardCount, mail.source, (float)P.golds));
+        Assert.False(menu.rewardsItem[1].claimBtn.interactable);   // day 2 counts down to tomorrow
+        // The double reward plays the ad and claims the selected day again; the x2 is computed but not sent.
+        Game.Run("BelviriaGameDailyRewards.DoubleRewardAccepted", "BelviriaDialog.CallLeftCallback");
+        Assert.Equal(new[] { 100, 100 }, P.mailboxSaveData.Select(m => m.itemRewardCount));
+        DayPasses();
+        BelviriaGameData.dailyRewardsHasBeenShowedUp = false;
+        Game.Village(save);
+        menu = Game.Live<BelviriaGameDailyRewards>();
+        Assert.Equal("Days Attended : 2 Day(s)", menu.dayDetailedInfoText.text);
+        Assert.True(menu.rewardsItem[1].claimBtn.interactable && P.dailyRewardData[0].claimed && !menu.rewardsItem[0].claimBtn.interactable);
+        Assert.Equal(2, P.mailboxSaveData.Count);
+        Game.NoErrors();
+    }
+
+    [Fact]
+    public void MissedDaysStayClaimableDaySevenWaitsForThemThenTheCycleStartsOver()
+    {
+        DayOne();
+        for (int day = 1; day <= 8; day++)
+        {
+            if (day > 1) { DayPasses(); Game.Run("BelviriaMainController.OnDailyRewardsBtnTriggered"); }
+            if (day != 3 && day != 8) Game.Run("BelviriaGameDailyRewards.GetReward BelviriaDailyRewardsItem#" + (day - 1), "BelviriaDialog.CallLeftCallback");
+            if (day < 8) Game.Run("BelviriaGameDailyRewards.Deactivate");
+        }
+        // Day 3 was skipped: the calendar stays on day 7, and day 3 can still be claimed.
+        Assert.Equal(7, P.daysAttended);
+        Assert.True(Game.Live<BelviriaGameDailyRewards>().rewardsItem[2].claimBtn.interactable);
+        // Claiming it on this later day starts the new cycle at once.
+        Game.Run("BelviriaGameDailyRewards.GetReward BelviriaDailyRewardsItem#2", "BelviriaDialog.CallLeftCallback");
+        Assert.Equal(1, P.daysAttended);
+        Assert.DoesNotContain(P.dailyRewardData, d => d.claimed);
+        Assert.Equal(7, P.mailboxSaveData.Count);
+        Game.NoErrors();
+    }
+
+    [Fact]
+    public void MailboxListsTheMailAndClaimingOneClaimingAllAndDeletingAreSaved()
+    {
+        var save = DayOne();
+        Game.Run("BelviriaGameDailyRewards.GetReward BelviriaDailyRewardsItem#0", "BelviriaDialog.CallLeftCallback",
+            "BelviriaGameDailyRewards.DoubleRewardAccepted", "BelviriaDialog.CallLeftCallback", "BelviriaGameDailyRewards.Deactivate",
+            "BelviriaMainController.OnMailBoxBtnTriggered", "BelviriaMailBoxCellView#0.OnClaimButtonClicked", "BelviriaRewardsMenu.OKBtnTriggered");
+        var cells = All<BelviriaMailBoxCellView>();
+        Assert.Equal((2, 100f), (cells.Length, (float)P.golds));
+        Assert.Equal(("Claimed", false, true), (cells[0].timeLeftText.text, cells[0].claimButton.interactable, cells[1].claimButton.interactable));
+        Assert.Equal("Received 100 Gold from Daily Login Reward", cells[1].descText.text);
+        Game.Run("BelviriaMailBoxCellView#0.OnDeleteButtonClicked", "BelviriaDialog.CallLeftCallback");
+        Assert.Single(P.mailboxSaveData);
+        Game.Run("BelviriaMailBoxMenu.OnClaimAllMailItem", "BelviriaRewardsMenu.OKBtnTriggered", "BelviriaMailBoxMenu.Deactivate");
+        Assert.Equal(200f, (float)P.golds);
+        Game.NoErrors();
+        Game.Village(save);
+        Assert.True(Assert.Single(P.mailboxSaveData).rewardClaimed);
+        Assert.Equal(200f, (float)P.golds);
+    }
+
+    [Fact]
+    public void MailOlderThanAWeekIsExpiredAndGivesNothing()
+    {
+        var save = DayOne();
+        Game.Run("BelviriaGameDailyRewards.GetReward BelviriaDailyRewardsItem#0", "BelviriaDialog.CallLeftCallback");
+        var saved = BelviriaSavePref.LoadString("mailbox_0").Split(',');
+        saved[8] = Date(7 * 86400 + 60);   // the date the mail's time left is counted from
+        BelviriaSavePref.Save("mailbox_0", string.Join(",", saved));
+        Game.Village(save);
+        Game.Run("BelviriaMainController.OnMailBoxBtnTriggered");
+        var cell = Game.Live<BelviriaMailBoxCellView>();
+        Assert.Equal(("Expired", false), (cell.timeLeftText.text, cell.claimButton.interactable));
+        Game.Run("BelviriaMailBoxMenu.OnClaimAllMailItem");
+        Assert.Equal("You've already claimed all Mail's Rewards.", Dialog);
+        Game.Run("BelviriaDialog.CallLeftCallback", "BelviriaMailBoxCellView#0.OnClaimButtonClicked");
+        Assert.Equal("You've already claimed the Rewards.", Dialog);
+        Assert.Equal(0f, (float)P.golds);
+        Game.NoErrors();
+    }
+}

@@ -1,0 +1,95 @@
+using System;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+public class ShopsTests
+{
+    static string DialogText => BelviriaDialogController.core.activeDialogs.Last().dialogText.text;
+    static T[] Cells<T>() where T : UnityEngine.Component => UnityEngine.Object.FindObjectsOfType<T>();
+
+    static string Printed(params string[] lines)
+    {
+        var old = Console.Out;
+        var sw = new StringWriter();
+        Console.SetOut(sw);
+        try { Game.Run(lines); } finally { Console.SetOut(old); }
+        return sw.ToString();
+    }
+
+    [Fact]
+    public void PaidDiamondPackAndDiamondPricedGoldAreGrantedWithTheirBonusesAndSaved()
+    {
+        var save = Game.Village();
+        Game.Run("BelviriaMainController.OnMoreDiamondBtnTriggered");
+        Assert.StartsWith("USD ", Cells<BelviriaPremiumShopCellView>()[1].buyPriceText.text);   // the store knows the product
+        AndroidInAppPurchaseManager.StandInAnswerPaidOnce();
+        string billing = Printed("BelviriaPremiumShopCellView#1.OnBuyButtonClicked", "BelviriaDialog.CallLeftCallback", "wait 1");
+        Assert.Contains("Billing: consume diamonds_300", billing);
+        Assert.False(AndroidInAppPurchaseManager.Client.Inventory.IsProductPurchased("diamonds_300"));
+        Assert.Equal(2 + 300 + 30, (int)Game.Player.diamonds);
+        Game.Run("BelviriaRewardsMenu.OKBtnTriggered", "BelviriaPremiumShopMenu.OnPremiumShopTabSelected BelviriaTabListPremiumShop#1",
+            "BelviriaPremiumShopCellView#1.OnBuyButtonClicked", "BelviriaDialog.CallLeftCallback");
+        Assert.Equal(332 - 45, (int)Game.Player.diamonds);
+        Assert.Equal(5000 + 500, (int)Game.Player.golds);
+        Game.NoErrors();
+        Game.Village(save);
+        Assert.Equal((287, 5500, true, 2), ((int)Game.Player.diamonds, (int)Game.Player.golds, Game.Player.premiumUser, (int)Game.Player.totalBuyPremium));
+    }
+
+    [Fact]
+    public void UnpaidPackAndTooFewDiamondsGrantNothingAndSayWhy()
+    {
+        Game.Village();
+        Game.Run("BelviriaMainController.OnMoreDiamondBtnTriggered", "BelviriaPremiumShopCellView#0.OnBuyButtonClicked", "BelviriaDialog.CallLeftCallback", "wait 1");
+        Assert.Equal("Purchase was cancelled.\nNo charges have been made.", DialogText);
+        Game.Run("BelviriaDialog.CallLeftCallback", "BelviriaPremiumShopMenu.OnPremiumShopTabSelected BelviriaTabListPremiumShop#1", "BelviriaPremiumShopCellView#0.OnBuyButtonClicked");
+        Assert.Equal("Insufficient Diamonds!\nGo to Premium Shop?", DialogText);
+        Game.Run("BelviriaDialog.CallLeftCallback");
+        Assert.Equal("diamonds", Cells<BelviriaPremiumShopCellView>()[0].cellData.data.shopItemData.item.id);
+        Assert.Equal((2, 0, false), ((int)Game.Player.diamonds, (int)Game.Player.golds, Game.Player.premiumUser));
+        Game.NoErrors();
+    }
+
+    static string[] Stock => Cells<BelviriaBlackMarketCellView>().Select(c => c.cellData.data.item.id + " " + c.itemQuantityText.text).ToArray();
+
+    [Fact]
+    public void BlackMarketSellsFromItsStockAndTheDiamondRerollSwitchesMarketAllSaved()
+    {
+        var save = Game.Village();
+        Game.Player.golds = 100; Game.Player.diamonds = 25;
+        Game.Run("BelviriaMainController.OnBlackMarketTriggered");
+        Assert.Equal(new[] { "wood 10 Item(s) Left", "iron_ore 5 Item(s) Left", "enhance_stone 3 Item(s) Left" }, Stock);
+        Game.Run("BelviriaBlackMarketCellView#0.OnBuyButtonClicked", "BelviriaDialog.CallLeftCallback", "BelviriaRewardsMenu.OKBtnTriggered");
+        Assert.Equal("wood 9 Item(s) Left", Stock[0]);
+        Game.Run("BelviriaBlackMarketMenu.OnReRollBlackMarketBtnTriggered", "BelviriaDialog.CallLeftCallback");
+        Assert.Equal(new[] { "plank 5 Item(s) Left", "fragment_mage 3 Item(s) Left", "crestWarrior 5 Item(s) Left" }, Stock);
+        Assert.Equal("Black Market is just Refreshed", DialogText);
+        Game.NoErrors();
+        Game.Village(save);
+        Assert.Equal((80, 5, 1, "market_b"), ((int)Game.Player.golds, (int)Game.Player.diamonds, Game.Player.GetSavedItemQuantity("wood"), Game.Player.lastBlackMarketID));
+    }
+
+    static string SecondsAgo(double s) { var t = DateTime.Now.AddSeconds(-s); return t.Year + ":" + t.Month + ":" + t.Day + ":" + t.Hour + ":" + t.Minute + ":" + t.Second; }
+
+    [Fact]
+    public void StockChangesOnlyWhenTheFourHourTimerRunsOutWhileOpenOrAcrossARestart()
+    {
+        var save = Game.Village();
+        Game.Player.blackMarketEncryptedDate = SecondsAgo(4 * 3600 - 3);   // the clock: the market was stocked 3 s short of 4 hours ago
+        Game.Run("BelviriaMainController.OnBlackMarketTriggered");
+        Assert.Equal("wood", Stock[0].Split(' ')[0]);
+        Game.Run("wait 5");
+        Assert.Equal(("plank", "Black Market is just Refreshed"), (Stock[0].Split(' ')[0], DialogText));
+        Game.Run("BelviriaDialog.CallLeftCallback", "BelviriaBlackMarketMenu.Deactivate", "wait 1");
+        Game.Village(save);
+        Game.Run("BelviriaMainController.OnBlackMarketTriggered");
+        Assert.Equal("plank", Stock[0].Split(' ')[0]);
+        Game.Run("BelviriaBlackMarketMenu.Deactivate", "wait 1");
+        BelviriaSavePref.Save("blackMarketEncryptedDate", SecondsAgo(4 * 3600 + 60));   // the app stayed closed for 4 hours
+        Game.Village(save);
+        Game.Run("BelviriaMainController.OnBlackMarketTriggered");
+        Assert.Equal("wood 10 Item(s) Left", Stock[0]);
+        Game.NoErrors();
+    }
+}

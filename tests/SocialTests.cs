@@ -1,0 +1,155 @@
+using System;
+using System.IO;
+using System.Linq;
+using Facebook.Unity;
+using Xunit;
+
+public class SocialTests
+{
+    /// <summary>What the game printed (Debug.Log, OpenURL, the service stand-ins) while it ran.</summary>
+    static string Printed(Action run)
+    {
+        var old = Console.Out;
+        var sw = new StringWriter();
+        Console.SetOut(sw);
+        try { run(); } finally { Console.SetOut(old); }
+        return sw.ToString();
+    }
+    static string Printed(params string[] lines) => Printed(() => Game.Run(lines));
+
+    [Fact]
+    public void SignedInPlayerSeesProfileAndFriendsAndAnInviteGives250GoldSaved()
+    {
+        var save = Game.Village();
+        FB.StandInSignIn("{\"id\":\"7\",\"name\":\"Ann Lee\",\"first_name\":\"Ann\"}", "{\"data\":[{\"id\":\"8\",\"name\":\"Bob\"},{\"id\":\"9\",\"name\":\"Cy\"}]}");
+        float gold = Game.Player.golds;
+        Game.Run("BelviriaMainController.OnFriendBtnTriggered", "BelviriaFriendMenu.ConnectWithFBTriggered", "BelviriaFriendMenu.InviteFriendButtonTriggered");
+        var menu = Game.Live<BelviriaFriendMenu>();
+        Assert.True(menu.connectedPanel.activeSelf);
+        Assert.Equal("Hello, Ann", menu.profileName.text);
+        Assert.Equal(new[] { "Bob", "Cy" }, menu.GetComponentsInChildren<BelviriaFriendCellView>().Select(c => c.playerNameText.text));
+        Game.NoErrors();
+        Game.Village(save);
+        Assert.Equal(gold + 250f, (float)Game.Player.golds);
+    }
+
+    [Fact]
+    public void NotSignedInTheMenuStaysDisconnectedAndAnInviteGivesNothing()
+    {
+        Game.Village();
+        float gold = Game.Player.golds;
+        Game.Run("BelviriaMainController.OnFriendBtnTriggered", "BelviriaFriendMenu.ConnectWithFBTriggered", "BelviriaFriendMenu.InviteFriendButtonTriggered");
+        var menu = Game.Live<BelviriaFriendMenu>();
+        Assert.True(menu.disconnectedPanel.activeSelf);
+        Assert.False(menu.connectedPanel.activeSelf || menu.IsFBProcessing);
+        Assert.Equal(gold, (float)Game.Player.golds);
+        Game.NoErrors();
+    }
+
+    [Fact]
+    public void NewsListsTheDatabaseNews()
+    {
+        Game.Village();
+        Game.Run("BelviriaMainController.OnNewsBtnTriggered");
+        var cells = Game.Live<BelviriaMenuNews>().GetComponentsInChildren<BelviriaNewsCellView>();
+        Assert.Equal(SOGameDatabase.core.allNewsData, cells.Select(c => c.cellData.data));
+        Game.NoErrors();
+    }
+
+    [Fact]
+    public void OptionsSaveTheVolumesPrintTheSocialLinksAndReachGooglePlaySignIn()
+    {
+        var save = Game.Village();
+        Game.Run("BelviriaMainController.OnGameOptionsBtnTriggered", "BelviriaGameOptionSubGeneral.OnBGMSliderChange 0.3", "BelviriaGameOptionSubGeneral.OnSfxSliderChange 0.6");
+        string gp = Printed("BelviriaGameOptionsMenu.OpenLeaderboard", "BelviriaGameOptionsMenu.OpenAchievement");
+        Assert.Equal(2, gp.Split("GooglePlay: Connect").Length - 1);
+        string links = Printed("BelviriaGameOptionsMenu.OnGameOptionTabSelected BelviriaTabListGameOption#2", "BelviriaGameOptionSubSocial.OnFacebookBtnTriggered",
+            "BelviriaGameOptionSubSocial.OnYoutubeBtnTriggered", "BelviriaGameOptionSubSocial.OnWebsiteBtnTriggered");
+        Assert.Contains("OpenURL: https://www.facebook.com/samplegamepage/", links);
+        Assert.Contains("OpenURL: https://www.youtube.com/channel/SAMPLE_CHANNEL_ID", links);
+        Assert.Contains("OpenURL: http://studio.example/", links);
+        Game.NoErrors();
+        Game.Village(save);
+        Assert.Equal(0.3f, BelviriaResource.core.bgmSource.volume);
+        Assert.Equal(0.6f, BelviriaResource.core.sfxSource.volume);
+        Game.Run("BelviriaMainController.OnGameOptionsBtnTriggered");
+        Assert.Equal(0.3f, Game.Live<BelviriaGameOptionSubGeneral>().bgmSlider.value);
+    }
+
+    [Fact]
+    public void EveryCouponCodeEvenAnEmptyOneIsAnsweredNotFoundAndGivesNothing()
+    {
+        Game.Village();
+        float gold = Game.Player.golds;
+        foreach (var code in new[] { "GIFT100", "" })
+        {
+            Game.Run("BelviriaMainController.OnGameCouponTriggered");
+            Game.Live<BelviriaCouponDialog>().inputField.text = code;   // typing: no host line sets a field
+            Game.Run("BelviriaCouponDialog.EnterCoupon");
+            Assert.Equal("Claiming Coupon...", BelviriaDialogController.core.GetCurrentActiveDialog().dialogText.text);
+            Game.Run("wait 3");
+            Assert.Equal("Coupon Code Not Found!\nPlease try another one.", BelviriaDialogController.core.GetCurrentActiveDialog().dialogText.text);
+            Game.Run("BelviriaDialog.CallLeftCallback", "BelviriaCouponDialog.Deactivate");
+        }
+        Assert.Equal(gold, (float)Game.Player.golds);
+        Game.NoErrors();
+    }
+
+    [Fact]
+    public void LabelsComeFromTheEnglishXmlAndAMissingIdShowsWithItsErrorMark()
+    {
+        Game.Village();
+        Game.Run("BelviriaMainController.OnPlayerProfileBtnTriggered");
+        Assert.StartsWith("Lv. ", Game.Live<BelviriaMenuProfileOwnedHeroCellView>().levelText.text);
+        Game.Run("BelviriaPlayerProfileMenu.Deactivate", "BelviriaMainController.OnNewsBtnTriggered");
+        Assert.Equal("News", Game.Live<BelviriaLanguageConverter>().GetComponent<TMPro.TextMeshProUGUI>().text);
+        Assert.Equal("Physical Attack", Game.Run("HinolanguageMgr.GetTranslateFromID P_ATK ATTRIBUTES"));
+        Assert.Equal("nope_ERROR_1", Game.Run("HinolanguageMgr.GetTranslateFromID nope"));
+        Game.NoErrors();
+        Game.Run("HinolanguageMgr.GetTranslateFromID lvl NOPE");
+        Assert.IsType<System.Collections.Generic.KeyNotFoundException>(Assert.Single(UnityEngine.StandInPlayer.LoggedExceptions));
+    }
+
+    [Fact]
+    public void ATutorialEventAsksFungusUntilItFinishesThenNeverAgainEvenAfterARestart()
+    {
+        string save = null;
+        Assert.Contains("Fungus: ExecuteBlock Tutorial01", Printed(() => save = Game.Village()));
+        Assert.Contains("Fungus: ExecuteBlock Tutorial01", Printed("BelviriaMenuEvents.ExecuteEvent Tutorial01"));
+        Game.Run("BelviriaMenuEvents.EventFinish Tutorial01");   // the block's last command
+        Assert.DoesNotContain("ExecuteBlock", Printed("BelviriaMenuEvents.ExecuteEvent Tutorial01"));
+        Assert.DoesNotContain("ExecuteBlock", Printed(() => Game.Village(save)));
+        Assert.Equal("True", Game.Run("BelviriaMenuEvents.IsEventCompleted Tutorial01"));
+        Game.NoErrors();
+    }
+
+    [Fact]
+    public void InDeveloperModeTutorialEventsAreSkipped()
+    {
+        Game.Village();
+        BelviriaGameConfig.DeveloperMode = true;   // BelviriaPreInit's inspector flag: no button sets it
+        try { Assert.DoesNotContain("ExecuteBlock", Printed("BelviriaMenuEvents.ExecuteEvent Tutorial05")); }
+        finally { BelviriaGameConfig.DeveloperMode = false; }
+        Assert.Equal("False", Game.Run("BelviriaMenuEvents.IsEventCompleted Tutorial05"));
+    }
+
+    [Fact]
+    public void RateOpensTheStoreExitEndsTheHostsRunAndTheProfileShowsTheStats()
+    {
+        var save = Game.Village();
+        Console.SetIn(new StringReader(string.Join("\n", "BelviriaTitleScreenController.RegulerLogin", "wait 6",
+            "BelviriaMainController.OnPlayerProfileBtnTriggered", "BelviriaMainController.OnRateDialogTriggered", "BelviriaRateDialog.RateUs",
+            "BelviriaMainController.OnExitDialogTriggered", "BelviriaExitDialog.OnExit", "# not read")));
+        string run = Printed(() => Assert.Equal(0, BelviriaHost.Main(new[] { "--data", save })));
+        Assert.Contains("OpenURL: market://details?id=com.dradatec.fs", run);
+        Assert.True(UnityEngine.StandInPlayer.QuitRequested);
+        Assert.DoesNotContain("# not read", run);
+        var p = Game.Player;
+        var profile = Game.Live<BelviriaPlayerProfileMenu>();
+        Assert.Equal(new[] { p.level.ToString(), "No Name", "0", "0" }, new[] { profile.levelText.text, profile.nameText.text, profile.totalCompletedLevelText.text, profile.totalStarsText.text });
+        Assert.Equal(p.characterDatas.Count(c => c != null && c.owned), profile.GetComponentsInChildren<BelviriaMenuProfileOwnedHeroCellView>().Length);
+        Game.NoErrors();
+        Game.Village(save);
+        Assert.True(Game.Player.alreadyRated);
+    }
+}

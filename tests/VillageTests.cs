@@ -1,0 +1,207 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The village jobs: buy, place, move, rotate and sell a building; upgrade it; collect its payout; farm.
+/// Taps on the map are real touches (StandInPlayer.SetTouches) that BelviriaMainController's touch handling reads.
+/// A new player has no gold: the tests take it from the controller's GetGold button.</summary>
+public class VillageTests
+{
+    static void Touch(TouchPhase phase, Vector3 world)
+    {
+        StandInPlayer.SetTouches(new Touch { phase = phase, position = BelviriaMainController.core.gameCamera.WorldToScreenPoint(world) });
+        StandInPlayer.Step(StandInPlayer.FixedStep);
+    }
+    static void Tap(Component c) { Touch(TouchPhase.Began, c.transform.position); Touch(TouchPhase.Ended, c.transform.position); }
+    static void Drag(Component c, int tileX, int tileY)
+    {
+        var to = BelviriaIsometricTools.CartesianToIso(new Vector3(tileX, tileY) * BelviriaMainController.core.isoMgr.tileSize);
+        Touch(TouchPhase.Began, c.transform.position); Touch(TouchPhase.Moved, to); Touch(TouchPhase.Ended, to);
+    }
+
+    /// <summary>"Type#N" of the live cell view showing the building or seed with this id.</summary>
+    static string Cell<T>(string id, Func<T, string> idOf) where T : Component
+    {
+        for (int i = 0; ; i++) if (idOf(Game.Live<T>(i)) == id) return typeof(T).Name + "#" + i;
+    }
+    static string ShopCell(string id) => Cell<BelviriaShopCellView>(id, c => c.cellData.data.id);
+
+    /// <summary>Opens the shop, buys the building and places it where the shop drops it (the middle of the map).</summary>
+    static void Buy(string id)
+    {
+        Game.Run("BelviriaMainController.OnMarketBtnTriggered");
+        Game.Run(ShopCell(id) + ".OnBuyButtonClicked", "BelviriaDialog.CallLeftCallback", "BelviriaMainController.OnPlaceDraggedBuilding", "wait 1");
+    }
+
+    static BelviriaBuilding Placed => BelviriaMainController.core.activeBuildings.Single();
+    static int Gold => (int)Game.Player.golds;
+
+    /// <summary>Moves the saved date of the first building's payout timer back, written as the game writes it
+    /// (Y:M:D:h:m:s, local time from DateTime.Now): a restart then finds that much time gone by.</summary>
+    static void BackdatePayout(int seconds)
+    {
+        var f = PlayerPrefs.GetString("building0").Split(',');
+        var d = DateTime.Now.AddSeconds(-seconds);
+        f[8] = d.Year + ":" + d.Month + ":" + d.Day + ":" + d.Hour + ":" + d.Minute + ":" + d.Second;
+        PlayerPrefs.SetString("building0", string.Join(",", f));
+    }
+
+    static void GiveUpgradeMaterials()   // what the inn's level 2 needs; players get them from crafting and loot
+    {
+        var p = Game.Player;
+        p.SaveItem(p.GetNewItemData("plank", 2));
+        p.SaveItem(p.GetNewItemData("iron_ore", 1));
+    }
+
+    [Fact]
+    public void BuildingIsBoughtPlacedMovedRotatedAndSold()
+    {
+        string save = Game.Village();
+        Game.Run("BelviriaMainController.GetGold");
+        Buy("inn");
+        Assert.Equal(5000 - 200, Gold);
+        Assert.Equal(5 + 1, BelviriaMainController.core.activeVillagers.Count);   // the inn houses one villager
+
+        Game.Village(save);
+        Assert.Equal((10, 10, 1), (Placed.tileX, Placed.tileY, Placed.level));
+        Game.Run("BelviriaMainController.OnEditBtnTriggered");
+        Tap(Placed);
+        Drag(Placed, 12, 9);
+        Game.Run("BelviriaMainController.OnRotateDraggedBuilding", "BelviriaMainController.OnPlaceDraggedBuilding", "wait 1");
+
+        Game.Village(save);
+        Assert.Equal((12, 9, -1), (Placed.tileX, Placed.tileY, Placed.scaleX));
+        Game.Run("BelviriaMainController.OnEditBtnTriggered");
+        Tap(Placed);
+        Game.Run("BelviriaMainController.OnRemoveDraggedBuilding", "BelviriaDialog.CallLeftCallback", "wait 1");
+        Assert.Equal(4800 + 100, Gold);                                            // half the price back
+
+        Game.Village(save);
+        Assert.Empty(Game.Player.buildingSaveData);
+        Assert.Equal(4900, Gold);
+        Game.NoErrors();
+    }
+
+    [Fact]
+    public void ShopRefusesTooLittleGoldBuildingsOverTheLevelLimitAndTakenTiles()
+    {
+        Game.Village();
+        Game.Run("BelviriaMainController.OnMarketBtnTriggered");
+        Game.Run(ShopCell("inn") + ".OnBuyButtonClicked", "BelviriaDialog.CallLeftCallback", "BelviriaMainController.OnPlaceDraggedBuilding");
+        Assert.Empty(Game.Player.buildingSaveData);
+        Assert.Equal(0, Gold);
+
+        Game.Run("BelviriaShopMenu.Deactivate", "BelviriaMainController.GetGold");
+        Buy("farm");
+        Game.Run("BelviriaMainController.OnMarketBtnTriggered");
+        var farmCell = (BelviriaShopCellView)BelviriaHost.Find(ShopCell("farm"));
+        Assert.False(farmCell.buyButton.interactable);                             // level 1 allows one farm
+        Assert.Equal("Owned", farmCell.buyPriceText.text);
+        Assert.True(((BelviriaShopCellView)BelviriaHost.Find(ShopCell("inn"))).buyButton.interactable);
+
+        // The inn is dropped on the farm's tile: it cannot be placed there.
+        Game.Run(ShopCell("inn") + ".OnBuyButtonClicked", "BelviriaDialog.CallLeftCallback", "BelviriaMainController.OnPlaceDraggedBuilding");
+        Assert.Single(Game.Player.buildingSaveData);
+        Assert.Equal(5000 - 50, Gold);
+        Game.NoErrors();
+    }
+
+    [Fact]
+    public void UpgradeTakesItsPriceAndFinishesAcrossARestart()
+    {
+        string save = Game.Village();
+        Game.Run("BelviriaMainController.GetGold");
+        Buy("inn");
+        GiveUpgradeMaterials();
+        Tap(Placed);
+        Game.Run("BelviriaUpgradeBuildingMenu.OnUpgradeBuilding", "BelviriaDialog.CallLeftCallback");
+        Assert.Equal(4800 - 400, Gold);
+        Assert.Equal(0, Game.Player.GetSavedItemQuantity("plank"));
+
+        Game.Village(save);                                 // the 10 s upgrade goes on in game time after the restart
+        Assert.True(Placed.IsUpgrading);
+        Assert.Equal(1, Placed.level);
+        Game.Run("wait 10");
+        Assert.Equal(2, Placed.level);
+
+        Game.Village(save);
+        Assert.Equal(2, Placed.level);
+        Game.NoErrors();
+    }
+
+    [Fact]
+    public void UpgradeNeedsItsMaterialsAndTheSpeedUpFiveDiamonds()
+    {
+        Game.Village();
+        Game.Run("BelviriaMainController.GetGold");
+        Buy("inn");
+        Tap(Placed);
+        Assert.False(Game.Live<BelviriaUpgradeBuildingMenu>().upgradeBtn.interactable);   // no planks or ore yet
+        Game.Run("BelviriaUpgradeBuildingMenu.Deactivate");
+
+        GiveUpgradeMaterials();
+        Tap(Placed);
+        Game.Run("BelviriaUpgradeBuildingMenu.OnUpgradeBuilding", "BelviriaDialog.CallLeftCallback");
+        Tap(Placed);                                        // an upgrading building opens its countdown
+        Game.Run("BelviriaUpgradeBuildingMenu.OnSpeedUpUpgradeBuilding");
+        Assert.StartsWith("Insufficient Diamonds!", Game.Live<BelviriaDialog>().dialogText.text);   // 2 of 5
+        Game.Run("BelviriaDialog.CallRightCallback");
+        Assert.True(Placed.IsUpgrading);
+
+        Game.Player.diamonds = 5;
+        Game.Run("BelviriaUpgradeBuildingMenu.OnSpeedUpUpgradeBuilding", "BelviriaDialog.CallLeftCallback");
+        Assert.Equal(2, Placed.level);
+        Assert.Equal(0, (int)Game.Player.diamonds);
+        Game.NoErrors();
+    }
+
+    [Fact]
+    public void PayoutIsCollectedOnTapOnceItsTimerRunsOutAlsoAcrossARestart()
+    {
+        string save = Game.Village();
+        Game.Run("BelviriaMainController.GetGold");
+        Buy("inn");
+        Tap(Placed);                                        // not ready yet: the tap opens the upgrade menu instead
+        Assert.Equal(4800, Gold);
+        Game.Run("BelviriaUpgradeBuildingMenu.Deactivate", "wait 10");
+        Tap(Placed);
+        Assert.Equal(4800 + 2 * 50, Gold);                  // 2 gold drops, saved at 50 gold each
+        Assert.False(Placed.IsPayoutReady);                 // the 10 s timer starts again
+
+        BackdatePayout(60);
+        Game.Village(save);
+        Assert.True(Placed.IsPayoutReady);
+        Tap(Placed);
+        Assert.Equal(5000, Gold);
+        Game.NoErrors();
+    }
+
+    [Fact]
+    public void FarmPlantsASeedForItsPriceAndHarvestsGoodsAndLootWhenRipe()
+    {
+        string save = Game.Village();
+        Game.Run("BelviriaMainController.GetGold");
+        Buy("farm");
+        float goods = Game.Player.goods;
+        Tap(Placed);
+        Game.Run(Cell<BelviriaFarmSeedCellView>("wheat", c => c.cellData.data.id) + ".OnItemClicked");
+        Assert.Equal(4950 - 10, Gold);
+
+        Game.Village(save);                                 // the 30 s harvest timer goes on after a restart
+        var farm = (BelviriaBuildingFarm)Placed;
+        Assert.Equal("wheat", farm.seedID);
+        Tap(farm);                                          // still growing: nothing happens
+        Assert.Equal(4940, Gold);
+        Game.Run("wait 30");
+        Tap(farm);
+        Assert.Equal(4940 + 50, Gold);                      // 1 gold loot, saved at 50
+        Assert.Equal(goods + 5, (float)Game.Player.goods);
+        Assert.Equal("", farm.seedID);
+
+        Game.Village(save);
+        Assert.Equal(goods + 5, (float)Game.Player.goods);
+        Assert.Equal("", Game.Player.buildingSaveData[0].param);
+        Game.NoErrors();
+    }
+}
