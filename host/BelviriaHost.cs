@@ -18,12 +18,28 @@ public static class BelviriaHost
     {
         if (dataPath != null) Environment.SetEnvironmentVariable("BELVIRIA_DATA_PATH", Path.GetFullPath(dataPath));
         if (resourcesPath != null) Environment.SetEnvironmentVariable("BELVIRIA_RESOURCES", Path.GetFullPath(resourcesPath));
+        RestartStatics();
         StandInPlayer.Reset();
         Scenes.Register();
         StandInPlayer.LoadScene(Scenes.Boot);
         if (!StandInPlayer.RunUntil(TitleReady, 60f))
             throw new InvalidOperationException("boot: the title scene's loading did not finish within 60 s of game time (scene '" + StandInPlayer.ActiveScene + "', Resources folder " + Resources.RootFolder + ")");
     }
+
+    static Dictionary<FieldInfo, object> firstStatics;
+    /// <summary>A new start is a new process for the game: its static fields get back the values they had at the first
+    /// boot (collections as fresh copies), so a second Boot in one process starts like a restarted program.</summary>
+    static void RestartStatics()
+    {
+        const BindingFlags all = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+        if (firstStatics == null)
+            firstStatics = typeof(BelviriaMainController).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
+                .SelectMany(t => t.GetFields(all)).Where(f => !f.IsLiteral && !f.IsInitOnly).ToDictionary(f => f, f => Copy(f.GetValue(null)));
+        else
+            foreach (var kv in firstStatics) kv.Key.SetValue(null, Copy(kv.Value));
+    }
+    static object Copy(object v) => v is Array a ? a.Clone()
+        : v != null && v.GetType().IsGenericType && v is System.Collections.ICollection ? Activator.CreateInstance(v.GetType(), v) : v;
 
     static bool TitleReady()
     {

@@ -114,4 +114,54 @@ public class RewardsTests
         Assert.Equal(0f, (float)P.golds);
         Game.NoErrors();
     }
+
+    static int CellOf(string achievement) => Array.FindIndex(All<BelviriaAchievementCellView>(), c => c.cellData.data.id == achievement);
+
+    [Fact]
+    public void PlacingABuildingCompletesItsAchievementAndClaimingMailsTheRewardAndMovesToTheNextLevel()
+    {
+        var save = Game.Village();
+        Game.Run("BelviriaMainController.GetGold", "BelviriaMainController.OnMarketBtnTriggered", "wait 1", "BelviriaShopCellView#1.OnBuyButtonClicked",
+            "BelviriaDialog.CallLeftCallback", "wait 1", "BelviriaMainController.OnPlaceDraggedBuilding", "wait 2", "BelviriaMainController.OnNativeAchievementBtnTriggered");
+        var cell = All<BelviriaAchievementCellView>()[CellOf("acv_bld_deploy")];
+        Assert.Equal(("1/1", true, true), (cell.progressText.text, cell.claimButton.gameObject.activeSelf, cell.claimButton.interactable));
+        Game.Run("BelviriaAchievementCellView#" + CellOf("acv_bld_deploy") + ".OnClaimButtonClicked", "BelviriaDialog.CallLeftCallback");
+        var mail = Assert.Single(P.mailboxSaveData);
+        Assert.Equal(("gold", 100, HGC.RewardSource.Achievement), (mail.itemRewardData.id, mail.itemRewardCount, mail.source));
+        cell = All<BelviriaAchievementCellView>()[CellOf("acv_bld_deploy")];
+        Assert.Equal(("1/3", false), (cell.progressText.text, cell.claimButton.gameObject.activeSelf));
+        Game.NoErrors();
+        Game.Village(save);
+        var a = P.GetAchievementSaveData("acv_bld_deploy");
+        Assert.Equal((1, 1, false, false), (a.incLevel, a.progress, a.completed, a.rewardClaimed));
+        Assert.Single(P.mailboxSaveData);
+    }
+
+    /// <summary>The achievement's saved date (what its day is counted from) stamped the given time ago.</summary>
+    static void AchievementDated(string id, double secondsAgo)
+    {
+        var saved = BelviriaSavePref.LoadString("achievement_" + id).Split('-');
+        saved[4] = Date(secondsAgo);
+        BelviriaSavePref.Save("achievement_" + id, string.Join("-", saved));
+    }
+
+    [Fact]
+    public void DailyAchievementsResetAfterADayAndOthersKeepTheirProgress()
+    {
+        var save = Game.Village();
+        Game.Run("BelviriaMainController.GetGold", "BelviriaMainController.OnAdventureButtonTriggered", "wait 6", "BelviriaMapLevelSelectionController.SelectLevel BelviriaMapLevelList#0",
+            "BelviriaMapLevelSelectionController.CheckEnergy");
+        Assert.Equal(1, P.GetAchievementSaveData("acv_daily_play").progress);
+        AchievementDated("acv_daily_play", 86400 - 120);
+        Game.Village(save);
+        Assert.Equal(1, P.GetAchievementSaveData("acv_daily_play").progress);
+        Game.Run("BelviriaMainController.OnNativeAchievementBtnTriggered", "BelviriaAchievementMenu.OnAchievementTabSelected BelviriaTabListAchievement#1");
+        Assert.Equal("1/3", All<BelviriaAchievementCellView>()[CellOf("acv_daily_play")].progressText.text);
+        AchievementDated("acv_daily_play", 86400 + 60);
+        AchievementDated("acv_collect_gold", 86400 + 60);
+        Game.Village(save);
+        var gold = P.GetAchievementSaveData("acv_collect_gold");
+        Assert.Equal((0, 1, 5000), (P.GetAchievementSaveData("acv_daily_play").progress, gold.progress, gold.targetProgress));
+        Game.NoErrors();
+    }
 }
