@@ -194,6 +194,7 @@ static class Scenes
         var mgr = board.GetComponent<Belviria2048Manager>();
         mgr.matchSfx = new AudioClip[1];                                                         // PlayMatchSound indexes it
         mgr.trailEffect = mgr.trailEffectSmall = Resources.Load<Transform>("Battle/Effects/Trail"); // flying effects it animates
+        mgr.hammerEffect = Resources.Load<BelviriaEffectAnimation>("Battle/Effects/Hammer");      // its clip's events land the hammer and despawn it
         var grid = board.GetComponent<BelviriaSmartGridWithEdge>();
         grid.tile_size = 1f;                                                                      // the board's cell spacing
         var piece = Resources.Load<Transform>("Battle/GridPiece");                                // the board's cells and edges

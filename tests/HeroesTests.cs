@@ -1,130 +1,198 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
+/// <summary>Crafting, inventory and equipment, equipment upgrades, heroes, runes. Beyond a first craft, the materials these
+/// jobs use take days of play to collect (daily rewards, black market, gacha, stage loot): a test puts them in the save
+/// as the game's rewards do, through the save API (GetNewItemData, then saved).</summary>
 public class HeroesTests
 {
-    readonly ITestOutputHelper o;
-    public HeroesTests(ITestOutputHelper o) { this.o = o; }
+    static BelviriaSavePlayer P => Game.Player;
+    static int Qty(string id) => P.GetSavedItemQuantity(id);
+    static T[] All<T>() where T : Component => UnityEngine.Object.FindObjectsOfType<T>();
+    /// <summary>The host's name ("Type#N") of the live component that matches, to tap it.</summary>
+    static string Nth<T>(Func<T, bool> match) where T : Component => typeof(T).Name + "#" + Array.FindIndex(All<T>(), x => match(x));
+    const string Ok = "BelviriaDialog.CallLeftCallback";
+    static void Run(params string[] lines) => Game.Run(lines);
 
-    [Fact]
-    public void Explore()
+    static void Give(params (string id, int n)[] items)
     {
-        StandInPlayer.LogToConsole = false;
-        string save = Game.Village();
-        var p = Game.Player;
-        p.GetNewItemData("wood", 3); p.golds = 30; p.SaveAllItems(); p.SaveGold(); p.Save();
-        Game.Run("BelviriaMainController.OnCraftBtnTriggered", "wait 1");
-        for (int i = 0; ; i++) { try { var c = Game.Live<BelviriaCraftItem>(i); o.WriteLine(i + " " + c.itemData?.id + " " + c.quantityText.text); } catch (InvalidOperationException) { break; } }
-        var m = Game.Live<BelviriaCraftingMenu>();
-        o.WriteLine("sel " + m.craftItemData?.id + " btn " + m.craftBtn.interactable);
-        Game.Run("BelviriaCraftItem#0.OnItemClicked");
-        o.WriteLine("sel " + m.craftItemData?.id + " btn " + m.craftBtn.interactable);
-        Game.Run("BelviriaCraftingMenu.OnCraftingItem", "BelviriaDialog.CallLeftCallback", "wait 3");
-        o.WriteLine("gold " + (int)p.golds + " wood " + p.GetSavedItemQuantity("wood") + " plank " + p.GetSavedItemQuantity("plank"));
-        foreach (var e in StandInPlayer.LoggedExceptions) o.WriteLine(e.ToString());
+        foreach (var (id, n) in items) P.GetNewItemData(id, n);
+        P.SaveAllItems(); P.SaveGold(); P.SaveDiamond(); P.Save();
     }
 
-    void Dump<T>(Func<T, string> f) where T : Component
+    /// <summary>Heroes menu, a hero's card, then (slot given) that equipment slot: the inventory lists what fits.</summary>
+    static BelviriaHeroInfoMenu OpenHero(string unit, int slot = -1)
     {
-        for (int i = 0; ; i++) { try { o.WriteLine(typeof(T).Name + "#" + i + " " + f(Game.Live<T>(i))); } catch (InvalidOperationException) { break; } }
+        Run("BelviriaMainController.OnHeroesBtnTriggered");
+        Run(Nth<BelviriaHeroItem>(h => h.itemData.id == unit) + ".OnItemClicked");
+        if (slot >= 0) Run("BelviriaHeroItemList#" + slot + ".OnItemClicked");
+        return Game.Live<BelviriaHeroInfoMenu>();
     }
 
     [Fact]
-    public void ExploreHeroes()
+    public void CraftingTakesTheMaterialsWaitsTheCraftingTimeThenAddsTheItemSaved()
     {
-        StandInPlayer.LogToConsole = false;
-        string save = Game.Village();
-        var p = Game.Player;
-        p.GetNewItemData("fragment_mage", 5); p.GetNewItemData("sword_iron", 1); p.GetNewItemData("crestWarrior", 3); p.golds = 1000; p.SaveAllItems(); p.SaveGold(); p.Save();
-        Game.Run("BelviriaMainController.OnHeroesBtnTriggered", "wait 1");
-        Dump<BelviriaHeroItem>(h => h.itemData?.id);
-        Game.Run("BelviriaHeroItem#0.OnItemClicked", "wait 1");
-        var info = Game.Live<BelviriaHeroInfoMenu>();
-        o.WriteLine("sel " + info.selectButtonText.text + " " + p.usedCharacterID);
-        Dump<BelviriaHeroSubMenuInfo>(m => m.levelUpBtn.interactable + " " + m.promoteBtn.gameObject.activeSelf);
-        Game.Run("BelviriaHeroSubMenuInfo.OnLevelUpBtnTriggered", "BelviriaDialog.CallLeftCallback", "wait 1");
-        o.WriteLine("lvl " + p.GetCharacterData("warrior").level + " gold " + (int)p.golds + " crest " + p.GetSavedItemQuantity("crestWarrior"));
-        Game.Run("BelviriaHeroItemList#0.OnItemClicked", "wait 1");
-        Dump<BelviriaItem>(i => i.itemSavData?.item?.id);
-        Game.Run("BelviriaItem#0.OnItemClicked", "wait 1");
-        var ii = Game.Live<BelviriaInventoryItemInfoMenu>();
-        o.WriteLine("equip " + ii.equipBtn.interactable + " " + ii.equipBtn.gameObject.activeSelf);
-        int atk = p.GetCharacterData("warrior").GetEquipmentsAttributeValue(2);
-        Game.Run("BelviriaInventoryItemInfoMenu.OnEquipItem", "wait 1");
-        o.WriteLine("atk " + atk + " -> " + p.GetCharacterData("warrior").GetEquipmentsAttributeValue(2) + " used " + p.inventorySaveData.First(x => x.item.id == "sword_iron").usedByUnitID);
-        Game.Run("BelviriaInventoryItemInfoMenu.OnEnhanceItem", "wait 1");
-        var up = Game.Live<BelviriaEquipmentUpgradeMenu>();
-        o.WriteLine("upgrade btn " + up.upgradeBtn.interactable);
-        foreach (var e in StandInPlayer.LoggedExceptions) o.WriteLine(e.ToString());
+        var save = Game.Village();
+        // The game's way to the materials: the first daily reward (100 gold) through the mailbox, 3 wood from the black market.
+        Run("BelviriaMainController.OnDailyRewardsBtnTriggered", "BelviriaGameDailyRewards.GetReward BelviriaDailyRewardsItem#0", Ok,
+            "BelviriaGameDailyRewards.Deactivate", "BelviriaMainController.OnMailBoxBtnTriggered", "BelviriaMailBoxMenu.OnClaimAllMailItem",
+            "BelviriaRewardsMenu.OKBtnTriggered", "BelviriaMailBoxMenu.Deactivate", "BelviriaMainController.OnBlackMarketTriggered");
+        for (int i = 0; i < 3; i++) Run("BelviriaBlackMarketCellView#0.OnBuyButtonClicked", Ok, "BelviriaRewardsMenu.OKBtnTriggered");
+        Assert.Equal((3, 40), (Qty("wood"), (int)P.golds));
+        Run("BelviriaBlackMarketMenu.Deactivate", "BelviriaMainController.OnCraftBtnTriggered");
+        var menu = Game.Live<BelviriaCraftingMenu>();
+        Assert.Equal(new[] { "plank", "enhance_stone", "sword_iron", "armor_chain" }, All<BelviriaCraftItem>().Select(c => c.itemData.id));
+        Assert.True(menu.craftItemData.id == "plank" && menu.craftBtn.interactable);
+        Run("BelviriaCraftingMenu.OnCraftingItem", Ok, "wait 1.5");
+        Assert.Equal((0, 3), (Qty("plank"), Qty("wood")));      // CRAFTING_TIME (2 s) has not run out
+        Run("wait 1");
+        Assert.Equal((1, 0, 20), (Qty("plank"), Qty("wood"), (int)P.golds));
+        Assert.True(BelviriaRewardsMenu.core.IsShowing);
+        Assert.False(menu.craftBtn.interactable);                // nothing left for another
+        Run(Nth<BelviriaCraftItem>(c => c.itemData.id == "sword_iron") + ".OnItemClicked");
+        Assert.False(menu.craftBtn.interactable);                // no iron ore, too little gold
+        Game.NoErrors();
+        Game.Village(save);
+        Assert.Equal((1, 0, 20), (Qty("plank"), Qty("wood"), (int)P.golds));
     }
 
     [Fact]
-    public void ExploreMore()
-    {
-        StandInPlayer.LogToConsole = false;
-        string save = Game.Village();
-        var p = Game.Player;
-        p.GetNewItemData("fragment_mage", 5); p.GetNewItemData("armor_plate", 1); p.GetNewItemData("enhance_stone", 10); p.golds = 1000; p.SaveAllItems(); p.SaveGold(); p.Save();
-        Game.Run("BelviriaMainController.OnHeroesBtnTriggered", "wait 1", "BelviriaHeroItem#1.OnItemClicked", "wait 1");
-        Dump<BelviriaHeroSubMenuInfo>(m => m.craftBtn.interactable + " " + m.craftInfoTF.gameObject.activeSelf);
-        Game.Run("BelviriaHeroSubMenuInfo.OnCraftUnitTriggered", "BelviriaDialog.CallLeftCallback", "wait 10");
-        o.WriteLine("mage owned " + p.GetCharacterData("mage").owned + " frag " + p.GetSavedItemQuantity("fragment_mage"));
-        Dump<BelviriaSpawnUnitAnimation>(m => m.okBtn.gameObject.activeSelf.ToString());
-        Game.Run("BelviriaSpawnUnitAnimation.Deactivate", "wait 2");
-        Dump<BelviriaSpawnUnitAnimation>(m => m.okBtn.gameObject.activeSelf.ToString());
-        var info = Game.Live<BelviriaHeroInfoMenu>();
-        o.WriteLine("cover " + info.coverOverlay.gameObject.activeSelf + " sel " + info.selectButtonText.text);
-        Game.Run("BelviriaHeroInfoMenu.SelectCurrentHero");
-        o.WriteLine("used " + p.usedCharacterID);
-        // promote: mage at cap
-        var mage = p.GetCharacterData("mage"); mage.level = 20; p.SaveCharacter("mage");
-        Game.Run("BelviriaHeroInfoMenu.OnTabSelected BelviriaTabListHeroInfo#1", "BelviriaHeroInfoMenu.OnTabSelected BelviriaTabListHeroInfo#0");
-        Dump<BelviriaHeroSubMenuInfo>(m => m.levelUpBtn.gameObject.activeSelf + " promote " + m.promoteBtn.gameObject.activeSelf + " " + m.promoteBtn.interactable);
-        Game.Run("BelviriaHeroSubMenuInfo.OnPromoteBtnTriggered", "BelviriaDialog.CallLeftCallback", "wait 1");
-        o.WriteLine("mage " + mage.level + " star " + mage.star + " gold " + (int)p.golds);
-        Dump<BelviriaTabListHeroInfo>(t => t.category.ToString());
-        Game.Run("BelviriaHeroInfoMenu.OnTabSelected BelviriaTabListHeroInfo#2");
-        Dump<BelviriaHeroInfoSkillList>(t => t.skillData?.id + " " + t.enhanceBtn.interactable);
-        Game.Run("BelviriaHeroInfoSkillList#0.OnEhanceSkill", "BelviriaDialog.CallLeftCallback", "wait 1");
-        o.WriteLine("skill " + mage.skills2048[0].level + " gold " + (int)p.golds);
-        Game.Run("BelviriaHeroInfoMenu.OnTabSelected BelviriaTabListHeroInfo#3");
-        Dump<BelviriaHeroInfoRuneList>(t => t.gradeTier + " " + t.lockImg.name + t.lockImg.gameObject.activeSelf + " " + t.plusIcon.gameObject.activeSelf);
-        Game.Run("BelviriaHeroInfoMenu.OnTabSelected BelviriaTabListHeroInfo#0", "BelviriaHeroItemList#1.OnItemClicked", "wait 1");
-        Dump<BelviriaItem>(i => i.itemSavData?.item?.id);
-        Game.Run("BelviriaItem#0.OnItemClicked", "wait 1");
-        var ii = Game.Live<BelviriaInventoryItemInfoMenu>();
-        var sw = p.inventorySaveData.First(x => x.item.id == "armor_plate");
-        o.WriteLine("equip " + ii.equipBtn.interactable + " modify " + ii.modifyBtn.interactable + " tier " + sw.gradeTier + " bonus " + string.Join(",", sw.bonusData.Select(b => b.attributes + ":" + b.value)));
-        Game.Run("BelviriaInventoryItemInfoMenu.OnModifyItem", "BelviriaDialog.CallLeftCallback", "wait 1");
-        o.WriteLine("bonus " + string.Join(",", sw.bonusData.Select(b => b.attributes + ":" + b.value)));
-        Game.Run("BelviriaInventoryItemInfoMenu.OnEnhanceItem", "wait 1");
-        var up = Game.Live<BelviriaEquipmentUpgradeMenu>();
-        o.WriteLine("upgrade btn " + up.upgradeBtn.interactable);
-        Game.Run("BelviriaEquipmentUpgradeMenu.OnEnhanceItem", "BelviriaDialog.CallLeftCallback", "wait 1");
-        o.WriteLine("lvl " + sw.upgradeLevel + " gold " + (int)p.golds + " stones " + p.GetSavedItemQuantity("enhance_stone") + " btn " + up.upgradeBtn.interactable);
-        Game.Run("BelviriaEquipmentUpgradeMenu.Deactivate", "wait 1");
-        sw.upgradeLevel = 10; p.SaveItem(sw.id);
-        Game.Run("BelviriaItem#0.OnItemClicked", "wait 1");
-        o.WriteLine("levelup " + ii.levelUpBtn.gameObject.activeSelf + " " + ii.levelUpBtn.interactable + " enh " + ii.enhanceBtn.gameObject.activeSelf);
-        Game.Run("BelviriaInventoryItemInfoMenu.OnLevelUpItem", "BelviriaDialog.CallLeftCallback", "wait 1");
-        o.WriteLine("tier " + sw.gradeTier + " lvl " + sw.upgradeLevel + " bonus " + string.Join(",", sw.bonusData.Select(b => b.attributes + ":" + b.value)));
-        Game.Run("BelviriaHeroInfoMenu.Deactivate", "wait 1", "BelviriaHeroesMenu.Deactivate", "wait 1", "BelviriaMainController.OnRebirthTriggered", "wait 1");
-        Dump<BelviriaMenuNews>(m => m.name);
-        foreach (var e in StandInPlayer.LoggedExceptions) o.WriteLine(e.ToString());
-    }
-
-    [Fact]
-    public void ExploreRune()
+    public void DiamondsSpeedUpACraftAndBuyAMissingMaterialOnlyWhenEnough()
     {
         Game.Village();
-        foreach (var a in AppDomain.CurrentDomain.GetAssemblies()) { Type[] ts; try { ts = a.GetTypes(); } catch (System.Reflection.ReflectionTypeLoadException e) { ts = e.Types.Where(x => x != null).ToArray(); } foreach (var t in ts.Where(t => t.Name == "Image")) o.WriteLine("IMG " + a.GetName().Name + " " + t.FullName); }
-        var pre = Resources.Load<BelviriaHeroInfoMenu>("Menus/Canvas_MenuHeroInfo");
-        foreach (var r in pre.GetComponentsInChildren<BelviriaHeroInfoRuneList>(true)) o.WriteLine(r.name + " " + r.lockImg?.name + " " + r.icon?.name);
-        foreach (var r in pre.GetComponentsInChildren<BelviriaHeroInfoSkillList>(true)) o.WriteLine(r.name + " " + r.lockImg?.name + " " + r.enhanceBtn?.name);
-        foreach (var w in StandInPlayer.LoggedExceptions) o.WriteLine(w.ToString());
+        Give(("wood", 5), ("gold", 40), ("diamonds", 4));     // 6 diamonds
+        Run("BelviriaMainController.OnCraftBtnTriggered", "BelviriaCraftingMenu.OnCraftingItem", Ok, "BelviriaCraftingMenu.OnSpeedUpCraftingProccess", "wait 0.1");
+        Assert.Equal((1, 2, 1), (Qty("plank"), Qty("wood"), (int)P.diamonds));   // done at once for 5 diamonds
+        var menu = Game.Live<BelviriaCraftingMenu>();
+        Assert.False(menu.craftBtn.interactable);
+        Run("BelviriaRewardsMenu.OKBtnTriggered", "BelviriaCraftReqItem#0.OnDiamondClicked");                           // one wood for its 1 diamond
+        Assert.Equal((3, 0), (Qty("wood"), (int)P.diamonds));
+        Assert.True(menu.craftBtn.interactable);
+        Run("BelviriaCraftingMenu.OnCraftingItem", Ok, "BelviriaCraftingMenu.OnSpeedUpCraftingProccess", "wait 1");
+        Assert.Equal(1, Qty("plank"));                                            // no diamonds: the timer runs on
+        Run("wait 1.5");
+        Assert.Equal((2, 0, 0), (Qty("plank"), Qty("wood"), (int)P.golds));
+        Game.NoErrors();
+    }
+
+    [Fact]
+    public void TheBagListsItemsAndAHeroEquipsWhatItsClassAllowsWhichChangesItsAttributesSaved()
+    {
+        var save = Game.Village();
+        Give(("sword_iron", 1), ("wand_oak", 1), ("wood", 2));
+        Run("BelviriaMainController.OnBagBtnTriggered");
+        Assert.Equal(new[] { "sword_iron", "wand_oak", "wood" }, All<BelviriaItem>().Select(i => i.itemSavData.item.id));
+        Assert.False(Game.Live<BelviriaInventoryMenu>().allTabs[1].button.interactable);   // no hero: no "available" tab
+        Run("BelviriaInventoryMenu.Deactivate");
+        OpenHero("warrior", 0);
+        Assert.Equal("sword_iron", Assert.Single(All<BelviriaItem>()).itemSavData.item.id);  // the warrior's weapons only
+        Run("BelviriaItem#0.OnItemClicked", "BelviriaInventoryItemInfoMenu.OnEquipItem");
+        var warrior = P.GetCharacterData("warrior");
+        Assert.InRange(warrior.GetEquipmentsAttributeValue(2), 25, 32);   // P_ATK: 25 + a Rare bonus roll
+        Game.NoErrors();
+        Game.Village(save);
+        var sword = P.GetCharacterData("warrior").equipments[0].data;
+        Assert.Equal(("sword_iron", "warrior"), (sword.item.id, sword.usedByUnitID));
+        OpenHero("warrior", 0);
+        Run("BelviriaItem#0.OnItemClicked", "BelviriaInventoryItemInfoMenu.OnUnEquipItem");
+        Game.Village(save);
+        Assert.Null(P.GetCharacterData("warrior").equipments[0].data);
+        Assert.Equal(("", 0), (P.inventorySaveData.First(i => i.item.id == "sword_iron").usedByUnitID ?? "", P.GetCharacterData("warrior").GetEquipmentsAttributeValue(2)));
+    }
+
+    [Fact]
+    public void EnhanceUsesTheGradesMaterialsLevelUpRaisesTheTierAndModifyRerollsForFreeAllSaved()
+    {
+        var save = Game.Village();
+        Give(("sword_iron", 1), ("armor_plate", 1), ("enhance_stone", 20), ("gold", 1000));
+        OpenHero("warrior", 0);
+        Run("BelviriaItem#0.OnItemClicked");
+        var info = Game.Live<BelviriaInventoryItemInfoMenu>();
+        var sword = info.selectedSavedItem;
+        Assert.False(info.modifyBtn.interactable);                        // a Rare item
+        Run("BelviriaInventoryItemInfoMenu.OnEnhanceItem");
+        for (int i = 0; i < 10; i++) Run("BelviriaEquipmentUpgradeMenu.OnEnhanceItem", Ok);   // Rare weapon: 100 gold, 2 stones
+        Assert.Equal((10, 0, 0), (sword.upgradeLevel, (int)P.golds, Qty("enhance_stone")));
+        Assert.False(Game.Live<BelviriaEquipmentUpgradeMenu>().upgradeBtn.interactable);
+        Run("BelviriaEquipmentUpgradeMenu.Deactivate", "wait 1");
+        Assert.True(info.levelUpBtn.gameObject.activeSelf && !info.enhanceBtn.gameObject.activeSelf);
+        Run("BelviriaInventoryItemInfoMenu.OnLevelUpItem", Ok);
+        Assert.Equal((0, HGC.GradeTier.Special, 2), (sword.upgradeLevel, sword.gradeTier, sword.bonusData.Count));
+        Run("BelviriaInventoryItemInfoMenu.Deactivate", "BelviriaHeroItemList#1.OnItemClicked", "BelviriaItem#0.OnItemClicked");
+        info = Game.Live<BelviriaInventoryItemInfoMenu>();
+        var plate = info.selectedSavedItem;
+        Assert.True(plate.item.id == "armor_plate" && info.modifyBtn.interactable);
+        var before = plate.bonusData.ToList();
+        Run("BelviriaInventoryItemInfoMenu.OnModifyItem", Ok);
+        Assert.Equal(3, plate.bonusData.Count);                           // Epic: tier - 1 fresh rolls
+        Assert.Empty(plate.bonusData.Intersect(before));
+        Assert.Equal(0, (int)P.golds);
+        Game.NoErrors();
+        var rolls = plate.bonusData.Select(b => b.attributes + " " + b.value).ToList();
+        Game.Village(save);
+        sword = P.GetInventorySaveData(sword.id);
+        Assert.Equal((0, HGC.GradeTier.Special, 2), (sword.upgradeLevel, sword.gradeTier, sword.bonusData.Count));
+        Assert.Equal(rolls, P.GetInventorySaveData(plate.id).bonusData.Select(b => b.attributes + " " + b.value));
+    }
+
+    [Fact]
+    public void AHeroIsSummonedFromFragmentsSelectedLevelledToTheStarsCapSkilledAndPromotedAllSaved()
+    {
+        var save = Game.Village();
+        Give(("fragment_mage", 5), ("gold", 19 * 150 + 4 * 100 + 150));
+        Run("BelviriaMainController.OnHeroesBtnTriggered");
+        Assert.Equal(new[] { "warrior", "mage" }, All<BelviriaHeroItem>().Select(h => h.itemData.id));
+        Run("BelviriaHeroItem#1.OnItemClicked");
+        var sub = Game.Live<BelviriaHeroSubMenuInfo>();
+        Assert.True(sub.craftBtn.interactable);
+        Run("BelviriaHeroSubMenuInfo.OnCraftUnitTriggered", Ok, "wait 9");
+        Assert.True(Game.Live<BelviriaSpawnUnitAnimation>().okBtn.gameObject.activeSelf);
+        Run("BelviriaSpawnUnitAnimation.Deactivate", "wait 1", "BelviriaHeroInfoMenu.SelectCurrentHero");
+        var mage = P.GetCharacterData("mage");
+        Assert.Equal((true, 0, "mage"), (mage.owned, Qty("fragment_mage"), P.usedCharacterID));
+        for (int i = 0; i < 19; i++) Run("BelviriaHeroSubMenuInfo.OnLevelUpBtnTriggered", Ok);   // 150 gold each
+        Assert.Equal(20, mage.level);                                     // the cap of one star
+        Assert.True(sub.promoteBtn.gameObject.activeSelf && !sub.levelUpBtn.gameObject.activeSelf);
+        Run("BelviriaHeroInfoMenu.OnTabSelected BelviriaTabListHeroInfo#2");
+        for (int i = 0; i < 4; i++) Run("BelviriaHeroInfoSkillList#0.OnEhanceSkill", Ok);            // 100 gold each
+        Assert.Equal((5, 150), (mage.skills2048[0].level, (int)P.golds));
+        Assert.False(Game.Live<BelviriaHeroInfoSkillList>().enhanceBtn.gameObject.activeSelf);   // its max level
+        Run("BelviriaHeroInfoMenu.OnTabSelected BelviriaTabListHeroInfo#0", "BelviriaHeroSubMenuInfo.OnPromoteBtnTriggered", Ok);
+        Assert.Equal((2, 1, 150), (mage.star, mage.level, (int)P.golds));   // promoting costs nothing
+        Game.NoErrors();
+        Game.Village(save);
+        mage = P.GetCharacterData("mage");
+        Assert.Equal((true, 1, 2, 5, "mage", 150), (mage.owned, mage.level, mage.star, mage.skills2048[0].level, P.usedCharacterID, (int)P.golds));
+    }
+
+    [Fact]
+    public void SummonLevelUpAndSkillButtonsStayDisabledWithoutFragmentsMaterialsOrHeroLevel()
+    {
+        Game.Village();
+        Give(("fragment_mage", 4), ("gold", 1000));
+        OpenHero("mage");
+        Assert.False(Game.Live<BelviriaHeroSubMenuInfo>().craftBtn.interactable);   // 4 of 5 fragments
+        Run("BelviriaHeroInfoMenu.OnPreviousPreviewTriggered");
+        Assert.False(Game.Live<BelviriaHeroSubMenuInfo>().levelUpBtn.interactable); // the warrior needs a crest
+        Run("BelviriaHeroInfoMenu.OnTabSelected BelviriaTabListHeroInfo#2");
+        Assert.All(All<BelviriaHeroInfoSkillList>(), s => Assert.False(s.enhanceBtn.interactable));   // hero level 1 < 2
+        Game.NoErrors();
+    }
+
+    [Fact]
+    public void RunesShowTheHerosSlotsLockedAboveItsStarsAndRebirthAndTrainingOpenTheNews()
+    {
+        Game.Village();
+        OpenHero("warrior");
+        Run("BelviriaHeroInfoMenu.OnTabSelected BelviriaTabListHeroInfo#3");
+        Assert.Equal(new[] { true, true, true, true }, All<BelviriaHeroInfoRuneList>().Select(r => r.lockImg.gameObject.activeSelf));   // 1 star
+        Run("BelviriaHeroInfoMenu.Deactivate", "BelviriaHeroesMenu.Deactivate", "BelviriaMainController.OnRebirthTriggered");
+        Assert.NotNull(Game.Live<BelviriaMenuNews>());
+        Run("BelviriaMenuNews.Deactivate", "wait 1", "BelviriaMainController.OnHeroTrainingTriggered");
+        Assert.NotNull(Game.Live<BelviriaMenuNews>());
+        Assert.Equal("none", P.GetCharacterData("warrior").rebirthCharID);
+        Game.NoErrors();
     }
 }

@@ -161,7 +161,40 @@ public class RewardsTests
         AchievementDated("acv_collect_gold", 86400 + 60);
         Game.Village(save);
         var gold = P.GetAchievementSaveData("acv_collect_gold");
-        Assert.Equal((0, 1, 5000), (P.GetAchievementSaveData("acv_daily_play").progress, gold.progress, gold.targetProgress));
+        Assert.Equal((0, true, 5000), (P.GetAchievementSaveData("acv_daily_play").progress, gold.completed, gold.targetProgress));
         Game.NoErrors();
+    }
+
+    [Fact]
+    public void SpentEnergyComesBackOnePointPerIntervalWhileRunningAndForTheTimeClosed()
+    {
+        var save = Game.Village();
+        Game.Run("BelviriaMainController.UseEnergy", "BelviriaMainController.UseEnergy", "BelviriaMainController.UseEnergy", "wait 895");
+        Assert.Equal(2, (int)P.energy);
+        Game.Run("wait 10");   // the saved dates count whole seconds
+        Assert.Equal(3, (int)P.energy);
+        BelviriaSavePref.Save("energyEncryptedDate", Date(1000));   // closed for 1000 s
+        Game.Village(save);
+        Assert.Equal(4, (int)P.energy);
+        Assert.InRange(BelviriaEnergyTimeSync.core.timeSync.timeElapsed, 785f, 801f);   // 900 - 100, then the login's wait
+        Game.NoErrors();
+    }
+
+    [Fact]
+    public void WithNoEnergyTheLevelStartOffersTheAdThatGivesEnergy()
+    {
+        var save = Game.Village();
+        Game.Run(Enumerable.Repeat("BelviriaMainController.UseEnergy", 5).ToArray());
+        Game.Run("BelviriaMainController.OnAdventureButtonTriggered", "wait 6", "BelviriaMapLevelSelectionController.SelectLevel BelviriaMapLevelList#0",
+            "BelviriaMapLevelSelectionController.CheckEnergy");
+        Assert.Equal("Insufficient Energy!\nGet Energy by Watching Video?", Dialog);
+        Game.Run("BelviriaDialog.CallRightCallback");
+        Assert.Equal(0, (int)P.energy);
+        Game.Run("BelviriaMapLevelSelectionController.CheckEnergy", "BelviriaDialog.CallLeftCallback");
+        Assert.Equal((true, 2), (BelviriaRewardsMenu.core.IsShowing, (int)P.energy));
+        Assert.Equal("MapSelection", UnityEngine.StandInPlayer.ActiveScene);
+        Game.NoErrors();
+        Game.Village(save);
+        Assert.Equal(2, (int)P.energy);
     }
 }

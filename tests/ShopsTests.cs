@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using Xunit;
 
@@ -8,15 +7,6 @@ public class ShopsTests
     static string DialogText => BelviriaDialogController.core.activeDialogs.Last().dialogText.text;
     static T[] Cells<T>() where T : UnityEngine.Component => UnityEngine.Object.FindObjectsOfType<T>();
 
-    static string Printed(params string[] lines)
-    {
-        var old = Console.Out;
-        var sw = new StringWriter();
-        Console.SetOut(sw);
-        try { Game.Run(lines); } finally { Console.SetOut(old); }
-        return sw.ToString();
-    }
-
     [Fact]
     public void PaidDiamondPackAndDiamondPricedGoldAreGrantedWithTheirBonusesAndSaved()
     {
@@ -24,9 +14,8 @@ public class ShopsTests
         Game.Run("BelviriaMainController.OnMoreDiamondBtnTriggered");
         Assert.StartsWith("USD ", Cells<BelviriaPremiumShopCellView>()[1].buyPriceText.text);   // the store knows the product
         AndroidInAppPurchaseManager.StandInAnswerPaidOnce();
-        string billing = Printed("BelviriaPremiumShopCellView#1.OnBuyButtonClicked", "BelviriaDialog.CallLeftCallback", "wait 1");
-        Assert.Contains("Billing: consume diamonds_300", billing);
-        Assert.False(AndroidInAppPurchaseManager.Client.Inventory.IsProductPurchased("diamonds_300"));
+        Game.Run("BelviriaPremiumShopCellView#1.OnBuyButtonClicked", "BelviriaDialog.CallLeftCallback", "wait 1");
+        Assert.False(AndroidInAppPurchaseManager.Client.Inventory.IsProductPurchased("diamonds_300"));   // paid, then consumed
         Assert.Equal(2 + 300 + 30, (int)Game.Player.diamonds);
         Game.Run("BelviriaRewardsMenu.OKBtnTriggered", "BelviriaPremiumShopMenu.OnPremiumShopTabSelected BelviriaTabListPremiumShop#1",
             "BelviriaPremiumShopCellView#1.OnBuyButtonClicked", "BelviriaDialog.CallLeftCallback");
@@ -90,6 +79,46 @@ public class ShopsTests
         Game.Village(save);
         Game.Run("BelviriaMainController.OnBlackMarketTriggered");
         Assert.Equal("wood 10 Item(s) Left", Stock[0]);
+        Game.NoErrors();
+    }
+
+    [Fact]
+    public void GachaBoxTakesItsPriceAndTheChestRollsItsLootTableIntoTheSave()
+    {
+        var save = Game.Village();
+        Game.Player.golds = 500;
+        var box = SOGameDatabase.core.allGachaData.Single(g => g.id == "gachaD");
+        var ids = box.gachaItems.Select(l => l.item.id).Distinct().ToArray();
+        var before = ids.ToDictionary(id => id, id => Game.Player.GetSavedItemQuantity(id));
+        Game.Run("BelviriaMainController.OnGachaTriggered", "BelviriaMenuGachaShop.OnGachaTabSelected BelviriaTabListGacha#1",
+            "BelviriaGachaCellView#0.OnBuyButtonClicked", "BelviriaDialog.CallLeftCallback", "wait 3", "BelviriaGachaSceneAnimation.OnChestClicked", "wait 4");
+        var chest = Game.Live<BelviriaGachaSceneAnimation>();
+        var rolled = chest.gachaRewardItems.ToList();
+        Assert.Equal(box.totalItem, rolled.Count);
+        Assert.All(rolled, r => Assert.Contains(box.gachaItems, l => l.item == r.item && l.quantity == r.quantity));
+        Assert.Equal(rolled.Select(r => r.item), chest.rewardItems.Select(r => r.itemData));   // the chest showed each one
+        Assert.True(chest.backButton.gameObject.activeSelf);
+        Game.NoErrors();
+        Game.Village(save);
+        foreach (var id in ids)
+            Assert.Equal(before[id] + rolled.Where(r => r.item.id == id).Sum(r => r.quantity) - (id == "gold" ? 300 : 0), Game.Player.GetSavedItemQuantity(id));
+    }
+
+    [Fact]
+    public void MarketAndGachaRefuseWhatThePlayerCannotPayOrWhatIsSoldOut()
+    {
+        Game.Village();
+        Game.Player.golds = 300;   // 2 diamonds
+        Game.Run("BelviriaMainController.OnBlackMarketTriggered");
+        for (int i = 0; i < 3; i++) Game.Run("BelviriaBlackMarketCellView#2.OnBuyButtonClicked", "BelviriaDialog.CallLeftCallback", "BelviriaRewardsMenu.OKBtnTriggered");
+        Assert.Equal("enhance_stone Sold Out !!", Stock[2]);
+        Assert.Equal(new[] { false, true, false }, Cells<BelviriaBlackMarketCellView>().Select(c => c.buyButton.interactable));   // 0 gold left; 1 diamond is enough
+        Game.Run("BelviriaBlackMarketMenu.OnReRollBlackMarketBtnTriggered");
+        Assert.Equal("Insufficient Diamonds!\nGo to Premium Shop?", DialogText);
+        Game.Run("BelviriaDialog.CallLeftCallback", "BelviriaPremiumShopMenu.Deactivate", "BelviriaBlackMarketMenu.Deactivate", "wait 1");
+        Assert.Equal(("market_a", 2), (Game.Player.lastBlackMarketID, (int)Game.Player.diamonds));
+        Game.Run("BelviriaMainController.OnGachaTriggered");
+        Assert.Equal(new[] { false }, Cells<BelviriaGachaCellView>().Select(c => c.buyButton.interactable));   // the silver chest costs 10 diamonds
         Game.NoErrors();
     }
 }

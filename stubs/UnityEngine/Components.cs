@@ -208,16 +208,31 @@ namespace UnityEngine
         public float speed { get; set; } = 1f;
         /// <summary>Stand-in only (Unity keeps this in the controller asset and its clips): the animation events of the
         /// clip a trigger plays. Each calls functionName on this GameObject's behaviours `time` seconds (over speed) after
-        /// the trigger, as the clip reaches it; a trigger with events is used up by playing its clip.</summary>
+        /// the trigger, as the clip reaches it; a trigger with events is used up by playing its clip. Events with an empty
+        /// trigger belong to the default state's clip, which plays each time the Animator becomes active and enabled.</summary>
         [Serializable] public sealed class StandInClipEvent { public string trigger = "", functionName = ""; public float time; }
         public StandInClipEvent[] standInClipEvents = new StandInClipEvent[0];
         static readonly List<(Animator animator, string function, double at)> playing = new List<(Animator, string, double)>();
         static Animator() { StandInPlayer.OnFrame += FireEvents; StandInPlayer.OnReset += playing.Clear; }
         public void SetTrigger(string name)
         {
-            var events = standInClipEvents.Where(e => e.trigger == name).ToList();
-            if (events.Count == 0 || !isActiveAndEnabled) { parameters[name] = true; return; }
+            if (!PlayClip(name)) parameters[name] = true;
+        }
+        bool PlayClip(string trigger)
+        {
+            var events = standInClipEvents.Where(e => e.trigger == trigger).ToList();
+            if (events.Count == 0 || !isActiveAndEnabled) return false;
             foreach (var e in events) playing.Add((this, e.functionName, StandInPlayer.time + e.time / Math.Max(speed, 0.001f)));
+            return true;
+        }
+        bool active;
+        /// <summary>Becoming active and enabled (re)starts the default state; becoming inactive drops the clip playing.</summary>
+        internal void Refresh()
+        {
+            if (active == isActiveAndEnabled) return;
+            active = !active;
+            playing.RemoveAll(p => p.animator == this);
+            if (active) PlayClip("");
         }
         static void FireEvents()
         {

@@ -140,6 +140,7 @@ namespace UnityEngine
         }
         internal static void RefreshComponent(Component c)
         {
+            if (c is Animator a) { if (suspend > 0) pendingRefresh.Add(a.m_gameObject); else a.Refresh(); return; }
             if (!(c is MonoBehaviour mb) || mb.destroyed || mb.m_gameObject == null || mb.m_gameObject.isTemplate) return;
             if (suspend > 0) { pendingRefresh.Add(mb.m_gameObject); return; }
             var go = mb.m_gameObject;
