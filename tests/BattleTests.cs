@@ -5,14 +5,14 @@ using Xunit;
 
 /// <summary>The battle jobs: play a 2048 stage from the adventure map (won, lost, refused without energy), use the
 /// hero's skills in it, and advance on the map after a win (saved progress, player level-up). Level 1-1 (GameLevel.xml)
-/// is two 4-tiles in the top row with the goal "make an 8": a left swipe wins it.</summary>
+/// is two 4-tiles in the top row with the goal "make an 8": a left swipe wins it; level 1-2 is the same with 8s and 16.</summary>
 public class BattleTests
 {
-    const string Ok = "BelviriaDialog.CallLeftCallback", Win = "Belviria2048Manager.Move Left";
+    const string Ok = "BelviriaDialog.CallLeftCallback", Win = "Belviria2048Manager.Move Left", Skill = "BelviriaSkill2048Manager.ExecuteSkillFromButtonTrigger";
 
-    /// <summary>From the village or the map: opens the map, taps level node n of the first chapter and its start button.</summary>
-    static void StartStage(int node = 0) => Game.Run("BelviriaMainController.OnAdventureButtonTriggered", "wait 5",
-        "BelviriaMapLevelSelectionController.SelectLevel BelviriaMapLevelList#" + node, "BelviriaMapLevelSelectionController.CheckEnergy", "wait 12");
+    static void Map() => Game.Run("BelviriaMainController.OnAdventureButtonTriggered", "wait 5");
+    /// <summary>On the map: taps level node n of the first chapter and the start button.</summary>
+    static void Play(int node) => Game.Run("BelviriaMapLevelSelectionController.SelectLevel BelviriaMapLevelList#" + node, "BelviriaMapLevelSelectionController.CheckEnergy", "wait 12");
 
     static Belviria2048Manager Board => Belviria2048Manager.core;
     static T Private<T>(object o, string field) => (T)o.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
@@ -20,7 +20,7 @@ public class BattleTests
     static BelviriaSavePlayer.LevelSaveData Level(string level) => Game.Player.GetLevelSaveData("1", "1", level);
 
     /// <summary>Swipes in turn, skipping a swipe that would bring two tiles of half the goal value together in a line
-    /// (the only way to make the goal tile), until the stage is over.</summary>
+    /// (the only way to make the goal tile), until the stage is over or `until` holds.</summary>
     static void SwipeWithoutWinning(System.Func<bool> until = null)
     {
         int half = Board.currentLevelData.goalData.tileValue / 2;
@@ -34,7 +34,6 @@ public class BattleTests
                 return line.Zip(line.Skip(1), (x, y) => x == half && y == half).Any(m => m);
             });
             if (!meets) Game.Run("Belviria2048Manager.Move " + dirs[i % 4], "wait 1");
-            System.Console.WriteLine(i + " " + meets + " " + Moves + " " + string.Join("|", Board.tiles.Select(r => string.Join(",", r.Select(t => t == null ? 0 : t.TileValue)))));
         }
     }
 
@@ -42,11 +41,12 @@ public class BattleTests
     public void WonStageSavesItsStarsLootAndTheNextLevel()
     {
         string save = Game.Village();
-        StartStage();
+        Map();
+        Play(0);
         Assert.Equal("BattleField2048", StandInPlayer.ActiveScene);
         Assert.Equal(10, Moves);
         Game.Run(Win, "wait 20");
-        Assert.True(BelviriaMenuGameOver.core.winPanel.gameObject.activeSelf);
+        Assert.Equal(HGC.GameEndType.SOLVED, Private<HGC.GameEndType>(BelviriaMenuGameOver.core, "gameOverType"));
         Assert.Equal(120f, BelviriaGameData.lastGameObtainedXP);   // xpFirst 60 x (1 + 3 stars / 3)
 
         Game.Village(save);
@@ -63,22 +63,24 @@ public class BattleTests
     public void LostStageGivesLoseXpOnlyAndRetryAndMapWork()
     {
         Game.Village();
-        Random.InitState(int.Parse(System.Environment.GetEnvironmentVariable("SEED") ?? "1"));
-        StartStage();
+        Map();
+        Play(0);
+        Game.Run(Win, "wait 20", "BelviriaMenuGameOver.OnLevelSelectionTriggered", "wait 5");
+        Random.InitState(4);                                                       // spawns with which the swipes below lose
+        Play(1);
+        Game.Run(Skill, "wait 3");                                                 // skills are locked until their tutorial
+        Assert.Equal(10, Moves);
         SwipeWithoutWinning();
-        Assert.Equal(0, Moves);
-        Assert.True(BelviriaMenuGameOver.core.losePanel.gameObject.activeSelf);
-        Assert.False(Level("1").finished);
-        Assert.True(Level("2").locked);
-        Assert.InRange(BelviriaGameData.lastGameObtainedXP, 5f, 10f);             // xpLose 5 x (1 + stars / 3)
+        Game.Run("wait 1");
+        Assert.Equal(HGC.GameEndType.OUT_OF_MOVES, Private<HGC.GameEndType>(BelviriaMenuGameOver.core, "gameOverType"));
+        Assert.False(Level("2").finished);
+        Assert.True(Level("3").locked);
+        Assert.Equal(130f, BelviriaGameData.lastGameObtainedXP);                   // + xpLose 5 x (1 + 3 stars / 3)
 
-        Game.Run("BelviriaMenuGameOver.OnRetryTriggered", Ok, "wait 6");           // one energy more, the stage again
-        Assert.Equal(3, (int)Game.Player.energy);
+        Game.Run("BelviriaMenuGameOver.OnRetryTriggered", Ok, "wait 15");           // one energy more, the stage again
+        Assert.Equal(2, (int)Game.Player.energy);
         Assert.True(Board.IsGamePlaying);
         Assert.Equal(10, Moves);
-        Game.Run("BelviriaMenuGameOver.OnLevelSelectionTriggered", "wait 5");
-        Assert.Equal("MapSelection", StandInPlayer.ActiveScene);
-        Assert.Equal("1", Game.Player.lastProgressLevel);
         Game.NoErrors();
     }
 
@@ -87,13 +89,52 @@ public class BattleTests
     {
         string save = Game.Village();
         Game.Player.UseEnergy(5);
-        Game.Run("BelviriaMainController.OnAdventureButtonTriggered", "wait 5", "BelviriaMapLevelSelectionController.SelectLevel BelviriaMapLevelList#0",
-            "BelviriaMapLevelSelectionController.CheckEnergy", "wait 12");
+        Map();
+        Play(0);
         Assert.Equal("MapSelection", StandInPlayer.ActiveScene);
         Assert.StartsWith("Insufficient Energy!", Game.Live<BelviriaDialog>().dialogText.text);
         Game.Run(Ok, "wait 2");                                                    // watch the offered video
         Game.Village(save);
         Assert.Equal(2, (int)Game.Player.energy);
+        Game.NoErrors();
+    }
+
+    [Fact]
+    public void ActiveSkillChargesFromMergesAndAddsMovesAndPassiveAddsGold()
+    {
+        Game.Village();
+        Game.Run("BelviriaMenuEvents.EventFinish TutorialSkill");                  // what the skill tutorial's flowchart calls
+        Map();
+        Play(0);
+        Game.Run(Win, "wait 20");
+        Assert.Equal(110, (int)Game.Player.golds);                                  // passive gold bonus 10 % after the win
+        Game.Run("BelviriaMenuGameOver.OnLevelSelectionTriggered", "wait 5");
+        Play(1);
+        var skills = Game.Live<BelviriaSkill2048Manager>();
+        SwipeWithoutWinning(() => Private<float>(skills, "curChargeAmount") >= 1f); // Second Wind: 0.25 a merge
+        Assert.True(Board.IsGamePlaying);
+        int moves = Moves;
+        Game.Run(Skill, "wait 3");
+        Assert.Equal(moves + 2, Moves);                                            // level 1 adds 2 moves
+        Assert.Equal(0f, Private<float>(skills, "curChargeAmount"));
+        Game.NoErrors();
+    }
+
+    [Fact]
+    public void WinThenNextSavesMapProgressAndLevelsThePlayerUp()
+    {
+        string save = Game.Village();
+        Map();
+        Play(0);
+        Game.Run(Win, "wait 20", "BelviriaMenuGameOver.OnNextTriggered", "wait 15");
+        Assert.Equal("2", Game.Live<BelviriaLevelUpMenu>().levelText.text);
+
+        Game.Village(save);
+        Assert.Equal("2", Game.Player.lastProgressLevel);
+        Assert.Equal(2, (int)Game.Player.level);
+        Assert.Equal(15, (int)Game.Player.exp);                                     // 120 XP - 105 for level 2
+        Assert.Equal(300, (int)Game.Player.golds);                                  // 100 loot + 200 level-up reward
+        Assert.Equal(4, (int)Game.Player.diamonds);                                 // 2 + 2 level-up reward
         Game.NoErrors();
     }
 }

@@ -136,7 +136,7 @@ public class SocialTests
     [Fact]
     public void RateOpensTheStoreExitEndsTheHostsRunAndTheProfileShowsTheStats()
     {
-        var save = Game.Village();
+        var save = Game.Boot();   // the save folder; the host's Main starts the program itself
         Console.SetIn(new StringReader(string.Join("\n", "BelviriaTitleScreenController.RegulerLogin", "wait 6",
             "BelviriaMainController.OnPlayerProfileBtnTriggered", "BelviriaMainController.OnRateDialogTriggered", "BelviriaRateDialog.RateUs",
             "BelviriaMainController.OnExitDialogTriggered", "BelviriaExitDialog.OnExit", "# not read")));
@@ -151,5 +151,37 @@ public class SocialTests
         Game.NoErrors();
         Game.Village(save);
         Assert.True(Game.Player.alreadyRated);
+    }
+
+    /// <summary>What a restart must bring back: currencies, items, heroes, buildings, progress, achievements, mail.</summary>
+    static string Snapshot()
+    {
+        var p = Game.Player;
+        var acv = p.GetAchievementSaveData("acv_bld_deploy");
+        return string.Join(" ", (int)p.golds, (int)p.diamonds, (int)p.level, (int)p.exp, p.GetSavedItemQuantity("crestWarrior"), p.GetCharacterData("warrior").level,
+            string.Join(",", p.buildingSaveData.Select(b => b.buildingID)), p.lastProgressLevel, p.GetLevelSaveData("1", "1", "1").star,
+            acv.incLevel, acv.progress, string.Join(",", p.mailboxSaveData.Select(m => m.itemRewardData.id + ":" + m.itemRewardCount)));
+    }
+
+    [Fact]
+    public void EverythingTheJobsChangedIsThereAfterAStopAndStart()
+    {
+        const string Ok = "BelviriaDialog.CallLeftCallback";
+        var save = Game.Village();   // a new player: "0 2 1 0 0 1  1 0 0 0 "
+        // Win stage 1-1 (a left swipe makes its 8) and go on: progress, gold, diamonds, player level, crest loot.
+        Game.Run("BelviriaMainController.OnAdventureButtonTriggered", "wait 5", "BelviriaMapLevelSelectionController.SelectLevel BelviriaMapLevelList#0",
+            "BelviriaMapLevelSelectionController.CheckEnergy", "wait 12", "Belviria2048Manager.Move Left", "wait 20", "BelviriaMenuGameOver.OnNextTriggered", "wait 15",
+            "BelviriaLevelUpMenu.Deactivate", "BelviriaMapLevelSelectionController.BackToVillage", Ok, "wait 6");
+        // Level the warrior up (a crest and 100 gold), buy and place a building, claim its achievement into the mailbox.
+        Game.Run("BelviriaMainController.OnHeroesBtnTriggered", "BelviriaHeroItem#0.OnItemClicked", "BelviriaHeroSubMenuInfo.OnLevelUpBtnTriggered", Ok,
+            "BelviriaHeroInfoMenu.Deactivate", "BelviriaHeroesMenu.Deactivate", "BelviriaMainController.GetGold", "BelviriaMainController.OnMarketBtnTriggered", "BelviriaShopCellView#1.OnBuyButtonClicked", Ok,
+            "BelviriaMainController.OnPlaceDraggedBuilding", "wait 2", "BelviriaMainController.OnNativeAchievementBtnTriggered");
+        int cell = Array.FindIndex(UnityEngine.Object.FindObjectsOfType<BelviriaAchievementCellView>(), c => c.cellData.data.id == "acv_bld_deploy");
+        Game.Run("BelviriaAchievementCellView#" + cell + ".OnClaimButtonClicked", Ok);
+        const string changed = "5000 4 2 15 2 2 inn 2 3 1 1 gold:100";
+        Assert.Equal(changed, Snapshot());
+        Game.NoErrors();
+        Game.Village(save);
+        Assert.Equal(changed, Snapshot());
     }
 }
