@@ -60,7 +60,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void LostStageGivesLoseXpOnlyAndRetryAndMapWork()
+    public void LostStageSavesNoClearGivesLoseXpAndRetrySpendsEnergy()
     {
         Game.Village();
         Map();
@@ -135,6 +135,14 @@ public class BattleTests
         Assert.Equal(15, (int)Game.Player.exp);                                     // 120 XP - 105 for level 2
         Assert.Equal(300, (int)Game.Player.golds);                                  // 100 loot + 200 level-up reward
         Assert.Equal(4, (int)Game.Player.diamonds);                                 // 2 + 2 level-up reward
+
+        Map();                                                                     // a cleared level again: repeat XP, no advance
+        Play(0);
+        Game.Run(Win, "wait 20");
+        Assert.Equal(40f, BelviriaGameData.lastGameObtainedXP);                    // xpRepeat 20 x (1 + 3 stars / 3)
+        Game.Run("BelviriaMenuGameOver.OnNextTriggered", "wait 15");
+        Assert.Equal("2", Game.Player.lastProgressLevel);
+        Assert.Equal(2, (int)Game.Player.level);
         Game.NoErrors();
     }
 }
