@@ -20,7 +20,6 @@ namespace Fungus
         }
 
         public virtual void SetStringVariable(string key, string value) { stringVariables[key] = value; }
-        public virtual string GetStringVariable(string key) => stringVariables.TryGetValue(key, out var v) ? v : "";
     }
 
     public class Block : MonoBehaviour
