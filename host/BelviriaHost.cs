@@ -47,7 +47,8 @@ public static class BelviriaHost
         return title != null && title.buttonCG != null && title.buttonCG.gameObject.activeInHierarchy && title.buttonCG.alpha >= 1f;
     }
 
-    /// <summary>Runs one input line: "Type.Method arg ...", "Type#N.Method ...", "wait S" or a "#" comment. Returns the
+    /// <summary>Runs one input line: "Type.Method arg ...", "Type#N.Method ...", "wait S", "tap Type#N" (a touch on that
+    /// object), "drag Type#N Type#M" (a touch moved from one object to another) or a "#" comment. Returns the
     /// called method's return value as text ("" for void, waits and comments); throws InvalidOperationException for an
     /// unknown type or method, no live component, or arguments that do not convert. Exceptions thrown by the game
     /// method are logged like the engine logs them (StandInPlayer.LoggedExceptions) and the line still returns "".</summary>
@@ -60,6 +61,15 @@ public static class BelviriaHost
             if (words.Count != 2 || !float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float s) || s < 0f)
                 throw new InvalidOperationException("usage: wait SECONDS");
             StandInPlayer.Run(s);
+            return "";
+        }
+        if (words[0] == "tap" || words[0] == "drag")
+        {
+            if (words.Count != (words[0] == "tap" ? 2 : 3)) throw new InvalidOperationException("usage: tap Type#N | drag Type#N Type#M");
+            Vector3 from = Find(words[1]).transform.position, to = words.Count == 3 ? Find(words[2]).transform.position : from;
+            Touch(TouchPhase.Began, from);
+            if (words.Count == 3) Touch(TouchPhase.Moved, to);
+            Touch(TouchPhase.Ended, to);
             return "";
         }
         int dot = words[0].LastIndexOf('.');
@@ -90,6 +100,13 @@ public static class BelviriaHost
             return m.ReturnType == typeof(void) ? "" : Show(result);
         }
         throw new InvalidOperationException(type.Name + "." + methodName + ": no overload takes " + args.Count + " argument(s)" + (why != null ? " (" + why + ")" : ""));
+    }
+
+    /// <summary>A finger on the screen where the main camera sees this world point, for one frame.</summary>
+    static void Touch(TouchPhase phase, Vector3 world)
+    {
+        StandInPlayer.SetTouches(new Touch { phase = phase, position = Camera.main.WorldToScreenPoint(world) });
+        StandInPlayer.Step(StandInPlayer.FixedStep);
     }
 
     /// <summary>The live (active, enabled) component named "Type" (the first one) or "Type#N" (the Nth, counted from 0).</summary>

@@ -40,6 +40,9 @@ static class Game
 
     public static T Live<T>(int n = 0) where T : Component => (T)BelviriaHost.Find(typeof(T).Name + "#" + n);
 
+    /// <summary>The host's name ("Type#N") of a live component.</summary>
+    public static string Name(Component c) => c.GetType().Name + "#" + Array.IndexOf(UnityEngine.Object.FindObjectsOfType(c.GetType()), c);
+
     public static BelviriaSavePlayer Player => BelviriaUserData.GetSelectedPlayerData();
 
     /// <summary>No game callback threw since the boot.</summary>

@@ -4,21 +4,12 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The village jobs: buy, place, move, rotate and sell a building; upgrade it; collect its payout; farm.
-/// Taps on the map are real touches (StandInPlayer.SetTouches) that BelviriaMainController's touch handling reads.
+/// Taps and drags on the map are the host's tap/drag lines: real touches that BelviriaMainController's touch handling reads.
 /// A new player has no gold: the tests take it from the controller's GetGold button.</summary>
 public class VillageTests
 {
-    static void Touch(TouchPhase phase, Vector3 world)
-    {
-        StandInPlayer.SetTouches(new Touch { phase = phase, position = BelviriaMainController.core.gameCamera.WorldToScreenPoint(world) });
-        StandInPlayer.Step(StandInPlayer.FixedStep);
-    }
-    static void Tap(Component c) { Touch(TouchPhase.Began, c.transform.position); Touch(TouchPhase.Ended, c.transform.position); }
-    static void Drag(Component c, int tileX, int tileY)
-    {
-        var to = BelviriaIsometricTools.CartesianToIso(new Vector3(tileX, tileY) * BelviriaMainController.core.isoMgr.tileSize);
-        Touch(TouchPhase.Began, c.transform.position); Touch(TouchPhase.Moved, to); Touch(TouchPhase.Ended, to);
-    }
+    static void Tap(Component c) => Game.Run("tap " + Game.Name(c));
+    static void Drag(Component c, int tileX, int tileY) => Game.Run("drag " + Game.Name(c) + " " + Game.Name(BelviriaMainController.core.isoMgr.tiles[tileY, tileX]));
 
     /// <summary>"Type#N" of the live cell view showing the building or seed with this id.</summary>
     static string Cell<T>(string id, Func<T, string> idOf) where T : Component
