@@ -3,7 +3,6 @@
 // on first use, and AnimationState raises Start/End/Complete/Event on game time as Spine does.
 using System;
 using System.Collections.Generic;
-using System.Text.Json;
 
 namespace Spine
 {
@@ -118,70 +117,14 @@ namespace Spine
         public Skin FindSkin(string skinName) => skins.Find(s => s.name == skinName);
         public Animation FindAnimation(string animationName) => animations.Find(a => a.name == animationName);
 
-        /// <summary>Reads skins, slots, events and animations of a Spine skeleton JSON (3.x, skins as an object or an
-        /// array). Every attachment is read as a RegionAttachment; an animation lasts as long as its last key ("time"),
-        /// 1 s when it has none. Without JSON the data has the "default" skin and one more ("stand-in").</summary>
-        public static SkeletonData Read(string json, string name)
+        /// <summary>The stand-in has no skeleton files: the data has the "default" skin and one more ("stand-in"); slots,
+        /// skins and animations asked for by name are added on first use.</summary>
+        public static SkeletonData Blank(string name)
         {
             var d = new SkeletonData(name);
-            if (string.IsNullOrWhiteSpace(json))
-            {
-                d.skins.Add(d.defaultSkin = new Skin("default"));
-                d.skins.Add(new Skin("stand-in"));
-                return d;
-            }
-            using (var doc = JsonDocument.Parse(json))
-            {
-                var root = doc.RootElement;
-                if (root.TryGetProperty("slots", out var slots))
-                    foreach (var s in slots.EnumerateArray()) d.slots[d.FindSlotIndex(Str(s, "name"))].attachmentName = Str(s, "attachment");
-                if (root.TryGetProperty("events", out var evs))
-                    foreach (var p in evs.EnumerateObject()) d.events.Add(new EventData(p.Name));
-                if (root.TryGetProperty("skins", out var skins))
-                {
-                    if (skins.ValueKind == JsonValueKind.Object)
-                        foreach (var p in skins.EnumerateObject()) d.ReadSkin(p.Name, p.Value);
-                    else
-                        foreach (var s in skins.EnumerateArray()) d.ReadSkin(Str(s, "name"), s.TryGetProperty("attachments", out var at) ? at : default);
-                }
-                if (root.TryGetProperty("animations", out var anims))
-                    foreach (var p in anims.EnumerateObject())
-                    {
-                        float end = MaxTime(p.Value);
-                        var anim = new Animation(p.Name, end > 0f ? end : 1f);
-                        if (p.Value.TryGetProperty("events", out var keys))
-                            foreach (var k in keys.EnumerateArray())
-                            {
-                                string en = Str(k, "name");
-                                anim.events.Add(new Event(Num(k, "time"), d.events.Find(e => e.name == en) ?? new EventData(en)));
-                            }
-                        d.animations.Add(anim);
-                    }
-            }
+            d.skins.Add(d.defaultSkin = new Skin("default"));
+            d.skins.Add(new Skin("stand-in"));
             return d;
-        }
-        void ReadSkin(string skinName, JsonElement attachments)
-        {
-            var skin = new Skin(skinName);
-            if (attachments.ValueKind == JsonValueKind.Object)
-                foreach (var slot in attachments.EnumerateObject())
-                    foreach (var a in slot.Value.EnumerateObject())
-                        skin.AddAttachment(FindSlotIndex(slot.Name), a.Name, new RegionAttachment(a.Name)
-                        { rotation = Num(a.Value, "rotation"), width = Num(a.Value, "width"), height = Num(a.Value, "height") });
-            skins.Add(skin);
-            if (skinName == "default") defaultSkin = skin;
-        }
-        static string Str(JsonElement e, string p) => e.TryGetProperty(p, out var v) && v.ValueKind == JsonValueKind.String ? v.GetString() : null;
-        static float Num(JsonElement e, string p) => e.TryGetProperty(p, out var v) && v.ValueKind == JsonValueKind.Number ? v.GetSingle() : 0f;
-        static float MaxTime(JsonElement e)
-        {
-            float max = 0f;
-            if (e.ValueKind == JsonValueKind.Object)
-                foreach (var p in e.EnumerateObject())
-                    max = Math.Max(max, p.Name == "time" && p.Value.ValueKind == JsonValueKind.Number ? p.Value.GetSingle() : MaxTime(p.Value));
-            else if (e.ValueKind == JsonValueKind.Array)
-                foreach (var v in e.EnumerateArray()) max = Math.Max(max, MaxTime(v));
-            return max;
         }
     }
 

@@ -1,6 +1,6 @@
 // Stand-in for spine-unity (Spine.Unity and Spine.Unity.Modules.AttachmentTools): the skeleton components keep a
 // Skeleton and an AnimationState and advance the state in Update on game time; nothing is drawn. A component without a
-// SkeletonDataAsset gets a blank one (see SkeletonData.Read); AttachmentTools builds regions/attachments from sprites.
+// SkeletonDataAsset gets a blank one (see SkeletonData.Blank); AttachmentTools builds regions/attachments from sprites.
 using System;
 using UnityEngine;
 
@@ -8,13 +8,12 @@ namespace Spine.Unity
 {
     public class SkeletonDataAsset : ScriptableObject
     {
-        public TextAsset skeletonJSON;
         public float scale = 0.01f;
         public float defaultMix;
         SkeletonData skeletonData;
         AnimationStateData stateData;
 
-        public SkeletonData GetSkeletonData(bool quiet) => skeletonData ??= SkeletonData.Read(skeletonJSON != null ? skeletonJSON.text : null, name);
+        public SkeletonData GetSkeletonData(bool quiet) => skeletonData ??= SkeletonData.Blank(name);
         public AnimationStateData GetAnimationStateData() => stateData ??= new AnimationStateData(GetSkeletonData(true)) { defaultMix = defaultMix };
         public void Clear() { skeletonData = null; stateData = null; }
         internal static SkeletonDataAsset OrBlank(ref SkeletonDataAsset asset)
