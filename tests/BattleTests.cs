@@ -145,4 +145,29 @@ public class BattleTests
         Assert.Equal(2, (int)Game.Player.level);
         Game.NoErrors();
     }
+
+    [Fact]
+    public void EquippedPassivesAddMovesBeforeTheGameAndShuffleTheStuckBoard()
+    {
+        Game.Village();
+        Game.Run("BelviriaMenuEvents.EventFinish TutorialSkill");
+        Game.Player.GetNewItemData("sword_flame", 1);                              // as loot puts it in the bag
+        Game.Run("BelviriaMainController.OnHeroesBtnTriggered", "BelviriaHeroItem#0.OnItemClicked", "BelviriaHeroItemList#0.OnItemClicked",
+            "BelviriaItem#0.OnItemClicked", "BelviriaInventoryItemInfoMenu.OnEquipItem");   // the warrior's weapon slot
+        Map();
+        Random.InitState(27);                                                      // spawns with which the swipes below get stuck
+        Play(0);
+        Game.Run("wait 2");                                                        // the PreGame banner, then its moves
+        Assert.Equal(13, Moves);                                                   // Quick Start: 10 + 3
+        var skills = Game.Live<BelviriaSkill2048Manager>();
+        SwipeWithoutWinning(() => skills.IsPassiveSkillInitializing);
+        string Tiles() => string.Join(",", Board.tiles.SelectMany(r => r).Select(t => t?.TileValue ?? 0));
+        string stuck = Tiles();
+        Assert.False(Board.IsThereAnyTileThatCanMove());                           // a full board of 2s and 4s, none side by side
+        Game.Run("wait 3");                                                        // the GameStuck banner, then Flame Shuffle
+        Assert.NotEqual(stuck, Tiles());
+        Assert.Equal(stuck.Split(',').Order(), Tiles().Split(',').Order());
+        Assert.True(Board.IsGamePlaying && Board.IsThereAnyTileThatCanMove());
+        Game.NoErrors();
+    }
 }
