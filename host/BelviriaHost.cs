@@ -47,11 +47,12 @@ public static class BelviriaHost
         return title != null && title.buttonCG != null && title.buttonCG.gameObject.activeInHierarchy && title.buttonCG.alpha >= 1f;
     }
 
-    /// <summary>Runs one input line: "Type.Method arg ...", "Type#N.Method ...", "wait S", "tap Type#N" (a touch on that
-    /// object), "drag Type#N Type#M" (a touch moved from one object to another) or a "#" comment. Returns the
-    /// called method's return value as text ("" for void, waits and comments); throws InvalidOperationException for an
-    /// unknown type or method, no live component, or arguments that do not convert. Exceptions thrown by the game
-    /// method are logged like the engine logs them (StandInPlayer.LoggedExceptions) and the line still returns "".</summary>
+    /// <summary>Runs one input line: "Type.Method arg ...", "Type#N.Method ...", "wait S", "press Type#N" (the UI button
+    /// on that object), "tap Type#N" (a touch on that object), "drag Type#N Type#M" (a touch moved from one object to
+    /// another) or a "#" comment. Returns the called method's return value as text ("" for void, waits and comments);
+    /// throws InvalidOperationException for an unknown type or method, no live component, or arguments that do not
+    /// convert. Exceptions thrown by the game method are logged like the engine logs them (StandInPlayer.LoggedExceptions)
+    /// and the line still returns "".</summary>
     public static string Execute(string line)
     {
         var words = Split(line ?? "");
@@ -61,6 +62,15 @@ public static class BelviriaHost
             if (words.Count != 2 || !float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float s) || s < 0f)
                 throw new InvalidOperationException("usage: wait SECONDS");
             StandInPlayer.Run(s);
+            return "";
+        }
+        if (words[0] == "press")
+        {
+            if (words.Count != 2) throw new InvalidOperationException("usage: press Type#N");
+            var button = Find(words[1]).GetComponent<UnityEngine.UI.Button>() ?? throw new InvalidOperationException(words[1] + " has no Button");
+            if (!button.interactable) return "not interactable";   // a disabled button ignores the finger
+            button.onClick.Invoke();
+            StandInPlayer.Step(StandInPlayer.FixedStep);
             return "";
         }
         if (words[0] == "tap" || words[0] == "drag")

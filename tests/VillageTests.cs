@@ -22,7 +22,8 @@ public class VillageTests
     static void Buy(string id)
     {
         Game.Run("BelviriaMainController.OnMarketBtnTriggered");
-        Game.Run(ShopCell(id) + ".OnBuyButtonClicked", "BelviriaDialog.CallLeftCallback", "BelviriaMainController.OnPlaceDraggedBuilding", "wait 1");
+        Game.Run(ShopCell(id) + ".OnBuyButtonClicked");
+        Game.Run("press " + Game.Name(Game.Live<BelviriaDialog>().leftButton), "BelviriaMainController.OnPlaceDraggedBuilding", "wait 1");
     }
 
     static BelviriaBuilding Placed => BelviriaMainController.core.activeBuildings.Single();

@@ -3,7 +3,7 @@
 using System;
 using UnityEngine;
 
-public enum AndroidDialogResult { YES, NO, CLOSED }
+public enum AndroidDialogResult { YES,  }
 
 public abstract class BaseAndroidPopup
 {

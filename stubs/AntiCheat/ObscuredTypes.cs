@@ -14,14 +14,11 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public static implicit operator ObscuredInt(int value) => new ObscuredInt(value);
         public static implicit operator int(ObscuredInt value) => value.hiddenValue;
         public static ObscuredInt operator ++(ObscuredInt input) => new ObscuredInt(input.hiddenValue + 1);
-        public static ObscuredInt operator --(ObscuredInt input) => new ObscuredInt(input.hiddenValue - 1);
         public bool Equals(ObscuredInt other) => hiddenValue == other.hiddenValue;
         public override bool Equals(object obj) => obj is ObscuredInt o ? Equals(o) : obj is int i && i == hiddenValue;
         public override int GetHashCode() => hiddenValue.GetHashCode();
         public int CompareTo(ObscuredInt other) => hiddenValue.CompareTo(other.hiddenValue);
         public override string ToString() => hiddenValue.ToString();
-        public string ToString(string format) => hiddenValue.ToString(format);
-        public string ToString(IFormatProvider provider) => hiddenValue.ToString(provider);
         public string ToString(string format, IFormatProvider provider) => hiddenValue.ToString(format, provider);
     }
 
@@ -32,19 +29,15 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         ObscuredFloat(float value) { hiddenValue = value; }
         public static implicit operator ObscuredFloat(float value) => new ObscuredFloat(value);
         public static implicit operator float(ObscuredFloat value) => value.hiddenValue;
-        public static ObscuredFloat operator ++(ObscuredFloat input) => new ObscuredFloat(input.hiddenValue + 1f);
-        public static ObscuredFloat operator --(ObscuredFloat input) => new ObscuredFloat(input.hiddenValue - 1f);
         public bool Equals(ObscuredFloat other) => hiddenValue.Equals(other.hiddenValue);
         public override bool Equals(object obj) => obj is ObscuredFloat o ? Equals(o) : obj is float f && f.Equals(hiddenValue);
         public override int GetHashCode() => hiddenValue.GetHashCode();
         public int CompareTo(ObscuredFloat other) => hiddenValue.CompareTo(other.hiddenValue);
         public override string ToString() => hiddenValue.ToString();
-        public string ToString(string format) => hiddenValue.ToString(format);
-        public string ToString(IFormatProvider provider) => hiddenValue.ToString(provider);
         public string ToString(string format, IFormatProvider provider) => hiddenValue.ToString(format, provider);
     }
 
-    /// <summary>Plain storage in PlayerPrefs: int/float/string as themselves, bool as int 1/0, double as round-trip text.</summary>
+    /// <summary>Plain storage in PlayerPrefs: int/float/string as themselves, double as round-trip text.</summary>
     public static class ObscuredPrefs
     {
         public static void SetInt(string key, int value) => PlayerPrefs.SetInt(key, value);
@@ -53,8 +46,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public static float GetFloat(string key, float defaultValue = 0f) => PlayerPrefs.GetFloat(key, defaultValue);
         public static void SetString(string key, string value) => PlayerPrefs.SetString(key, value);
         public static string GetString(string key, string defaultValue = "") => PlayerPrefs.GetString(key, defaultValue);
-        public static void SetBool(string key, bool value) => PlayerPrefs.SetInt(key, value ? 1 : 0);
-        public static bool GetBool(string key, bool defaultValue = false) => PlayerPrefs.GetInt(key, defaultValue ? 1 : 0) == 1;
         public static void SetDouble(string key, double value) => PlayerPrefs.SetString(key, value.ToString("R", CultureInfo.InvariantCulture));
         public static double GetDouble(string key, double defaultValue = 0d)
             => double.TryParse(PlayerPrefs.GetString(key, null), NumberStyles.Float, CultureInfo.InvariantCulture, out var d) ? d : defaultValue;

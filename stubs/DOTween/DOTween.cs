@@ -24,7 +24,6 @@ namespace DG.Tweening
         internal float delay;
         internal int loops = 1;            // -1 = infinite
         internal LoopType loopType;
-        internal Ease ease = Ease.OutQuad; // kept, not applied
         internal TweenCallback onComplete;
         internal bool alive = true, nested;
 
@@ -145,9 +144,9 @@ namespace DG.Tweening
     {
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
         public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = delay; return t; }
-        public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; return t; }
-        public static T SetEase<T>(this T t, Ease ease, float overshoot) where T : Tween { t.ease = ease; return t; }
-        public static T SetEase<T>(this T t, Ease ease, float amplitude, float period) where T : Tween { t.ease = ease; return t; }
+        public static T SetEase<T>(this T t, Ease ease) where T : Tween => t;
+        public static T SetEase<T>(this T t, Ease ease, float overshoot) where T : Tween => t;
+        public static T SetEase<T>(this T t, Ease ease, float amplitude, float period) where T : Tween => t;
         public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween { t.loops = loops == 0 ? 1 : loops < 0 ? -1 : loops; t.loopType = loopType; return t; }
         public static Sequence Append(this Sequence s, Tween t) => s.Add(t);
         public static Sequence AppendCallback(this Sequence s, TweenCallback callback) => s.Add(new Tweener(null, 0f, () => p => { }) { onComplete = callback });

@@ -3,8 +3,8 @@ using System;
 
 namespace EasyEditor
 {
-    public enum ImageAlignement { Left, Center, Right }
-    public enum MessageType { None, Info, Warning, Error }
+    public enum ImageAlignement { Left, Center }
+    public enum MessageType { None, Info, Warning }
 
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public class InspectorAttribute : Attribute { public string group; }
@@ -12,16 +12,15 @@ namespace EasyEditor
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public class VisibilityAttribute : Attribute
     {
-        public string id; public object value;
-        public VisibilityAttribute(string id) { this.id = id; }
-        public VisibilityAttribute(string id, object value) { this.id = id; this.value = value; }
+        public VisibilityAttribute(string id) { }
+        public VisibilityAttribute(string id, object value) { }
     }
 
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public class MessageAttribute : Attribute { public string text, id; public MessageType messageType; public object value; }
 
     [AttributeUsage(AttributeTargets.All)]
-    public class CommentAttribute : Attribute { public string comment; public CommentAttribute(string comment) { this.comment = comment; } }
+    public class CommentAttribute : Attribute { public CommentAttribute(string comment) { } }
 
     [AttributeUsage(AttributeTargets.All)]
     public class ImageAttribute : Attribute { public ImageAlignement alignement; public int size; }

@@ -36,15 +36,14 @@ namespace EnhancedUI.EnhancedScroller
     public class EnhancedScrollerCellView : MonoBehaviour
     {
         public string cellIdentifier = "";
-        [NonSerialized] public int cellIndex;
         [NonSerialized] public int dataIndex;
         [NonSerialized] public bool active;
     }
 
     public class EnhancedScroller : MonoBehaviour
     {
-        public enum TweenType { immediate, linear }
-        public enum LoopJumpDirectionEnum { Closest, Up, Down }
+        public enum TweenType { immediate }
+        public enum LoopJumpDirectionEnum { Closest }
 
         public CellViewVisibilityChangedDelegate cellViewVisibilityChanged;
         public IEnhancedScrollerDelegate Delegate { get; set; }
@@ -75,7 +74,7 @@ namespace EnhancedUI.EnhancedScroller
                 Delegate.GetCellViewSize(this, i);
                 var v = Delegate.GetCellView(this, i, i);
                 if (v == null) continue;
-                v.cellIndex = i; v.dataIndex = i; v.active = true;
+                v.dataIndex = i; v.active = true;
                 v.transform.SetParent(Container, false);
                 v.transform.localScale = Vector3.one;
                 activeViews.Add(v);
@@ -111,7 +110,7 @@ namespace EnhancedUI.EnhancedScroller
         {
             if (v == null) return;
             v.transform.SetParent(RecycledContainer, false);
-            v.cellIndex = 0; v.dataIndex = 0; v.active = false;
+            v.dataIndex = 0; v.active = false;
             recycledViews.Add(v);
             cellViewVisibilityChanged?.Invoke(v);
         }

@@ -8,8 +8,6 @@ namespace Fungus
 {
     public class Flowchart : MonoBehaviour
     {
-        readonly Dictionary<string, string> stringVariables = new Dictionary<string, string>();
-
         public virtual bool HasExecutingBlocks() => false;
 
         /// <summary>Runs no block (there are none): logs the name and returns false (no block started).</summary>
@@ -19,7 +17,7 @@ namespace Fungus
             return false;
         }
 
-        public virtual void SetStringVariable(string key, string value) { stringVariables[key] = value; }
+        public virtual void SetStringVariable(string key, string value) { }
     }
 
     public class Block : MonoBehaviour
@@ -33,17 +31,12 @@ namespace Fungus
     [AttributeUsage(AttributeTargets.Class)]
     public class CommandInfoAttribute : Attribute
     {
-        public CommandInfoAttribute(string category, string commandName, string helpText, int priority = 0)
-        {
-            Category = category; CommandName = commandName; HelpText = helpText; Priority = priority;
-        }
-        public string Category { get; set; }
-        public string CommandName { get; set; }
-        public string HelpText { get; set; }
-        public int Priority { get; set; }
+        public CommandInfoAttribute(string category, string commandName) { Category = category; CommandName = commandName; }
+        public string Category { get; }
+        public string CommandName { get; }
     }
 
-    [CommandInfo("Narrative", "Say", "Writes text in a dialog box.")]
+    [CommandInfo("Narrative", "Say")]
     public class Say : Command
     {
         [SerializeField] protected string storyText = "";

@@ -1,6 +1,7 @@
 // Stand-in for the Spine runtime (spine-csharp, namespace Spine): skeleton data, skins, slots, attachments and the
 // AnimationState timing model. Nothing is posed or drawn; skins, slots and animation names unknown to the data are added
-// on first use, and AnimationState raises Start/End/Complete/Event on game time as Spine does.
+// on first use, and AnimationState raises Complete on game time as Spine does (the blank data has no event keys, so
+// Event never fires).
 using System;
 using System.Collections.Generic;
 
@@ -11,76 +12,52 @@ namespace Spine
     public class EventData
     {
         public string name;
-        public string Name => name;
-        public EventData(string name) { this.name = name; }
     }
 
     public class Event
     {
-        public EventData data;
-        public float time;
-        public EventData Data => data;
-        public float Time => time;
-        public Event(float time, EventData data) { this.time = time; this.data = data; }
+        public EventData Data { get; }
     }
 
     public class Animation
     {
         public string name;
         public float duration;
-        public readonly List<Event> events = new List<Event>();
         public string Name => name;
-        public float Duration { get => duration; set => duration = value; }
         public Animation(string name, float duration) { this.name = name; this.duration = duration; }
     }
 
     public abstract class Attachment
     {
-        public string name;
-        public string Name => name;
-        protected Attachment(string name) { this.name = name; }
+        protected Attachment(string name) { }
     }
 
     public class RegionAttachment : Attachment
     {
-        public float x, y, rotation, scaleX = 1f, scaleY = 1f, width, height;
-        public object RendererObject;
+        public float rotation;
         public float Rotation { get => rotation; set => rotation = value; }
         public RegionAttachment(string name) : base(name) { }
         /// <summary>Spine recomputes the quad's vertex offsets here; nothing is drawn in the stand-in.</summary>
         public void UpdateOffset() { }
     }
 
-    public class AtlasPage
-    {
-        public string name;
-        public object rendererObject;
-        public int width, height;
-    }
+    public class AtlasPage { public object rendererObject; }
 
-    public class AtlasRegion
-    {
-        public AtlasPage page;
-        public string name;
-        public int width, height;
-    }
+    public class AtlasRegion { }
 
     public class SlotData
     {
         public int index;
-        public string name, attachmentName;
+        public string name;
         public SlotData(int index, string name) { this.index = index; this.name = name; }
     }
 
     public class Slot
     {
         public SlotData data;
-        public Skeleton skeleton;
         public Attachment attachment;
-        public float r = 1f, g = 1f, b = 1f, a = 1f;
-        public Slot(SlotData data, Skeleton skeleton) { this.data = data; this.skeleton = skeleton; }
+        public Slot(SlotData data) { this.data = data; }
         public Attachment Attachment { get => attachment; set => attachment = value; }
-        public SlotData Data => data;
     }
 
     public class Skin
@@ -96,16 +73,12 @@ namespace Spine
 
     public class SkeletonData
     {
-        public string name;
         public ExposedList<SlotData> slots = new ExposedList<SlotData>();
         public ExposedList<Skin> skins = new ExposedList<Skin>();
         public Skin defaultSkin;
-        public ExposedList<EventData> events = new ExposedList<EventData>();
         public ExposedList<Animation> animations = new ExposedList<Animation>();
         public Skin DefaultSkin => defaultSkin;
-        public ExposedList<Skin> Skins => skins;
 
-        public SkeletonData(string name) { this.name = name; }
         /// <summary>Index of the slot; a slot the data does not know is added (the stand-in has no setup data for it).</summary>
         public int FindSlotIndex(string slotName)
         {
@@ -119,9 +92,9 @@ namespace Spine
 
         /// <summary>The stand-in has no skeleton files: the data has the "default" skin and one more ("stand-in"); slots,
         /// skins and animations asked for by name are added on first use.</summary>
-        public static SkeletonData Blank(string name)
+        public static SkeletonData Blank()
         {
-            var d = new SkeletonData(name);
+            var d = new SkeletonData();
             d.skins.Add(d.defaultSkin = new Skin("default"));
             d.skins.Add(new Skin("stand-in"));
             return d;
@@ -134,26 +107,22 @@ namespace Spine
         public ExposedList<Slot> slots = new ExposedList<Slot>();
         public Skin skin;
         public float r = 1f, g = 1f, b = 1f, a = 1f;
-        public bool flipX, flipY;
+        public bool flipX;
 
         public Skeleton(SkeletonData data)
         {
             this.data = data ?? throw new ArgumentNullException(nameof(data));
             SyncSlots();
-            SetSlotsToSetupPose();
         }
         public SkeletonData Data => data;
-        public Skin Skin => skin;
-        public ExposedList<Slot> Slots { get { SyncSlots(); return slots; } }
         public float R { get => r; set => r = value; }
         public float G { get => g; set => g = value; }
         public float B { get => b; set => b = value; }
         public float A { get => a; set => a = value; }
         public bool FlipX { get => flipX; set => flipX = value; }
-        public bool FlipY { get => flipY; set => flipY = value; }
 
         // Slots the shared data gained after this skeleton was built (see SkeletonData.FindSlotIndex).
-        void SyncSlots() { for (int i = slots.Count; i < data.slots.Count; i++) slots.Add(new Slot(data.slots[i], this)); }
+        void SyncSlots() { for (int i = slots.Count; i < data.slots.Count; i++) slots.Add(new Slot(data.slots[i])); }
 
         /// <summary>The slot of that name; a name the data does not know gets a new empty slot.</summary>
         public Slot FindSlot(string slotName)
@@ -169,16 +138,7 @@ namespace Spine
             if (s == null) data.skins.Add(s = new Skin(skinName));
             SetSkin(s);
         }
-        public void SetSkin(Skin newSkin)
-        {
-            if (newSkin != null && skin == null)
-            {
-                SyncSlots();
-                foreach (var slot in slots)
-                    if (slot.data.attachmentName != null) slot.attachment = newSkin.GetAttachment(slot.data.index, slot.data.attachmentName) ?? slot.attachment;
-            }
-            skin = newSkin;
-        }
+        public void SetSkin(Skin newSkin) { skin = newSkin; }
         public Attachment GetAttachment(int slotIndex, string attachmentName)
             => skin?.GetAttachment(slotIndex, attachmentName) ?? data.defaultSkin?.GetAttachment(slotIndex, attachmentName);
         public void SetAttachment(string slotName, string attachmentName)
@@ -187,17 +147,9 @@ namespace Spine
             slot.attachment = attachmentName == null ? null : GetAttachment(slot.data.index, attachmentName)
                 ?? throw new Exception("Attachment not found: " + attachmentName + ", for slot: " + slotName);
         }
-        public void SetToSetupPose() { SetBonesToSetupPose(); SetSlotsToSetupPose(); }
-        public void SetBonesToSetupPose() { }
-        public void SetSlotsToSetupPose()
-        {
-            SyncSlots();
-            foreach (var slot in slots)
-            {
-                slot.r = slot.g = slot.b = slot.a = 1f;
-                slot.attachment = slot.data.attachmentName == null ? null : GetAttachment(slot.data.index, slot.data.attachmentName);
-            }
-        }
+        public void SetToSetupPose() => SetSlotsToSetupPose();
+        /// <summary>The blank data gives no slot a setup attachment: every slot is emptied.</summary>
+        public void SetSlotsToSetupPose() { foreach (var slot in slots) slot.attachment = null; }
     }
 
     public delegate void TrackEntryDelegate(TrackEntry trackEntry);
@@ -206,39 +158,21 @@ namespace Spine
     public class TrackEntry
     {
         internal TrackEntry next;
-        internal int trackIndex;
         internal Animation animation;
         internal bool loop;
-        internal float delay, trackTime, timeScale = 1f;
-        public event TrackEntryDelegate Start, End, Complete;
-        public event TrackEntryEventDelegate Event;
+        internal float delay, trackTime;
         public Animation Animation => animation;
-        public int TrackIndex => trackIndex;
-        public bool Loop { get => loop; set => loop = value; }
-        public float Delay { get => delay; set => delay = value; }
-        public float TrackTime { get => trackTime; set => trackTime = value; }
-        public float TimeScale { get => timeScale; set => timeScale = value; }
-        public float AnimationEnd => animation.duration;
-        public TrackEntry Next => next;
-        public bool IsComplete => trackTime >= animation.duration;
-        internal void OnStart() => Start?.Invoke(this);
-        internal void OnEnd() => End?.Invoke(this);
-        internal void OnComplete() => Complete?.Invoke(this);
-        internal void OnEvent(Event e) => Event?.Invoke(this, e);
     }
 
     public class AnimationStateData
     {
         public SkeletonData skeletonData;
-        public float defaultMix;
-        public SkeletonData SkeletonData => skeletonData;
-        public float DefaultMix { get => defaultMix; set => defaultMix = value; }
         public AnimationStateData(SkeletonData skeletonData) { this.skeletonData = skeletonData; }
     }
 
     /// <summary>Tracks of entries timed on the deltas given to Update: a queued entry starts when the current one reaches
-    /// its delay; Complete fires each time an entry reaches the end of its animation (every loop when looping); events
-    /// fire when their key time is passed. Listeners run after the state change (entry listeners, then the state's).</summary>
+    /// its delay; Complete fires each time an entry reaches the end of its animation (every loop when looping).
+    /// Listeners run after the state change.</summary>
     public class AnimationState
     {
         readonly AnimationStateData data;
@@ -246,13 +180,10 @@ namespace Spine
         readonly List<Action> queue = new List<Action>();
         bool draining;
         public float timeScale = 1f;
-        public event TrackEntryDelegate Start, End, Complete;
+        public event TrackEntryDelegate Complete;
         public event TrackEntryEventDelegate Event;
 
         public AnimationState(AnimationStateData data) { this.data = data ?? throw new ArgumentNullException(nameof(data)); }
-        public AnimationStateData Data => data;
-        public ExposedList<TrackEntry> Tracks => tracks;
-        public float TimeScale { get => timeScale; set => timeScale = value; }
         public TrackEntry GetCurrent(int trackIndex) => trackIndex < tracks.Count ? tracks[trackIndex] : null;
 
         /// <summary>Finds the animation; a name the data does not know becomes a 1 s animation.</summary>
@@ -269,13 +200,7 @@ namespace Spine
         {
             if (animation == null) throw new ArgumentNullException(nameof(animation));
             while (tracks.Count <= trackIndex) tracks.Add(null);
-            var old = tracks[trackIndex];
-            var entry = new TrackEntry { trackIndex = trackIndex, animation = animation, loop = loop };
-            tracks[trackIndex] = entry;
-            if (old != null) Enqueue(() => { old.OnEnd(); End?.Invoke(old); });
-            Enqueue(() => { entry.OnStart(); Start?.Invoke(entry); });
-            Drain();
-            return entry;
+            return tracks[trackIndex] = new TrackEntry { animation = animation, loop = loop };
         }
 
         public TrackEntry AddAnimation(int trackIndex, string animationName, bool loop, float delay) => AddAnimation(trackIndex, Find(animationName), loop, delay);
@@ -294,17 +219,7 @@ namespace Spine
                 float d = last.animation.duration;
                 delay = d == 0f ? 0f : delay + (last.loop ? d * (1 + (int)(last.trackTime / d)) : d);
             }
-            return last.next = new TrackEntry { trackIndex = trackIndex, animation = animation, loop = loop, delay = delay };
-        }
-
-        public void ClearTracks() { for (int i = 0; i < tracks.Count; i++) ClearTrack(i); }
-        public void ClearTrack(int trackIndex)
-        {
-            var cur = GetCurrent(trackIndex);
-            if (cur == null) return;
-            tracks[trackIndex] = null;
-            Enqueue(() => { cur.OnEnd(); End?.Invoke(cur); });
-            Drain();
+            return last.next = new TrackEntry { animation = animation, loop = loop, delay = delay };
         }
 
         public void Update(float delta)
@@ -314,7 +229,7 @@ namespace Spine
             {
                 var cur = tracks[i];
                 if (cur == null) continue;
-                float d = delta * cur.timeScale;
+                float d = delta;
                 if (cur.delay > 0f)
                 {
                     cur.delay -= d;
@@ -324,10 +239,8 @@ namespace Spine
                 }
                 float last = cur.trackTime, now = last + d, dur = cur.animation.duration;
                 cur.trackTime = now;
-                foreach (var e in cur.animation.events)
-                    if (Passed(e.time, last, now, dur, cur.loop)) { var ev = e; Enqueue(() => { cur.OnEvent(ev); Event?.Invoke(cur, ev); }); }
                 if (dur > 0f && (cur.loop ? Math.Floor(now / dur) > Math.Floor(last / dur) : last < dur && now >= dur))
-                    Enqueue(() => { cur.OnComplete(); Complete?.Invoke(cur); });
+                    Enqueue(() => Complete?.Invoke(cur));
                 var next = cur.next;
                 if (next != null && now >= next.delay)
                 {
@@ -335,19 +248,9 @@ namespace Spine
                     next.delay = 0f;
                     cur.next = null;
                     tracks[i] = next;
-                    Enqueue(() => { cur.OnEnd(); End?.Invoke(cur); });
-                    Enqueue(() => { next.OnStart(); Start?.Invoke(next); });
                 }
             }
             Drain();
-        }
-
-        static bool Passed(float t, float last, float now, float dur, bool loop)
-        {
-            if (!loop || dur <= 0f) return t > last && t <= now;
-            for (double k = Math.Floor(last / dur); k * dur <= now; k++)
-                if (k * dur + t > last && k * dur + t <= now) return true;
-            return false;
         }
 
         /// <summary>Poses the skeleton from the current entries: the stand-in has no timelines, so nothing changes.</summary>

@@ -8,14 +8,11 @@ namespace Spine.Unity
 {
     public class SkeletonDataAsset : ScriptableObject
     {
-        public float scale = 0.01f;
-        public float defaultMix;
         SkeletonData skeletonData;
         AnimationStateData stateData;
 
-        public SkeletonData GetSkeletonData(bool quiet) => skeletonData ??= SkeletonData.Blank(name);
-        public AnimationStateData GetAnimationStateData() => stateData ??= new AnimationStateData(GetSkeletonData(true)) { defaultMix = defaultMix };
-        public void Clear() { skeletonData = null; stateData = null; }
+        public SkeletonData GetSkeletonData(bool quiet) => skeletonData ??= SkeletonData.Blank();
+        public AnimationStateData GetAnimationStateData() => stateData ??= new AnimationStateData(GetSkeletonData(true));
         internal static SkeletonDataAsset OrBlank(ref SkeletonDataAsset asset)
             => asset != null ? asset : asset = CreateInstance<SkeletonDataAsset>();
     }
@@ -25,13 +22,12 @@ namespace Spine.Unity
     {
         public SkeletonDataAsset skeletonDataAsset;
         public string initialSkinName;
-        public bool initialFlipX, initialFlipY;
+        public bool initialFlipX;
         [NonSerialized] public Skeleton skeleton;
         // Instance the state was built for: Instantiate copies the stand-ins' fields, so a copy rebuilds its own.
         [NonSerialized] int builtFor;
 
         public SkeletonDataAsset SkeletonDataAsset => SkeletonDataAsset.OrBlank(ref skeletonDataAsset);
-        public Skeleton Skeleton { get { Initialize(false); return skeleton; } }
         public bool valid => skeleton != null && builtFor == GetInstanceID();
 
         public virtual void Awake() { Initialize(false); }
@@ -39,7 +35,7 @@ namespace Spine.Unity
         public virtual void Initialize(bool overwrite)
         {
             if (valid && !overwrite) return;
-            skeleton = new Skeleton(SkeletonDataAsset.GetSkeletonData(false)) { flipX = initialFlipX, flipY = initialFlipY };
+            skeleton = new Skeleton(SkeletonDataAsset.GetSkeletonData(false)) { flipX = initialFlipX };
             if (!string.IsNullOrEmpty(initialSkinName) && initialSkinName != "default") skeleton.SetSkin(initialSkinName);
             builtFor = GetInstanceID();
         }
@@ -51,9 +47,6 @@ namespace Spine.Unity
         public float timeScale = 1f;
         public bool loop;
         [SerializeField] protected string _animationName;
-
-        public AnimationState AnimationState { get { Initialize(false); return state; } }
-        public string AnimationName => state?.GetCurrent(0)?.Animation.Name ?? _animationName;
 
         public override void Initialize(bool overwrite)
         {
@@ -85,7 +78,6 @@ namespace Spine.Unity
 
         public SkeletonDataAsset SkeletonDataAsset => SkeletonDataAsset.OrBlank(ref skeletonDataAsset);
         public Skeleton Skeleton { get { Initialize(false); return skeleton; } }
-        public AnimationState AnimationState { get { Initialize(false); return state; } }
         public bool IsValid => skeleton != null && builtFor == GetInstanceID();
 
         void Awake() { Initialize(false); }
@@ -113,7 +105,6 @@ namespace Spine.Unity
     {
         public SkeletonRenderer skeletonRenderer;
         public string boneName;
-        public bool followZPosition = true, followBoneRotation = true, followSkeletonFlip = true;
         public SkeletonRenderer SkeletonRenderer { get => skeletonRenderer; set => skeletonRenderer = value; }
     }
 
@@ -126,13 +117,7 @@ namespace Spine.Unity
     [AttributeUsage(AttributeTargets.Field)]
     public class SpineSlot : PropertyAttribute
     {
-        public string startsWith, dataField;
-        public bool containsBoundingBoxes, includeNone, fallbackToTextField;
-        public SpineSlot(string startsWith = "", string dataField = "", bool containsBoundingBoxes = false, bool includeNone = true, bool fallbackToTextField = false)
-        {
-            this.startsWith = startsWith; this.dataField = dataField; this.containsBoundingBoxes = containsBoundingBoxes;
-            this.includeNone = includeNone; this.fallbackToTextField = fallbackToTextField;
-        }
+        public SpineSlot(string startsWith = "", string dataField = "", bool containsBoundingBoxes = false, bool includeNone = true, bool fallbackToTextField = false) { }
     }
 }
 
@@ -140,27 +125,19 @@ namespace Spine.Unity.Modules.AttachmentTools
 {
     public static class SpriteAtlasRegionExtensions
     {
-        public static AtlasPage ToSpineAtlasPage(this Material m)
-        {
-            var tex = m.mainTexture;
-            return new AtlasPage { name = m.name, rendererObject = m, width = tex != null ? tex.width : 0, height = tex != null ? tex.height : 0 };
-        }
+        public static AtlasPage ToSpineAtlasPage(this Material m) => new AtlasPage { rendererObject = m };
     }
 
     public static class AttachmentRegionExtensions
     {
-        public static AtlasRegion ToAtlasRegion(this Sprite s, AtlasPage page)
-            => new AtlasRegion { page = page, name = s.name, width = (int)s.rect.width, height = (int)s.rect.height };
+        public static AtlasRegion ToAtlasRegion(this Sprite s, AtlasPage page) => new AtlasRegion();
 
         public static AtlasRegion ToAtlasRegionPMAClone(this Sprite s, Shader shader, TextureFormat textureFormat = TextureFormat.RGBA32, bool mipmaps = false, Material materialPropertySource = null)
             => s.ToAtlasRegion(new Material(shader) { name = s.name, mainTexture = s.texture }.ToSpineAtlasPage());
 
         public static RegionAttachment ToRegionAttachment(this Sprite sprite, AtlasPage page, float rotation = 0f)
         {
-            var att = new RegionAttachment(sprite.name)
-            {
-                width = sprite.rect.width / sprite.pixelsPerUnit, height = sprite.rect.height / sprite.pixelsPerUnit, rotation = rotation
-            };
+            var att = new RegionAttachment(sprite.name) { rotation = rotation };
             att.SetRegion(sprite.ToAtlasRegion(page));
             return att;
         }
@@ -170,11 +147,7 @@ namespace Spine.Unity.Modules.AttachmentTools
 
         public static void SetRegion(this Attachment attachment, AtlasRegion region, bool updateOffset = true)
         {
-            if (attachment is RegionAttachment ra)
-            {
-                ra.RendererObject = region;
-                if (updateOffset) ra.UpdateOffset();
-            }
+            if (attachment is RegionAttachment ra && updateOffset) ra.UpdateOffset();
         }
     }
 

@@ -7,31 +7,23 @@ namespace UnityEngine.Networking
 {
     public class NetworkConnection
     {
-        public int connectionId;
         public bool isReady;
         public readonly List<PlayerController> playerControllers = new List<PlayerController>();
     }
 
     public class PlayerController
     {
-        public short playerControllerId;
         public GameObject gameObject;
     }
 
-    public class NetworkClient
-    {
-        public NetworkConnection connection;
-        public bool isConnected => false;
-    }
+    public class NetworkClient { }
 
     public class NetworkReader { }
     public class NetworkWriter { }
 
     public class NetworkMessage
     {
-        public short msgType;
         public NetworkConnection conn;
-        public NetworkReader reader;
     }
 
     public class MsgType
@@ -60,7 +52,7 @@ namespace UnityEngine.Networking
         public static void Spawn(GameObject obj) { }
         public static bool AddPlayerForConnection(NetworkConnection conn, GameObject player, short playerControllerId)
         {
-            conn.playerControllers.Add(new PlayerController { playerControllerId = playerControllerId, gameObject = player });
+            conn.playerControllers.Add(new PlayerController { gameObject = player });
             return true;
         }
         public static void DestroyPlayersForConnection(NetworkConnection conn)
@@ -82,16 +74,11 @@ namespace UnityEngine.Networking
     {
         public static NetworkManager singleton;
         [SerializeField] GameObject m_PlayerPrefab;
-        public NetworkClient client;
         public GameObject playerPrefab { get => m_PlayerPrefab; set => m_PlayerPrefab = value; }
 
         void Awake() { if (singleton == null) singleton = this; }
 
-        public void StopClient()
-        {
-            OnStopClient();
-            client = null;
-        }
+        public void StopClient() => OnStopClient();
 
         public virtual void OnServerConnect(NetworkConnection conn) { }
         public virtual void OnServerDisconnect(NetworkConnection conn) { NetworkServer.DestroyPlayersForConnection(conn); }

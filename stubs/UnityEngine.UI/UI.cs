@@ -1,5 +1,5 @@
 // Stand-in for Unity UI (UnityEngine.UI, uGUI): the graphics and controls src/ uses. They keep their state (nothing is
-// drawn); a Button's onClick runs its listeners when the host presses it (onClick.Invoke()).
+// drawn, and nothing presses them, so their events never run listeners).
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
@@ -69,24 +69,15 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable
     {
-        [System.Serializable] public class ToggleEvent : UnityEvent<bool> { }
         [SerializeField] bool m_IsOn;
-        public ToggleEvent onValueChanged = new ToggleEvent();
-        /// <summary>Setting a new value runs the onValueChanged listeners, as in Unity.</summary>
-        public bool isOn { get => m_IsOn; set { if (m_IsOn == value) return; m_IsOn = value; onValueChanged.Invoke(value); } }
+        public bool isOn { get => m_IsOn; set => m_IsOn = value; }
     }
 
     public class Slider : Selectable
     {
-        [System.Serializable] public class SliderEvent : UnityEvent<float> { }
-        [SerializeField] float m_MinValue, m_MaxValue = 1f, m_Value;
-        public SliderEvent onValueChanged = new SliderEvent();
-        /// <summary>Clamped to 0..1 (the sliders' range); a new value runs the onValueChanged listeners, as in Unity.</summary>
-        public float value
-        {
-            get => m_Value;
-            set { float v = Mathf.Clamp(value, m_MinValue, m_MaxValue); if (v == m_Value) return; m_Value = v; onValueChanged.Invoke(v); }
-        }
+        [SerializeField] float m_Value;
+        /// <summary>Clamped to 0..1 (the sliders' range).</summary>
+        public float value { get => m_Value; set => m_Value = Mathf.Clamp01(value); }
     }
 
     public class ScrollRect : MonoBehaviour

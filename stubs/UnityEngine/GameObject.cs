@@ -34,7 +34,6 @@ namespace UnityEngine
         public bool activeInHierarchy => m_active && !isTemplate && !destroyed && (m_transform.m_parent == null || m_transform.m_parent.gameObject.activeInHierarchy);
         /// <summary>Active ignoring the prefab-template flag (for GetComponentsInChildren on a prefab).</summary>
         internal bool activeInTree => m_active && (m_transform.m_parent == null || m_transform.m_parent.gameObject.activeInTree);
-        public bool isStatic { get; set; }
 
         public void SetActive(bool value)
         {
@@ -43,14 +42,12 @@ namespace UnityEngine
             StandInPlayer.RefreshTree(this);
         }
 
-        public bool CompareTag(string t) => tag == t;
-
         public Component AddComponent(Type type)
         {
             if (destroyed) return null;
             if (typeof(Transform).IsAssignableFrom(type)) return m_transform;
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+                foreach (var req in new[] { rc.m_Type0, rc.m_Type1 })
                     if (req != null && !req.IsAbstract && GetComponent(req) == null) AddComponent(req);
             var c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = this;
@@ -63,26 +60,13 @@ namespace UnityEngine
 
         public Component GetComponent(Type type) { foreach (var c in components) if (!IsNull(c) && type.IsInstanceOfType(c)) return c; return null; }
         public T GetComponent<T>() { foreach (var c in components) if (!IsNull(c) && c is T t) return t; return default; }
-        public Component GetComponent(string type) { foreach (var c in components) if (!IsNull(c) && c.GetType().Name == type) return c; return null; }
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
-        public Component[] GetComponents(Type type) => components.Where(c => !IsNull(c) && type.IsInstanceOfType(c)).ToArray();
         public T[] GetComponents<T>() => components.Where(c => !IsNull(c)).OfType<T>().ToArray();
-        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
 
-        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
-        public T GetComponentInChildren<T>(bool includeInactive) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
-        public Component GetComponentInChildren(Type type, bool includeInactive) => GetComponentsInChildren(type, includeInactive).FirstOrDefault();
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => Tree(includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray();
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) { result.Clear(); result.AddRange(GetComponentsInChildren<T>(includeInactive)); }
-        public void GetComponentsInChildren<T>(List<T> result) => GetComponentsInChildren(false, result);
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => Tree(includeInactive).SelectMany(g => g.GetComponents(type)).ToArray();
 
         public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
         public T GetComponentInParent<T>(bool includeInactive) => GetComponentsInParent<T>(includeInactive).FirstOrDefault();
-        public Component GetComponentInParent(Type type) { for (var t = m_transform; t != null; t = t.m_parent) { var c = t.gameObject.GetComponent(type); if (c != null) return c; } return null; }
-        public T[] GetComponentsInParent<T>() => GetComponentsInParent<T>(false);
         public T[] GetComponentsInParent<T>(bool includeInactive)
         {
             var list = new List<T>();
@@ -117,8 +101,5 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag) => StandInPlayer.SceneObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => StandInPlayer.SceneObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
     }
 }

@@ -26,7 +26,7 @@ namespace UnityEngine
 
         public static void RegisterScene(string name, Action build) { builders[name] = build; }
         /// <summary>Loads a scene now: destroys every root not marked DontDestroyOnLoad, runs the registered builder with
-        /// messages held back, wires the new objects (see Wire), then runs Awake/OnEnable. Start runs on the next Step.</summary>
+        /// messages held back, wires the new objects (Wiring.WireTree), then runs Awake/OnEnable. Start runs on the next Step.</summary>
         public static void LoadScene(string name) => DoLoadScene(name);
         public static void Step(float dt) => Frame(dt);
         public static void Run(float seconds)
@@ -44,15 +44,7 @@ namespace UnityEngine
         /// <summary>Holds back Awake/OnEnable while building objects by hand; End runs them (nests).</summary>
         public static void BeginBuild() => suspend++;
         public static void EndBuild() => Resume();
-        /// <summary>Fills unset serialized fields of every project component under root (see Wiring.cs).</summary>
-        public static void Wire(GameObject root) => Wiring.WireTree(root);
-        /// <summary>Sends OnApplicationPause(paused) to every live behaviour.</summary>
-        public static void ApplicationPause(bool paused) { foreach (var mb in LiveBehaviours()) CallMessage(mb, "OnApplicationPause", paused); }
         public static void SetTouches(params Touch[] t) { touches = t ?? new Touch[0]; }
-        public static void SetMouse(Vector3 position, bool leftButton) { mousePosition = position; SetMouseButton(0, leftButton); }
-        public static void SetMouseButton(int button, bool down) { if (down) mouseNow.Add(button); else mouseNow.Remove(button); }
-        public static void SetKey(KeyCode key, bool down) { if (down) keysNow.Add(key); else keysNow.Remove(key); }
-        public static void SetButton(string name, bool down) { if (down) buttonsNow.Add(name); else buttonsNow.Remove(name); }
 
         /// <summary>Back to a blank player: every object and asset dropped (no messages), time 0, Random seeded 0,
         /// PlayerPrefs re-read from Application.persistentDataPath (BELVIRIA_DATA_PATH). Registered scenes stay.</summary>
@@ -62,18 +54,18 @@ namespace UnityEngine
             allObjects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); pendingDestroy.Clear(); pendingRefresh.Clear();
             suspend = 0; buildingTemplate = 0; pendingScene = null; pendingOp = null; ActiveScene = "";
             Resources.ClearCache(); Wiring.placeholders.Clear();
-            frameCount = 0; time = unscaledTime = realtime = 0; deltaTime = unscaledDeltaTime = 0f; timeScale = 1f;
+            frameCount = 0; time = unscaledTime = 0; deltaTime = 0f; timeScale = 1f;
             QuitRequested = false; LoggedExceptions.Clear();
-            touches = new Touch[0]; mousePosition = Vector3.zero; mouseNow.Clear(); mousePrev.Clear(); keysNow.Clear(); keysPrev.Clear(); buttonsNow.Clear(); buttonsPrev.Clear();
-            Random.InitState(0); EventSystems.EventSystem.PointerOverUI = false;
+            touches = new Touch[0];
+            Random.InitState(0);
             PlayerPrefs.Reload();
             var r = OnReset; if (r != null) Guard(r);
         }
 
         // ---------- state ----------
         internal static int frameCount;
-        internal static double time, unscaledTime, realtime;
-        internal static float deltaTime, unscaledDeltaTime, timeScale = 1f;
+        internal static double time, unscaledTime;
+        internal static float deltaTime, timeScale = 1f;
         internal static int buildingTemplate;
         internal static int suspend;
         static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
@@ -84,15 +76,10 @@ namespace UnityEngine
         static readonly List<GameObject> pendingRefresh = new List<GameObject>();
         static string pendingScene; static AsyncOperation pendingOp;
         internal static Touch[] touches = new Touch[0];
-        internal static Vector3 mousePosition;
-        internal static readonly HashSet<int> mouseNow = new HashSet<int>(), mousePrev = new HashSet<int>();
-        internal static readonly HashSet<KeyCode> keysNow = new HashSet<KeyCode>(), keysPrev = new HashSet<KeyCode>();
-        internal static readonly HashSet<string> buttonsNow = new HashSet<string>(), buttonsPrev = new HashSet<string>();
 
         internal static void Register(GameObject g) { if (!g.isTemplate) allObjects.Add(g); }
         internal static void Register(Behaviour b) { if (b is MonoBehaviour mb && !b.gameObject.isTemplate) behaviours.Add(mb); }
         internal static IEnumerable<GameObject> SceneObjects() => allObjects.Where(g => !g.destroyed).ToList();
-        static IEnumerable<MonoBehaviour> LiveBehaviours() => behaviours.Where(b => !b.destroyed && b.running).ToList();
         /// <summary>Live (non-template) objects assignable to type; active only unless includeInactive.</summary>
         internal static IEnumerable<Object> LiveObjects(Type type, bool includeInactive)
         {
@@ -202,7 +189,7 @@ namespace UnityEngine
         static void Forget(MonoBehaviour mb) { mb.running = false; StopCoroutines(mb, x => true); invokes.RemoveAll(i => i.owner == mb); }
 
         // ---------- coroutines ----------
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string method)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) return null;
             if (owner.destroyed || owner.m_gameObject == null || !owner.m_gameObject.activeInHierarchy)
@@ -210,7 +197,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = owner, root = routine, method = method };
+            var co = new Coroutine { owner = owner, root = routine };
             co.stack.Push(routine);
             coroutines.Add(co);
             Advance(co);
@@ -261,15 +248,15 @@ namespace UnityEngine
         }
 
         // ---------- Invoke ----------
-        sealed class Pending { public MonoBehaviour owner; public string method; public double at; public float repeat; public int frame; }
+        sealed class Pending { public MonoBehaviour owner; public string method; public double at; public int frame; }
         static readonly List<Pending> invokes = new List<Pending>();
-        internal static void AddInvoke(MonoBehaviour mb, string method, float t, float repeat)
+        internal static void AddInvoke(MonoBehaviour mb, string method, float t)
         {
             if (FindMethod(mb.GetType(), method, 0) == null) { Debug.LogError("Trying to Invoke method: " + mb.GetType().Name + "." + method + " couldn't be called."); return; }
-            invokes.Add(new Pending { owner = mb, method = method, at = time + t, repeat = repeat, frame = frameCount });
+            invokes.Add(new Pending { owner = mb, method = method, at = time + t, frame = frameCount });
         }
-        internal static void CancelInvokes(MonoBehaviour mb, string method) => invokes.RemoveAll(i => i.owner == (object)mb && (method == null || i.method == method));
-        internal static bool IsInvoking(MonoBehaviour mb, string method) => invokes.Any(i => i.owner == (object)mb && (method == null || i.method == method));
+        internal static void CancelInvokes(MonoBehaviour mb, string method) => invokes.RemoveAll(i => i.owner == (object)mb && i.method == method);
+        internal static bool IsInvoking(MonoBehaviour mb, string method) => invokes.Any(i => i.owner == (object)mb && i.method == method);
         static void RunInvokes()
         {
             foreach (var p in invokes.OrderBy(i => i.at).ToList())
@@ -277,7 +264,7 @@ namespace UnityEngine
                 if (!invokes.Contains(p) || time < p.at - 1e-9 || frameCount <= p.frame) continue;
                 if (p.owner.destroyed) { invokes.Remove(p); continue; }
                 // As in Unity, a pending Invoke still fires while its object is inactive (SetActive does not cancel it).
-                if (p.repeat > 0f) { p.at += p.repeat; p.frame = frameCount; } else invokes.Remove(p);
+                invokes.Remove(p);
                 CallMessage(p.owner, p.method);
             }
         }
@@ -305,14 +292,14 @@ namespace UnityEngine
         static void Frame(float dt)
         {
             frameCount++;
-            unscaledDeltaTime = dt; deltaTime = dt * timeScale;
-            time += deltaTime; unscaledTime += dt; realtime += dt;
+            deltaTime = dt * timeScale;
+            time += deltaTime; unscaledTime += dt;
             for (int pass = 0; pass < 10; pass++)
             {
                 var toStart = behaviours.Where(b => b.running && !b.started && !b.destroyed).ToList();
                 if (toStart.Count == 0) break;
                 foreach (var b in toStart)
-                    if (b.running && !b.started && !b.destroyed) { b.started = true; if (CallMessage(b, "Start") is IEnumerator e) StartCoroutine(b, e, "Start"); }
+                    if (b.running && !b.started && !b.destroyed) { b.started = true; if (CallMessage(b, "Start") is IEnumerator e) StartCoroutine(b, e); }
             }
             CallAll("FixedUpdate");
             CallAll("Update");
@@ -330,7 +317,6 @@ namespace UnityEngine
             }
             allObjects.RemoveAll(g => g.destroyed); behaviours.RemoveAll(b => b.destroyed);
             touches = new Touch[0];
-            mousePrev.Clear(); mousePrev.UnionWith(mouseNow); keysPrev.Clear(); keysPrev.UnionWith(keysNow); buttonsPrev.Clear(); buttonsPrev.UnionWith(buttonsNow);
         }
         static void CallAll(string message)
         {
@@ -343,22 +329,12 @@ namespace UnityEngine
             QuitRequested = true;
             foreach (var mb in behaviours.Where(b => !b.destroyed).ToList()) CallMessage(mb, "OnApplicationQuit");
         }
-        internal static IEnumerable<Object> AllObjectsForFind() => allObjects.Where(g => !g.destroyed).SelectMany(g => new Object[] { g }.Concat(g.components));
     }
 
     public static class Time
     {
         public static float deltaTime => StandInPlayer.deltaTime;
-        public static float unscaledDeltaTime => StandInPlayer.unscaledDeltaTime;
-        public static float smoothDeltaTime => StandInPlayer.deltaTime;
         public static float time => (float)StandInPlayer.time;
-        public static float timeSinceLevelLoad => (float)StandInPlayer.time;
-        public static float unscaledTime => (float)StandInPlayer.unscaledTime;
-        public static float realtimeSinceStartup => (float)StandInPlayer.realtime;
-        public static float fixedTime => (float)StandInPlayer.time;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
-        public static int frameCount => StandInPlayer.frameCount;
         public static float timeScale { get => StandInPlayer.timeScale; set => StandInPlayer.timeScale = Math.Max(0f, value); }
     }
 }

@@ -51,25 +51,6 @@ namespace UnityEngine
             }
             return LoadNew(path, type);
         }
-        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
-        public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
-        public static Object[] LoadAll(string path, Type systemTypeInstance)
-        {
-            path = Normalize(path);
-            var dir = FindEntry(path, true);
-            var names = new List<string>();
-            if (dir != null)
-                foreach (var f in Directory.GetFiles(dir, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal))
-                {
-                    var rel = Path.GetRelativePath(RootFolder, f).Replace('\\', '/');
-                    rel = rel.EndsWith(".prefab.json", StringComparison.OrdinalIgnoreCase) ? rel.Substring(0, rel.Length - 12) : StripExt(rel);
-                    if (!names.Contains(rel)) names.Add(rel);
-                }
-            else if (FindFile(path) != null) names.Add(path);
-            return names.Select(n => Load(n, systemTypeInstance)).Where(o => o != null && (systemTypeInstance ?? typeof(Object)).IsInstanceOfType(o)).ToArray();
-        }
-        public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
         public static ResourceRequest LoadAsync(string path, Type type)
         {
             var r = new ResourceRequest { m_asset = Load(path, type) };
@@ -80,7 +61,6 @@ namespace UnityEngine
         public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
         public static Object[] FindObjectsOfTypeAll(Type type)
             => StandInPlayer.LiveObjects(type, true).Concat(cache.Values.SelectMany(l => l).Where(o => !Object.IsNull(o) && type.IsInstanceOfType(o))).Distinct().ToArray();
-        public static T[] FindObjectsOfTypeAll<T>() where T : Object => FindObjectsOfTypeAll(typeof(T)).Cast<T>().ToArray();
 
         // ---------- loading ----------
         static string Normalize(string p) => (p ?? "").Replace('\\', '/').Trim().Trim('/');
@@ -132,7 +112,7 @@ namespace UnityEngine
                     var f = FindFile(path + ext);
                     if (f == null) continue;
                     var bytes = File.ReadAllBytes(f);
-                    var ta = new TextAsset(Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF'), bytes) { name = LastSegment(path) };
+                    var ta = new TextAsset(Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF')) { name = LastSegment(path) };
                     Remember(path, ta);
                     return ta;
                 }
