@@ -8,14 +8,14 @@ using Xunit;
 /// is two 4-tiles in the top row with the goal "make an 8": a left swipe wins it; level 1-2 is the same with 8s and 16.</summary>
 public class BattleTests
 {
-    const string Ok = "BelviriaDialog.CallLeftCallback", Win = "Belviria2048Manager.Move Left", Skill = "BelviriaSkill2048Manager.ExecuteSkillFromButtonTrigger";
+    const string Win = "Belviria2048Manager.Move Left", Skill = "BelviriaSkill2048Manager.ExecuteSkillFromButtonTrigger";
 
     static void Map() => Game.Run("BelviriaMainController.OnAdventureButtonTriggered", "wait 5");
     /// <summary>On the map: taps level node n of the first chapter and the start button.</summary>
     static void Play(int node) => Game.Run("BelviriaMapLevelSelectionController.SelectLevel BelviriaMapLevelList#" + node, "BelviriaMapLevelSelectionController.CheckEnergy", "wait 12");
 
     static Belviria2048Manager Board => Belviria2048Manager.core;
-    static T Private<T>(object o, string field) => (T)o.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+    static T Private<T>(object owner, string field) => (T)owner.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
     static int Moves => Private<int>(Board, "CurrentMoveRemaining");
     static BelviriaSavePlayer.LevelSaveData Level(string level) => Game.Player.GetLevelSaveData("1", "1", level);
 
@@ -24,7 +24,7 @@ public class BattleTests
     static void SwipeWithoutWinning(System.Func<bool> until = null)
     {
         int half = Board.currentLevelData.goalData.tileValue / 2;
-        string[] dirs = { "Up", "Down", "Left", "Right" };
+        string[] directions = { "Up", "Down", "Left", "Right" };
         for (int i = 0; Board.IsGamePlaying && !(until?.Invoke() ?? false) && i < 200; i++)
         {
             bool rows = i % 4 > 1;
@@ -33,7 +33,7 @@ public class BattleTests
                 var line = Enumerable.Range(0, 3).Select(b => rows ? Board.tiles[a][b] : Board.tiles[b][a]).Where(t => t != null).Select(t => t.TileValue).ToList();
                 return line.Zip(line.Skip(1), (x, y) => x == half && y == half).Any(m => m);
             });
-            if (!meets) Game.Run("Belviria2048Manager.Move " + dirs[i % 4], "wait 1");
+            if (!meets) Game.Run("Belviria2048Manager.Move " + directions[i % 4], "wait 1");
         }
     }
 
@@ -77,25 +77,10 @@ public class BattleTests
         Assert.True(Level("3").locked);
         Assert.Equal(130f, BelviriaGameData.lastGameObtainedXP);                   // + xpLose 5 x (1 + 3 stars / 3)
 
-        Game.Run("BelviriaMenuGameOver.OnRetryTriggered", Ok, "wait 15");           // one energy more, the stage again
+        Game.Run("BelviriaMenuGameOver.OnRetryTriggered", Game.Ok, "wait 15");           // one energy more, the stage again
         Assert.Equal(2, (int)Game.Player.energy);
         Assert.True(Board.IsGamePlaying);
         Assert.Equal(10, Moves);
-        Game.NoErrors();
-    }
-
-    [Fact]
-    public void StartWithoutEnergyIsRefusedAndAVideoGivesTwo()
-    {
-        string save = Game.Village();
-        Game.Player.UseEnergy(5);
-        Map();
-        Play(0);
-        Assert.Equal("MapSelection", StandInPlayer.ActiveScene);
-        Assert.StartsWith("Insufficient Energy!", Game.Live<BelviriaDialog>().dialogText.text);
-        Game.Run(Ok, "wait 2");                                                    // watch the offered video
-        Game.Village(save);
-        Assert.Equal(2, (int)Game.Player.energy);
         Game.NoErrors();
     }
 

@@ -45,6 +45,40 @@ static class Game
 
     public static BelviriaSavePlayer Player => BelviriaUserData.GetSelectedPlayerData();
 
+    /// <summary>The input line of a dialog's left (OK) button.</summary>
+    public const string Ok = "BelviriaDialog.CallLeftCallback";
+
+    /// <summary>The text of the dialog on top.</summary>
+    public static string Dialog => BelviriaDialogController.core.GetCurrentActiveDialog().dialogText.text;
+
+    public static T[] All<T>() where T : Component => UnityEngine.Object.FindObjectsOfType<T>();
+
+    /// <summary>The host's name ("Type#N") of the first live component that matches, to tap it.</summary>
+    public static string Nth<T>(Func<T, bool> match) where T : Component => typeof(T).Name + "#" + Array.FindIndex(All<T>(), x => match(x));
+
+    /// <summary>Puts items (or "gold"/"diamonds") in the save as the game's rewards do, through the save API.</summary>
+    public static void Give(params (string id, int count)[] items)
+    {
+        foreach (var (id, count) in items) Player.GetNewItemData(id, count);
+        Player.SaveAllItems(); Player.SaveGold(); Player.SaveDiamond(); Player.Save();
+    }
+
+    /// <summary>The time that many seconds ago as the game writes dates (Y:M:D:h:m:s, local time from DateTime.Now).</summary>
+    public static string Date(double secondsAgo)
+    {
+        var date = DateTime.Now.AddSeconds(-secondsAgo);
+        return date.Year + ":" + date.Month + ":" + date.Day + ":" + date.Hour + ":" + date.Minute + ":" + date.Second;
+    }
+
+    /// <summary>Stamps the date in field `field` of the saved record `key` (fields split by `separator`) that many seconds
+    /// ago, through the game's save code: a restart then finds that much time gone by.</summary>
+    public static void Backdate(string key, char separator, int field, double secondsAgo)
+    {
+        var fields = BelviriaSavePref.LoadString(key).Split(separator);
+        fields[field] = Date(secondsAgo);
+        BelviriaSavePref.Save(key, string.Join(separator, fields));
+    }
+
     /// <summary>No game callback threw since the boot.</summary>
     public static void NoErrors() => Assert.Empty(StandInPlayer.LoggedExceptions);
 }

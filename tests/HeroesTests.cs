@@ -1,6 +1,4 @@
-using System;
 using System.Linq;
-using UnityEngine;
 using Xunit;
 
 /// <summary>Crafting, inventory and equipment, equipment upgrades, heroes, runes. Beyond a first craft, the materials these
@@ -8,26 +6,14 @@ using Xunit;
 /// as the game's rewards do, through the save API (GetNewItemData, then saved).</summary>
 public class HeroesTests
 {
-    static BelviriaSavePlayer P => Game.Player;
-    static int Qty(string id) => P.GetSavedItemQuantity(id);
-    static T[] All<T>() where T : Component => UnityEngine.Object.FindObjectsOfType<T>();
-    /// <summary>The host's name ("Type#N") of the live component that matches, to tap it.</summary>
-    static string Nth<T>(Func<T, bool> match) where T : Component => typeof(T).Name + "#" + Array.FindIndex(All<T>(), x => match(x));
-    const string Ok = "BelviriaDialog.CallLeftCallback";
-    static void Run(params string[] lines) => Game.Run(lines);
-
-    static void Give(params (string id, int n)[] items)
-    {
-        foreach (var (id, n) in items) P.GetNewItemData(id, n);
-        P.SaveAllItems(); P.SaveGold(); P.SaveDiamond(); P.Save();
-    }
+    static int Quantity(string id) => Game.Player.GetSavedItemQuantity(id);
 
     /// <summary>Heroes menu, a hero's card, then (slot given) that equipment slot: the inventory lists what fits.</summary>
     static BelviriaHeroInfoMenu OpenHero(string unit, int slot = -1)
     {
-        Run("BelviriaMainController.OnHeroesBtnTriggered");
-        Run(Nth<BelviriaHeroItem>(h => h.itemData.id == unit) + ".OnItemClicked");
-        if (slot >= 0) Run("BelviriaHeroItemList#" + slot + ".OnItemClicked");
+        Game.Run("BelviriaMainController.OnHeroesBtnTriggered");
+        Game.Run(Game.Nth<BelviriaHeroItem>(h => h.itemData.id == unit) + ".OnItemClicked");
+        if (slot >= 0) Game.Run("BelviriaHeroItemList#" + slot + ".OnItemClicked");
         return Game.Live<BelviriaHeroInfoMenu>();
     }
 
@@ -36,44 +22,44 @@ public class HeroesTests
     {
         var save = Game.Village();
         // The game's way to the materials: the first daily reward (100 gold) through the mailbox, 3 wood from the black market.
-        Run("BelviriaMainController.OnDailyRewardsBtnTriggered", "BelviriaGameDailyRewards.GetReward BelviriaDailyRewardsItem#0", Ok,
+        Game.Run("BelviriaMainController.OnDailyRewardsBtnTriggered", "BelviriaGameDailyRewards.GetReward BelviriaDailyRewardsItem#0", Game.Ok,
             "BelviriaGameDailyRewards.Deactivate", "BelviriaMainController.OnMailBoxBtnTriggered", "BelviriaMailBoxMenu.OnClaimAllMailItem",
             "BelviriaRewardsMenu.OKBtnTriggered", "BelviriaMailBoxMenu.Deactivate", "BelviriaMainController.OnBlackMarketTriggered");
-        for (int i = 0; i < 3; i++) Run("BelviriaBlackMarketCellView#0.OnBuyButtonClicked", Ok, "BelviriaRewardsMenu.OKBtnTriggered");
-        Assert.Equal((3, 40), (Qty("wood"), (int)P.golds));
-        Run("BelviriaBlackMarketMenu.Deactivate", "BelviriaMainController.OnCraftBtnTriggered");
+        for (int i = 0; i < 3; i++) Game.Run("BelviriaBlackMarketCellView#0.OnBuyButtonClicked", Game.Ok, "BelviriaRewardsMenu.OKBtnTriggered");
+        Assert.Equal((3, 40), (Quantity("wood"), (int)Game.Player.golds));
+        Game.Run("BelviriaBlackMarketMenu.Deactivate", "BelviriaMainController.OnCraftBtnTriggered");
         var menu = Game.Live<BelviriaCraftingMenu>();
-        Assert.Equal(new[] { "plank", "enhance_stone", "sword_iron", "armor_chain" }, All<BelviriaCraftItem>().Select(c => c.itemData.id));
+        Assert.Equal(new[] { "plank", "enhance_stone", "sword_iron", "armor_chain" }, Game.All<BelviriaCraftItem>().Select(c => c.itemData.id));
         Assert.True(menu.craftItemData.id == "plank" && menu.craftBtn.interactable);
-        Run("BelviriaCraftingMenu.OnCraftingItem", Ok, "wait 1.5");
-        Assert.Equal((0, 3), (Qty("plank"), Qty("wood")));      // CRAFTING_TIME (2 s) has not run out
-        Run("wait 1");
-        Assert.Equal((1, 0, 20), (Qty("plank"), Qty("wood"), (int)P.golds));
+        Game.Run("BelviriaCraftingMenu.OnCraftingItem", Game.Ok, "wait 1.5");
+        Assert.Equal((0, 3), (Quantity("plank"), Quantity("wood")));      // CRAFTING_TIME (2 s) has not run out
+        Game.Run("wait 1");
+        Assert.Equal((1, 0, 20), (Quantity("plank"), Quantity("wood"), (int)Game.Player.golds));
         Assert.True(BelviriaRewardsMenu.core.IsShowing);
         Assert.False(menu.craftBtn.interactable);                // nothing left for another
-        Run(Nth<BelviriaCraftItem>(c => c.itemData.id == "sword_iron") + ".OnItemClicked");
+        Game.Run(Game.Nth<BelviriaCraftItem>(c => c.itemData.id == "sword_iron") + ".OnItemClicked");
         Assert.False(menu.craftBtn.interactable);                // no iron ore, too little gold
         Game.NoErrors();
         Game.Village(save);
-        Assert.Equal((1, 0, 20), (Qty("plank"), Qty("wood"), (int)P.golds));
+        Assert.Equal((1, 0, 20), (Quantity("plank"), Quantity("wood"), (int)Game.Player.golds));
     }
 
     [Fact]
     public void DiamondsSpeedUpACraftAndBuyAMissingMaterialOnlyWhenEnough()
     {
         Game.Village();
-        Give(("wood", 5), ("gold", 40), ("diamonds", 4));     // 6 diamonds
-        Run("BelviriaMainController.OnCraftBtnTriggered", "BelviriaCraftingMenu.OnCraftingItem", Ok, "BelviriaCraftingMenu.OnSpeedUpCraftingProccess", "wait 0.1");
-        Assert.Equal((1, 2, 1), (Qty("plank"), Qty("wood"), (int)P.diamonds));   // done at once for 5 diamonds
+        Game.Give(("wood", 5), ("gold", 40), ("diamonds", 4));     // 6 diamonds
+        Game.Run("BelviriaMainController.OnCraftBtnTriggered", "BelviriaCraftingMenu.OnCraftingItem", Game.Ok, "BelviriaCraftingMenu.OnSpeedUpCraftingProccess", "wait 0.1");
+        Assert.Equal((1, 2, 1), (Quantity("plank"), Quantity("wood"), (int)Game.Player.diamonds));   // done at once for 5 diamonds
         var menu = Game.Live<BelviriaCraftingMenu>();
         Assert.False(menu.craftBtn.interactable);
-        Run("BelviriaRewardsMenu.OKBtnTriggered", "BelviriaCraftReqItem#0.OnDiamondClicked");                           // one wood for its 1 diamond
-        Assert.Equal((3, 0), (Qty("wood"), (int)P.diamonds));
+        Game.Run("BelviriaRewardsMenu.OKBtnTriggered", "BelviriaCraftReqItem#0.OnDiamondClicked");                           // one wood for its 1 diamond
+        Assert.Equal((3, 0), (Quantity("wood"), (int)Game.Player.diamonds));
         Assert.True(menu.craftBtn.interactable);
-        Run("BelviriaCraftingMenu.OnCraftingItem", Ok, "BelviriaCraftingMenu.OnSpeedUpCraftingProccess", "wait 1");
-        Assert.Equal(1, Qty("plank"));                                            // no diamonds: the timer runs on
-        Run("wait 1.5");
-        Assert.Equal((2, 0, 0), (Qty("plank"), Qty("wood"), (int)P.golds));
+        Game.Run("BelviriaCraftingMenu.OnCraftingItem", Game.Ok, "BelviriaCraftingMenu.OnSpeedUpCraftingProccess", "wait 1");
+        Assert.Equal(1, Quantity("plank"));                                            // no diamonds: the timer runs on
+        Game.Run("wait 1.5");
+        Assert.Equal((2, 0, 0), (Quantity("plank"), Quantity("wood"), (int)Game.Player.golds));
         Game.NoErrors();
     }
 
@@ -81,103 +67,103 @@ public class HeroesTests
     public void TheBagListsItemsAndAHeroEquipsWhatItsClassAllowsWhichChangesItsAttributesSaved()
     {
         var save = Game.Village();
-        Give(("sword_iron", 1), ("wand_oak", 1), ("wood", 2));
-        Run("BelviriaMainController.OnBagBtnTriggered");
-        Assert.Equal(new[] { "sword_iron", "wand_oak", "wood" }, All<BelviriaItem>().Select(i => i.itemSavData.item.id));
+        Game.Give(("sword_iron", 1), ("wand_oak", 1), ("wood", 2));
+        Game.Run("BelviriaMainController.OnBagBtnTriggered");
+        Assert.Equal(new[] { "sword_iron", "wand_oak", "wood" }, Game.All<BelviriaItem>().Select(i => i.itemSavData.item.id));
         Assert.False(Game.Live<BelviriaInventoryMenu>().allTabs[1].button.interactable);   // no hero: no "available" tab
-        Run("BelviriaInventoryMenu.Deactivate");
+        Game.Run("BelviriaInventoryMenu.Deactivate");
         OpenHero("warrior", 0);
-        Assert.Equal("sword_iron", Assert.Single(All<BelviriaItem>()).itemSavData.item.id);  // the warrior's weapons only
-        Run("BelviriaItem#0.OnItemClicked", "BelviriaInventoryItemInfoMenu.OnEquipItem");
-        var warrior = P.GetCharacterData("warrior");
+        Assert.Equal("sword_iron", Assert.Single(Game.All<BelviriaItem>()).itemSavData.item.id);  // the warrior's weapons only
+        Game.Run("BelviriaItem#0.OnItemClicked", "BelviriaInventoryItemInfoMenu.OnEquipItem");
+        var warrior = Game.Player.GetCharacterData("warrior");
         Assert.InRange(warrior.GetEquipmentsAttributeValue(2), 25, 32);   // P_ATK: 25 + a Rare bonus roll
         Game.NoErrors();
         Game.Village(save);
-        var sword = P.GetCharacterData("warrior").equipments[0].data;
+        var sword = Game.Player.GetCharacterData("warrior").equipments[0].data;
         Assert.Equal(("sword_iron", "warrior"), (sword.item.id, sword.usedByUnitID));
         OpenHero("warrior", 0);
-        Run("BelviriaItem#0.OnItemClicked", "BelviriaInventoryItemInfoMenu.OnUnEquipItem");
+        Game.Run("BelviriaItem#0.OnItemClicked", "BelviriaInventoryItemInfoMenu.OnUnEquipItem");
         Game.Village(save);
-        Assert.Null(P.GetCharacterData("warrior").equipments[0].data);
-        Assert.Equal(("", 0), (P.inventorySaveData.First(i => i.item.id == "sword_iron").usedByUnitID ?? "", P.GetCharacterData("warrior").GetEquipmentsAttributeValue(2)));
+        Assert.Null(Game.Player.GetCharacterData("warrior").equipments[0].data);
+        Assert.Equal(("", 0), (Game.Player.inventorySaveData.First(i => i.item.id == "sword_iron").usedByUnitID ?? "", Game.Player.GetCharacterData("warrior").GetEquipmentsAttributeValue(2)));
     }
 
     [Fact]
     public void EnhanceUsesTheGradesMaterialsLevelUpRaisesTheTierAndModifyRerollsForFreeAllSaved()
     {
         var save = Game.Village();
-        Give(("sword_iron", 1), ("armor_plate", 1), ("enhance_stone", 20), ("gold", 1000));
+        Game.Give(("sword_iron", 1), ("armor_plate", 1), ("enhance_stone", 20), ("gold", 1000));
         OpenHero("warrior", 0);
-        Run("BelviriaItem#0.OnItemClicked");
+        Game.Run("BelviriaItem#0.OnItemClicked");
         var info = Game.Live<BelviriaInventoryItemInfoMenu>();
         var sword = info.selectedSavedItem;
         Assert.False(info.modifyBtn.interactable);                        // a Rare item
-        Run("BelviriaInventoryItemInfoMenu.OnEnhanceItem");
-        for (int i = 0; i < 10; i++) Run("BelviriaEquipmentUpgradeMenu.OnEnhanceItem", Ok);   // Rare weapon: 100 gold, 2 stones
-        Assert.Equal((10, 0, 0), (sword.upgradeLevel, (int)P.golds, Qty("enhance_stone")));
+        Game.Run("BelviriaInventoryItemInfoMenu.OnEnhanceItem");
+        for (int i = 0; i < 10; i++) Game.Run("BelviriaEquipmentUpgradeMenu.OnEnhanceItem", Game.Ok);   // Rare weapon: 100 gold, 2 stones
+        Assert.Equal((10, 0, 0), (sword.upgradeLevel, (int)Game.Player.golds, Quantity("enhance_stone")));
         Assert.False(Game.Live<BelviriaEquipmentUpgradeMenu>().upgradeBtn.interactable);
-        Run("BelviriaEquipmentUpgradeMenu.Deactivate", "wait 1");
+        Game.Run("BelviriaEquipmentUpgradeMenu.Deactivate", "wait 1");
         Assert.True(info.levelUpBtn.gameObject.activeSelf && !info.enhanceBtn.gameObject.activeSelf);
-        Run("BelviriaInventoryItemInfoMenu.OnLevelUpItem", Ok);
+        Game.Run("BelviriaInventoryItemInfoMenu.OnLevelUpItem", Game.Ok);
         Assert.Equal((0, HGC.GradeTier.Special, 2), (sword.upgradeLevel, sword.gradeTier, sword.bonusData.Count));
-        Run("BelviriaInventoryItemInfoMenu.Deactivate", "BelviriaHeroItemList#1.OnItemClicked", "BelviriaItem#0.OnItemClicked");
+        Game.Run("BelviriaInventoryItemInfoMenu.Deactivate", "BelviriaHeroItemList#1.OnItemClicked", "BelviriaItem#0.OnItemClicked");
         info = Game.Live<BelviriaInventoryItemInfoMenu>();
         var plate = info.selectedSavedItem;
         Assert.True(plate.item.id == "armor_plate" && info.modifyBtn.interactable);
         var before = plate.bonusData.ToList();
-        Run("BelviriaInventoryItemInfoMenu.OnModifyItem", Ok);
+        Game.Run("BelviriaInventoryItemInfoMenu.OnModifyItem", Game.Ok);
         Assert.Equal(3, plate.bonusData.Count);                           // Epic: tier - 1 fresh rolls
         Assert.Empty(plate.bonusData.Intersect(before));
-        Assert.Equal(0, (int)P.golds);
+        Assert.Equal(0, (int)Game.Player.golds);
         Game.NoErrors();
         var rolls = plate.bonusData.Select(b => b.attributes + " " + b.value).ToList();
         Game.Village(save);
-        sword = P.GetInventorySaveData(sword.id);
+        sword = Game.Player.GetInventorySaveData(sword.id);
         Assert.Equal((0, HGC.GradeTier.Special, 2), (sword.upgradeLevel, sword.gradeTier, sword.bonusData.Count));
-        Assert.Equal(rolls, P.GetInventorySaveData(plate.id).bonusData.Select(b => b.attributes + " " + b.value));
+        Assert.Equal(rolls, Game.Player.GetInventorySaveData(plate.id).bonusData.Select(b => b.attributes + " " + b.value));
     }
 
     [Fact]
     public void AHeroIsSummonedFromFragmentsSelectedLevelledToTheStarsCapSkilledAndPromotedAllSaved()
     {
         var save = Game.Village();
-        Give(("fragment_mage", 5), ("gold", 19 * 150 + 4 * 100 + 150));
-        Run("BelviriaMainController.OnHeroesBtnTriggered");
-        Assert.Equal(new[] { "warrior", "mage" }, All<BelviriaHeroItem>().Select(h => h.itemData.id));
-        Run("BelviriaHeroItem#1.OnItemClicked");
+        Game.Give(("fragment_mage", 5), ("gold", 19 * 150 + 4 * 100 + 150));
+        Game.Run("BelviriaMainController.OnHeroesBtnTriggered");
+        Assert.Equal(new[] { "warrior", "mage" }, Game.All<BelviriaHeroItem>().Select(h => h.itemData.id));
+        Game.Run("BelviriaHeroItem#1.OnItemClicked");
         var sub = Game.Live<BelviriaHeroSubMenuInfo>();
         Assert.True(sub.craftBtn.interactable);
-        Run("BelviriaHeroSubMenuInfo.OnCraftUnitTriggered", Ok, "wait 9");
+        Game.Run("BelviriaHeroSubMenuInfo.OnCraftUnitTriggered", Game.Ok, "wait 9");
         Assert.True(Game.Live<BelviriaSpawnUnitAnimation>().okBtn.gameObject.activeSelf);
-        Run("BelviriaSpawnUnitAnimation.Deactivate", "wait 1", "BelviriaHeroInfoMenu.SelectCurrentHero");
-        var mage = P.GetCharacterData("mage");
-        Assert.Equal((true, 0, "mage"), (mage.owned, Qty("fragment_mage"), P.usedCharacterID));
-        for (int i = 0; i < 19; i++) Run("BelviriaHeroSubMenuInfo.OnLevelUpBtnTriggered", Ok);   // 150 gold each
+        Game.Run("BelviriaSpawnUnitAnimation.Deactivate", "wait 1", "BelviriaHeroInfoMenu.SelectCurrentHero");
+        var mage = Game.Player.GetCharacterData("mage");
+        Assert.Equal((true, 0, "mage"), (mage.owned, Quantity("fragment_mage"), Game.Player.usedCharacterID));
+        for (int i = 0; i < 19; i++) Game.Run("BelviriaHeroSubMenuInfo.OnLevelUpBtnTriggered", Game.Ok);   // 150 gold each
         Assert.Equal(20, mage.level);                                     // the cap of one star
         Assert.True(sub.promoteBtn.gameObject.activeSelf && !sub.levelUpBtn.gameObject.activeSelf);
-        Run("BelviriaHeroInfoMenu.OnTabSelected BelviriaTabListHeroInfo#2");
-        for (int i = 0; i < 4; i++) Run("BelviriaHeroInfoSkillList#0.OnEhanceSkill", Ok);            // 100 gold each
-        Assert.Equal((5, 150), (mage.skills2048[0].level, (int)P.golds));
+        Game.Run("BelviriaHeroInfoMenu.OnTabSelected BelviriaTabListHeroInfo#2");
+        for (int i = 0; i < 4; i++) Game.Run("BelviriaHeroInfoSkillList#0.OnEhanceSkill", Game.Ok);            // 100 gold each
+        Assert.Equal((5, 150), (mage.skills2048[0].level, (int)Game.Player.golds));
         Assert.False(Game.Live<BelviriaHeroInfoSkillList>().enhanceBtn.gameObject.activeSelf);   // its max level
-        Run("BelviriaHeroInfoMenu.OnTabSelected BelviriaTabListHeroInfo#0", "BelviriaHeroSubMenuInfo.OnPromoteBtnTriggered", Ok);
-        Assert.Equal((2, 1, 150), (mage.star, mage.level, (int)P.golds));   // promoting costs nothing
+        Game.Run("BelviriaHeroInfoMenu.OnTabSelected BelviriaTabListHeroInfo#0", "BelviriaHeroSubMenuInfo.OnPromoteBtnTriggered", Game.Ok);
+        Assert.Equal((2, 1, 150), (mage.star, mage.level, (int)Game.Player.golds));   // promoting costs nothing
         Game.NoErrors();
         Game.Village(save);
-        mage = P.GetCharacterData("mage");
-        Assert.Equal((true, 1, 2, 5, "mage", 150), (mage.owned, mage.level, mage.star, mage.skills2048[0].level, P.usedCharacterID, (int)P.golds));
+        mage = Game.Player.GetCharacterData("mage");
+        Assert.Equal((true, 1, 2, 5, "mage", 150), (mage.owned, mage.level, mage.star, mage.skills2048[0].level, Game.Player.usedCharacterID, (int)Game.Player.golds));
     }
 
     [Fact]
     public void SummonLevelUpAndSkillButtonsStayDisabledWithoutFragmentsMaterialsOrHeroLevel()
     {
         Game.Village();
-        Give(("fragment_mage", 4), ("gold", 1000));
+        Game.Give(("fragment_mage", 4), ("gold", 1000));
         OpenHero("mage");
         Assert.False(Game.Live<BelviriaHeroSubMenuInfo>().craftBtn.interactable);   // 4 of 5 fragments
-        Run("BelviriaHeroInfoMenu.OnPreviousPreviewTriggered");
+        Game.Run("BelviriaHeroInfoMenu.OnPreviousPreviewTriggered");
         Assert.False(Game.Live<BelviriaHeroSubMenuInfo>().levelUpBtn.interactable); // the warrior needs a crest
-        Run("BelviriaHeroInfoMenu.OnTabSelected BelviriaTabListHeroInfo#2");
-        Assert.All(All<BelviriaHeroInfoSkillList>(), s => Assert.False(s.enhanceBtn.interactable));   // hero level 1 < 2
+        Game.Run("BelviriaHeroInfoMenu.OnTabSelected BelviriaTabListHeroInfo#2");
+        Assert.All(Game.All<BelviriaHeroInfoSkillList>(), s => Assert.False(s.enhanceBtn.interactable));   // hero level 1 < 2
         Game.NoErrors();
     }
 
@@ -186,13 +172,13 @@ public class HeroesTests
     {
         Game.Village();
         OpenHero("warrior");
-        Run("BelviriaHeroInfoMenu.OnTabSelected BelviriaTabListHeroInfo#3");
-        Assert.Equal(new[] { true, true, true, true }, All<BelviriaHeroInfoRuneList>().Select(r => r.lockImg.gameObject.activeSelf));   // 1 star
-        Run("BelviriaHeroInfoMenu.Deactivate", "BelviriaHeroesMenu.Deactivate", "BelviriaMainController.OnRebirthTriggered");
+        Game.Run("BelviriaHeroInfoMenu.OnTabSelected BelviriaTabListHeroInfo#3");
+        Assert.Equal(new[] { true, true, true, true }, Game.All<BelviriaHeroInfoRuneList>().Select(r => r.lockImg.gameObject.activeSelf));   // 1 star
+        Game.Run("BelviriaHeroInfoMenu.Deactivate", "BelviriaHeroesMenu.Deactivate", "BelviriaMainController.OnRebirthTriggered");
         Assert.NotNull(Game.Live<BelviriaMenuNews>());
-        Run("BelviriaMenuNews.Deactivate", "wait 1", "BelviriaMainController.OnHeroTrainingTriggered");
+        Game.Run("BelviriaMenuNews.Deactivate", "wait 1", "BelviriaMainController.OnHeroTrainingTriggered");
         Assert.NotNull(Game.Live<BelviriaMenuNews>());
-        Assert.Equal("none", P.GetCharacterData("warrior").rebirthCharID);
+        Assert.Equal("none", Game.Player.GetCharacterData("warrior").rebirthCharID);
         Game.NoErrors();
     }
 }

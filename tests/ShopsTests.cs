@@ -1,24 +1,20 @@
-using System;
 using System.Linq;
 using Xunit;
 
 public class ShopsTests
 {
-    static string DialogText => BelviriaDialogController.core.activeDialogs.Last().dialogText.text;
-    static T[] Cells<T>() where T : UnityEngine.Component => UnityEngine.Object.FindObjectsOfType<T>();
-
     [Fact]
     public void PaidDiamondPackAndDiamondPricedGoldAreGrantedWithTheirBonusesAndSaved()
     {
         var save = Game.Village();
         Game.Run("BelviriaMainController.OnMoreDiamondBtnTriggered");
-        Assert.StartsWith("USD ", Cells<BelviriaPremiumShopCellView>()[1].buyPriceText.text);   // the store knows the product
+        Assert.StartsWith("USD ", Game.All<BelviriaPremiumShopCellView>()[1].buyPriceText.text);   // the store knows the product
         AndroidInAppPurchaseManager.StandInAnswerPaidOnce();
-        Game.Run("BelviriaPremiumShopCellView#1.OnBuyButtonClicked", "BelviriaDialog.CallLeftCallback", "wait 1");
+        Game.Run("BelviriaPremiumShopCellView#1.OnBuyButtonClicked", Game.Ok, "wait 1");
         Assert.False(AndroidInAppPurchaseManager.Client.Inventory.IsProductPurchased("diamonds_300"));   // paid, then consumed
         Assert.Equal(2 + 300 + 30, (int)Game.Player.diamonds);
         Game.Run("BelviriaRewardsMenu.OKBtnTriggered", "BelviriaPremiumShopMenu.OnPremiumShopTabSelected BelviriaTabListPremiumShop#1",
-            "BelviriaPremiumShopCellView#1.OnBuyButtonClicked", "BelviriaDialog.CallLeftCallback");
+            "BelviriaPremiumShopCellView#1.OnBuyButtonClicked", Game.Ok);
         Assert.Equal(332 - 45, (int)Game.Player.diamonds);
         Assert.Equal(5000 + 500, (int)Game.Player.golds);
         Game.NoErrors();
@@ -30,17 +26,17 @@ public class ShopsTests
     public void UnpaidPackAndTooFewDiamondsGrantNothingAndSayWhy()
     {
         Game.Village();
-        Game.Run("BelviriaMainController.OnMoreDiamondBtnTriggered", "BelviriaPremiumShopCellView#0.OnBuyButtonClicked", "BelviriaDialog.CallLeftCallback", "wait 1");
-        Assert.Equal("Purchase was cancelled.\nNo charges have been made.", DialogText);
-        Game.Run("BelviriaDialog.CallLeftCallback", "BelviriaPremiumShopMenu.OnPremiumShopTabSelected BelviriaTabListPremiumShop#1", "BelviriaPremiumShopCellView#0.OnBuyButtonClicked");
-        Assert.Equal("Insufficient Diamonds!\nGo to Premium Shop?", DialogText);
-        Game.Run("BelviriaDialog.CallLeftCallback");
-        Assert.Equal("diamonds", Cells<BelviriaPremiumShopCellView>()[0].cellData.data.shopItemData.item.id);
+        Game.Run("BelviriaMainController.OnMoreDiamondBtnTriggered", "BelviriaPremiumShopCellView#0.OnBuyButtonClicked", Game.Ok, "wait 1");
+        Assert.Equal("Purchase was cancelled.\nNo charges have been made.", Game.Dialog);
+        Game.Run(Game.Ok, "BelviriaPremiumShopMenu.OnPremiumShopTabSelected BelviriaTabListPremiumShop#1", "BelviriaPremiumShopCellView#0.OnBuyButtonClicked");
+        Assert.Equal("Insufficient Diamonds!\nGo to Premium Shop?", Game.Dialog);
+        Game.Run(Game.Ok);
+        Assert.Equal("diamonds", Game.All<BelviriaPremiumShopCellView>()[0].cellData.data.shopItemData.item.id);
         Assert.Equal((2, 0, false), ((int)Game.Player.diamonds, (int)Game.Player.golds, Game.Player.premiumUser));
         Game.NoErrors();
     }
 
-    static string[] Stock => Cells<BelviriaBlackMarketCellView>().Select(c => c.cellData.data.item.id + " " + c.itemQuantityText.text).ToArray();
+    static string[] Stock => Game.All<BelviriaBlackMarketCellView>().Select(c => c.cellData.data.item.id + " " + c.itemQuantityText.text).ToArray();
 
     [Fact]
     public void BlackMarketSellsFromItsStockAndTheDiamondRerollSwitchesMarketAllSaved()
@@ -49,33 +45,31 @@ public class ShopsTests
         Game.Player.golds = 100; Game.Player.diamonds = 25;
         Game.Run("BelviriaMainController.OnBlackMarketTriggered");
         Assert.Equal(new[] { "wood 10 Item(s) Left", "iron_ore 5 Item(s) Left", "enhance_stone 3 Item(s) Left" }, Stock);
-        Game.Run("BelviriaBlackMarketCellView#0.OnBuyButtonClicked", "BelviriaDialog.CallLeftCallback", "BelviriaRewardsMenu.OKBtnTriggered");
+        Game.Run("BelviriaBlackMarketCellView#0.OnBuyButtonClicked", Game.Ok, "BelviriaRewardsMenu.OKBtnTriggered");
         Assert.Equal("wood 9 Item(s) Left", Stock[0]);
-        Game.Run("BelviriaBlackMarketMenu.OnReRollBlackMarketBtnTriggered", "BelviriaDialog.CallLeftCallback");
+        Game.Run("BelviriaBlackMarketMenu.OnReRollBlackMarketBtnTriggered", Game.Ok);
         Assert.Equal(new[] { "plank 5 Item(s) Left", "fragment_mage 3 Item(s) Left", "crestWarrior 5 Item(s) Left" }, Stock);
-        Assert.Equal("Black Market is just Refreshed", DialogText);
+        Assert.Equal("Black Market is just Refreshed", Game.Dialog);
         Game.NoErrors();
         Game.Village(save);
         Assert.Equal((80, 5, 1, "market_b"), ((int)Game.Player.golds, (int)Game.Player.diamonds, Game.Player.GetSavedItemQuantity("wood"), Game.Player.lastBlackMarketID));
     }
 
-    static string SecondsAgo(double s) { var t = DateTime.Now.AddSeconds(-s); return t.Year + ":" + t.Month + ":" + t.Day + ":" + t.Hour + ":" + t.Minute + ":" + t.Second; }
-
     [Fact]
     public void StockChangesOnlyWhenTheFourHourTimerRunsOutWhileOpenOrAcrossARestart()
     {
         var save = Game.Village();
-        Game.Player.blackMarketEncryptedDate = SecondsAgo(4 * 3600 - 3);   // the clock: the market was stocked 3 s short of 4 hours ago
+        Game.Player.blackMarketEncryptedDate = Game.Date(4 * 3600 - 3);   // the clock: the market was stocked 3 s short of 4 hours ago
         Game.Run("BelviriaMainController.OnBlackMarketTriggered");
         Assert.Equal("wood", Stock[0].Split(' ')[0]);
         Game.Run("wait 5");
-        Assert.Equal(("plank", "Black Market is just Refreshed"), (Stock[0].Split(' ')[0], DialogText));
-        Game.Run("BelviriaDialog.CallLeftCallback", "BelviriaBlackMarketMenu.Deactivate", "wait 1");
+        Assert.Equal(("plank", "Black Market is just Refreshed"), (Stock[0].Split(' ')[0], Game.Dialog));
+        Game.Run(Game.Ok, "BelviriaBlackMarketMenu.Deactivate", "wait 1");
         Game.Village(save);
         Game.Run("BelviriaMainController.OnBlackMarketTriggered");
         Assert.Equal("plank", Stock[0].Split(' ')[0]);
         Game.Run("BelviriaBlackMarketMenu.Deactivate", "wait 1");
-        BelviriaSavePref.Save("blackMarketEncryptedDate", SecondsAgo(4 * 3600 + 60));   // the app stayed closed for 4 hours
+        BelviriaSavePref.Save("blackMarketEncryptedDate", Game.Date(4 * 3600 + 60));   // the app stayed closed for 4 hours
         Game.Village(save);
         Game.Run("BelviriaMainController.OnBlackMarketTriggered");
         Assert.Equal("wood 10 Item(s) Left", Stock[0]);
@@ -91,7 +85,7 @@ public class ShopsTests
         var ids = box.gachaItems.Select(l => l.item.id).Distinct().ToArray();
         var before = ids.ToDictionary(id => id, id => Game.Player.GetSavedItemQuantity(id));
         Game.Run("BelviriaMainController.OnGachaTriggered", "BelviriaMenuGachaShop.OnGachaTabSelected BelviriaTabListGacha#1",
-            "BelviriaGachaCellView#0.OnBuyButtonClicked", "BelviriaDialog.CallLeftCallback", "wait 3", "BelviriaGachaSceneAnimation.OnChestClicked", "wait 4");
+            "BelviriaGachaCellView#0.OnBuyButtonClicked", Game.Ok, "wait 3", "BelviriaGachaSceneAnimation.OnChestClicked", "wait 4");
         var chest = Game.Live<BelviriaGachaSceneAnimation>();
         var rolled = chest.gachaRewardItems.ToList();
         Assert.Equal(box.totalItem, rolled.Count);
@@ -110,15 +104,15 @@ public class ShopsTests
         Game.Village();
         Game.Player.golds = 300;   // 2 diamonds
         Game.Run("BelviriaMainController.OnBlackMarketTriggered");
-        for (int i = 0; i < 3; i++) Game.Run("BelviriaBlackMarketCellView#2.OnBuyButtonClicked", "BelviriaDialog.CallLeftCallback", "BelviriaRewardsMenu.OKBtnTriggered");
+        for (int i = 0; i < 3; i++) Game.Run("BelviriaBlackMarketCellView#2.OnBuyButtonClicked", Game.Ok, "BelviriaRewardsMenu.OKBtnTriggered");
         Assert.Equal("enhance_stone Sold Out !!", Stock[2]);
-        Assert.Equal(new[] { false, true, false }, Cells<BelviriaBlackMarketCellView>().Select(c => c.buyButton.interactable));   // 0 gold left; 1 diamond is enough
+        Assert.Equal(new[] { false, true, false }, Game.All<BelviriaBlackMarketCellView>().Select(c => c.buyButton.interactable));   // 0 gold left; 1 diamond is enough
         Game.Run("BelviriaBlackMarketMenu.OnReRollBlackMarketBtnTriggered");
-        Assert.Equal("Insufficient Diamonds!\nGo to Premium Shop?", DialogText);
-        Game.Run("BelviriaDialog.CallLeftCallback", "BelviriaPremiumShopMenu.Deactivate", "BelviriaBlackMarketMenu.Deactivate", "wait 1");
+        Assert.Equal("Insufficient Diamonds!\nGo to Premium Shop?", Game.Dialog);
+        Game.Run(Game.Ok, "BelviriaPremiumShopMenu.Deactivate", "BelviriaBlackMarketMenu.Deactivate", "wait 1");
         Assert.Equal(("market_a", 2), (Game.Player.lastBlackMarketID, (int)Game.Player.diamonds));
         Game.Run("BelviriaMainController.OnGachaTriggered");
-        Assert.Equal(new[] { false }, Cells<BelviriaGachaCellView>().Select(c => c.buyButton.interactable));   // the silver chest costs 10 diamonds
+        Assert.Equal(new[] { false }, Game.All<BelviriaGachaCellView>().Select(c => c.buyButton.interactable));   // the silver chest costs 10 diamonds
         Game.NoErrors();
     }
 }

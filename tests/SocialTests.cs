@@ -10,10 +10,10 @@ public class SocialTests
     static string Printed(Action run)
     {
         var old = Console.Out;
-        var sw = new StringWriter();
-        Console.SetOut(sw);
+        var writer = new StringWriter();
+        Console.SetOut(writer);
         try { run(); } finally { Console.SetOut(old); }
-        return sw.ToString();
+        return writer.ToString();
     }
     static string Printed(params string[] lines) => Printed(() => Game.Run(lines));
 
@@ -61,8 +61,8 @@ public class SocialTests
     {
         var save = Game.Village();
         Game.Run("BelviriaMainController.OnGameOptionsBtnTriggered", "BelviriaGameOptionSubGeneral.OnBGMSliderChange 0.3", "BelviriaGameOptionSubGeneral.OnSfxSliderChange 0.6");
-        string gp = Printed("BelviriaGameOptionsMenu.OpenLeaderboard", "BelviriaGameOptionsMenu.OpenAchievement");
-        Assert.Equal(2, gp.Split("GooglePlay: Connect").Length - 1);
+        string googlePlay = Printed("BelviriaGameOptionsMenu.OpenLeaderboard", "BelviriaGameOptionsMenu.OpenAchievement");
+        Assert.Equal(2, googlePlay.Split("GooglePlay: Connect").Length - 1);
         string links = Printed("BelviriaGameOptionsMenu.OnGameOptionTabSelected BelviriaTabListGameOption#2", "BelviriaGameOptionSubSocial.OnFacebookBtnTriggered",
             "BelviriaGameOptionSubSocial.OnYoutubeBtnTriggered", "BelviriaGameOptionSubSocial.OnWebsiteBtnTriggered");
         Assert.Contains("OpenURL: https://www.facebook.com/samplegamepage/", links);
@@ -86,10 +86,10 @@ public class SocialTests
             Game.Run("BelviriaMainController.OnGameCouponTriggered");
             Game.Live<BelviriaCouponDialog>().inputField.text = code;   // typing: no host line sets a field
             Game.Run("BelviriaCouponDialog.EnterCoupon");
-            Assert.Equal("Claiming Coupon...", BelviriaDialogController.core.GetCurrentActiveDialog().dialogText.text);
+            Assert.Equal("Claiming Coupon...", Game.Dialog);
             Game.Run("wait 3");
-            Assert.Equal("Coupon Code Not Found!\nPlease try another one.", BelviriaDialogController.core.GetCurrentActiveDialog().dialogText.text);
-            Game.Run("BelviriaDialog.CallLeftCallback", "BelviriaCouponDialog.Deactivate");
+            Assert.Equal("Coupon Code Not Found!\nPlease try another one.", Game.Dialog);
+            Game.Run(Game.Ok, "BelviriaCouponDialog.Deactivate");
         }
         Assert.Equal(gold, (float)Game.Player.golds);
         Game.NoErrors();
@@ -144,10 +144,10 @@ public class SocialTests
         Assert.Contains("OpenURL: market://details?id=com.dradatec.fs", run);
         Assert.True(UnityEngine.StandInPlayer.QuitRequested);
         Assert.DoesNotContain("# not read", run);
-        var p = Game.Player;
+        var player = Game.Player;
         var profile = Game.Live<BelviriaPlayerProfileMenu>();
-        Assert.Equal(new[] { p.level.ToString(), "No Name", "0", "0" }, new[] { profile.levelText.text, profile.nameText.text, profile.totalCompletedLevelText.text, profile.totalStarsText.text });
-        Assert.Equal(p.characterDatas.Count(c => c != null && c.owned), profile.GetComponentsInChildren<BelviriaMenuProfileOwnedHeroCellView>().Length);
+        Assert.Equal(new[] { player.level.ToString(), "No Name", "0", "0" }, new[] { profile.levelText.text, profile.nameText.text, profile.totalCompletedLevelText.text, profile.totalStarsText.text });
+        Assert.Equal(player.characterDatas.Count(c => c != null && c.owned), profile.GetComponentsInChildren<BelviriaMenuProfileOwnedHeroCellView>().Length);
         Game.NoErrors();
         Game.Village(save);
         Assert.True(Game.Player.alreadyRated);
@@ -156,28 +156,27 @@ public class SocialTests
     /// <summary>What a restart must bring back: currencies, items, heroes, buildings, progress, achievements, mail.</summary>
     static string Snapshot()
     {
-        var p = Game.Player;
-        var acv = p.GetAchievementSaveData("acv_bld_deploy");
-        return string.Join(" ", (int)p.golds, (int)p.diamonds, (int)p.level, (int)p.exp, p.GetSavedItemQuantity("crestWarrior"), p.GetCharacterData("warrior").level,
-            string.Join(",", p.buildingSaveData.Select(b => b.buildingID)), p.lastProgressLevel, p.GetLevelSaveData("1", "1", "1").star,
-            acv.incLevel, acv.progress, string.Join(",", p.mailboxSaveData.Select(m => m.itemRewardData.id + ":" + m.itemRewardCount)));
+        var player = Game.Player;
+        var achievement = player.GetAchievementSaveData("acv_bld_deploy");
+        return string.Join(" ", (int)player.golds, (int)player.diamonds, (int)player.level, (int)player.exp, player.GetSavedItemQuantity("crestWarrior"),
+            player.GetCharacterData("warrior").level, string.Join(",", player.buildingSaveData.Select(b => b.buildingID)), player.lastProgressLevel,
+            player.GetLevelSaveData("1", "1", "1").star, achievement.incLevel, achievement.progress,
+            string.Join(",", player.mailboxSaveData.Select(m => m.itemRewardData.id + ":" + m.itemRewardCount)));
     }
 
     [Fact]
     public void EverythingTheJobsChangedIsThereAfterAStopAndStart()
     {
-        const string Ok = "BelviriaDialog.CallLeftCallback";
         var save = Game.Village();   // a new player: "0 2 1 0 0 1  1 0 0 0 "
         // Win stage 1-1 (a left swipe makes its 8) and go on: progress, gold, diamonds, player level, crest loot.
         Game.Run("BelviriaMainController.OnAdventureButtonTriggered", "wait 5", "BelviriaMapLevelSelectionController.SelectLevel BelviriaMapLevelList#0",
             "BelviriaMapLevelSelectionController.CheckEnergy", "wait 12", "Belviria2048Manager.Move Left", "wait 20", "BelviriaMenuGameOver.OnNextTriggered", "wait 15",
-            "BelviriaLevelUpMenu.Deactivate", "BelviriaMapLevelSelectionController.BackToVillage", Ok, "wait 6");
+            "BelviriaLevelUpMenu.Deactivate", "BelviriaMapLevelSelectionController.BackToVillage", Game.Ok, "wait 6");
         // Level the warrior up (a crest and 100 gold), buy and place a building, claim its achievement into the mailbox.
-        Game.Run("BelviriaMainController.OnHeroesBtnTriggered", "BelviriaHeroItem#0.OnItemClicked", "BelviriaHeroSubMenuInfo.OnLevelUpBtnTriggered", Ok,
-            "BelviriaHeroInfoMenu.Deactivate", "BelviriaHeroesMenu.Deactivate", "BelviriaMainController.GetGold", "BelviriaMainController.OnMarketBtnTriggered", "BelviriaShopCellView#1.OnBuyButtonClicked", Ok,
+        Game.Run("BelviriaMainController.OnHeroesBtnTriggered", "BelviriaHeroItem#0.OnItemClicked", "BelviriaHeroSubMenuInfo.OnLevelUpBtnTriggered", Game.Ok,
+            "BelviriaHeroInfoMenu.Deactivate", "BelviriaHeroesMenu.Deactivate", "BelviriaMainController.GetGold", "BelviriaMainController.OnMarketBtnTriggered", "BelviriaShopCellView#1.OnBuyButtonClicked", Game.Ok,
             "BelviriaMainController.OnPlaceDraggedBuilding", "wait 2", "BelviriaMainController.OnNativeAchievementBtnTriggered");
-        int cell = Array.FindIndex(UnityEngine.Object.FindObjectsOfType<BelviriaAchievementCellView>(), c => c.cellData.data.id == "acv_bld_deploy");
-        Game.Run("BelviriaAchievementCellView#" + cell + ".OnClaimButtonClicked", Ok);
+        Game.Run(Game.Nth<BelviriaAchievementCellView>(c => c.cellData.data.id == "acv_bld_deploy") + ".OnClaimButtonClicked", Game.Ok);
         const string changed = "5000 4 2 15 2 2 inn 2 3 1 1 gold:100";
         Assert.Equal(changed, Snapshot());
         Game.NoErrors();

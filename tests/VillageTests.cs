@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -11,40 +10,20 @@ public class VillageTests
     static void Tap(Component c) => Game.Run("tap " + Game.Name(c));
     static void Drag(Component c, int tileX, int tileY) => Game.Run("drag " + Game.Name(c) + " " + Game.Name(BelviriaMainController.core.isoMgr.tiles[tileY, tileX]));
 
-    /// <summary>"Type#N" of the live cell view showing the building or seed with this id.</summary>
-    static string Cell<T>(string id, Func<T, string> idOf) where T : Component
-    {
-        for (int i = 0; ; i++) if (idOf(Game.Live<T>(i)) == id) return typeof(T).Name + "#" + i;
-    }
-    static string ShopCell(string id) => Cell<BelviriaShopCellView>(id, c => c.cellData.data.id);
+    static BelviriaShopCellView ShopCell(string id) => Game.All<BelviriaShopCellView>().First(c => c.cellData.data.id == id);
 
     /// <summary>Opens the shop, buys the building and places it where the shop drops it (the middle of the map).</summary>
     static void Buy(string id)
     {
         Game.Run("BelviriaMainController.OnMarketBtnTriggered");
-        Game.Run(ShopCell(id) + ".OnBuyButtonClicked");
+        Game.Run(Game.Name(ShopCell(id)) + ".OnBuyButtonClicked");
         Game.Run("press " + Game.Name(Game.Live<BelviriaDialog>().leftButton), "BelviriaMainController.OnPlaceDraggedBuilding", "wait 1");
     }
 
     static BelviriaBuilding Placed => BelviriaMainController.core.activeBuildings.Single();
     static int Gold => (int)Game.Player.golds;
 
-    /// <summary>Moves the saved date of the first building's payout timer back, written as the game writes it
-    /// (Y:M:D:h:m:s, local time from DateTime.Now): a restart then finds that much time gone by.</summary>
-    static void BackdatePayout(int seconds)
-    {
-        var f = PlayerPrefs.GetString("building0").Split(',');
-        var d = DateTime.Now.AddSeconds(-seconds);
-        f[8] = d.Year + ":" + d.Month + ":" + d.Day + ":" + d.Hour + ":" + d.Minute + ":" + d.Second;
-        PlayerPrefs.SetString("building0", string.Join(",", f));
-    }
-
-    static void GiveUpgradeMaterials()   // what the inn's level 2 needs; players get them from crafting and loot
-    {
-        var p = Game.Player;
-        p.SaveItem(p.GetNewItemData("plank", 2));
-        p.SaveItem(p.GetNewItemData("iron_ore", 1));
-    }
+    static void GiveUpgradeMaterials() => Game.Give(("plank", 2), ("iron_ore", 1));   // what the inn's level 2 needs; players get them from crafting and loot
 
     [Fact]
     public void BuildingIsBoughtPlacedMovedRotatedAndSold()
@@ -66,7 +45,7 @@ public class VillageTests
         Assert.Equal((12, 9, -1), (Placed.tileX, Placed.tileY, Placed.scaleX));
         Game.Run("BelviriaMainController.OnEditBtnTriggered");
         Tap(Placed);
-        Game.Run("BelviriaMainController.OnRemoveDraggedBuilding", "BelviriaDialog.CallLeftCallback", "wait 1");
+        Game.Run("BelviriaMainController.OnRemoveDraggedBuilding", Game.Ok, "wait 1");
         Assert.Equal(4800 + 100, Gold);                                            // half the price back
 
         Game.Village(save);
@@ -80,20 +59,20 @@ public class VillageTests
     {
         Game.Village();
         Game.Run("BelviriaMainController.OnMarketBtnTriggered");
-        Game.Run(ShopCell("inn") + ".OnBuyButtonClicked", "BelviriaDialog.CallLeftCallback", "BelviriaMainController.OnPlaceDraggedBuilding");
+        Game.Run(Game.Name(ShopCell("inn")) + ".OnBuyButtonClicked", Game.Ok, "BelviriaMainController.OnPlaceDraggedBuilding");
         Assert.Empty(Game.Player.buildingSaveData);
         Assert.Equal(0, Gold);
 
         Game.Run("BelviriaShopMenu.Deactivate", "BelviriaMainController.GetGold");
         Buy("farm");
         Game.Run("BelviriaMainController.OnMarketBtnTriggered");
-        var farmCell = (BelviriaShopCellView)BelviriaHost.Find(ShopCell("farm"));
+        var farmCell = ShopCell("farm");
         Assert.False(farmCell.buyButton.interactable);                             // level 1 allows one farm
         Assert.Equal("Owned", farmCell.buyPriceText.text);
-        Assert.True(((BelviriaShopCellView)BelviriaHost.Find(ShopCell("inn"))).buyButton.interactable);
+        Assert.True(ShopCell("inn").buyButton.interactable);
 
         // The inn is dropped on the farm's tile: it cannot be placed there.
-        Game.Run(ShopCell("inn") + ".OnBuyButtonClicked", "BelviriaDialog.CallLeftCallback", "BelviriaMainController.OnPlaceDraggedBuilding");
+        Game.Run(Game.Name(ShopCell("inn")) + ".OnBuyButtonClicked", Game.Ok, "BelviriaMainController.OnPlaceDraggedBuilding");
         Assert.Single(Game.Player.buildingSaveData);
         Assert.Equal(5000 - 50, Gold);
         Game.NoErrors();
@@ -107,7 +86,7 @@ public class VillageTests
         Buy("inn");
         GiveUpgradeMaterials();
         Tap(Placed);
-        Game.Run("BelviriaUpgradeBuildingMenu.OnUpgradeBuilding", "BelviriaDialog.CallLeftCallback");
+        Game.Run("BelviriaUpgradeBuildingMenu.OnUpgradeBuilding", Game.Ok);
         Assert.Equal(4800 - 400, Gold);
         Assert.Equal(0, Game.Player.GetSavedItemQuantity("plank"));
 
@@ -134,15 +113,15 @@ public class VillageTests
 
         GiveUpgradeMaterials();
         Tap(Placed);
-        Game.Run("BelviriaUpgradeBuildingMenu.OnUpgradeBuilding", "BelviriaDialog.CallLeftCallback");
+        Game.Run("BelviriaUpgradeBuildingMenu.OnUpgradeBuilding", Game.Ok);
         Tap(Placed);                                        // an upgrading building opens its countdown
         Game.Run("BelviriaUpgradeBuildingMenu.OnSpeedUpUpgradeBuilding");
-        Assert.StartsWith("Insufficient Diamonds!", Game.Live<BelviriaDialog>().dialogText.text);   // 2 of 5
+        Assert.StartsWith("Insufficient Diamonds!", Game.Dialog);   // 2 of 5
         Game.Run("BelviriaDialog.CallRightCallback");
         Assert.True(Placed.IsUpgrading);
 
         Game.Player.diamonds = 5;
-        Game.Run("BelviriaUpgradeBuildingMenu.OnSpeedUpUpgradeBuilding", "BelviriaDialog.CallLeftCallback");
+        Game.Run("BelviriaUpgradeBuildingMenu.OnSpeedUpUpgradeBuilding", Game.Ok);
         Assert.Equal(2, Placed.level);
         Assert.Equal(0, (int)Game.Player.diamonds);
         Game.NoErrors();
@@ -161,7 +140,7 @@ public class VillageTests
         Assert.Equal(4800 + 2 * 50, Gold);                  // 2 gold drops, saved at 50 gold each
         Assert.False(Placed.IsPayoutReady);                 // the 10 s timer starts again
 
-        BackdatePayout(60);
+        Game.Backdate("building0", ',', 8, 60);             // the saved date of its payout timer
         Game.Village(save);
         Assert.True(Placed.IsPayoutReady);
         Tap(Placed);
@@ -177,7 +156,7 @@ public class VillageTests
         Buy("farm");
         float goods = Game.Player.goods;
         Tap(Placed);
-        Game.Run(Cell<BelviriaFarmSeedCellView>("wheat", c => c.cellData.data.id) + ".OnItemClicked");
+        Game.Run(Game.Nth<BelviriaFarmSeedCellView>(c => c.cellData.data.id == "wheat") + ".OnItemClicked");
         Assert.Equal(4950 - 10, Gold);
 
         Game.Village(save);                                 // the 30 s harvest timer goes on after a restart
