@@ -53,7 +53,7 @@ public class BelviriaHeroesMenu : BelviriaMenu
 	}
 
 	/// <summary>
-	/// Orders slots by ascending unit formationIndex, empty slots counting as 0.
+	/// Orders slots by ascending job formationIndex, empty slots counting as 0.
 	/// </summary>
 	private class SortHeroSlotBasedOnClassFormation : IComparer<BelviriaHeroSlotList>
 	{ 
@@ -63,10 +63,10 @@ public class BelviriaHeroesMenu : BelviriaMenu
 			int _formationIndexB = 0;
 			
 			if(_objA.savData != null)
-				_formationIndexA = _objA.savData.unitData.formationIndex;
+				_formationIndexA = _objA.savData.unitData.job.formationIndex;
 			
 			if(_objB.savData != null)
-				_formationIndexB = _objB.savData.unitData.formationIndex;
+				_formationIndexB = _objB.savData.unitData.job.formationIndex;
 			
 			return _formationIndexA.CompareTo(_formationIndexB);
 		}
@@ -341,10 +341,10 @@ public class BelviriaHeroesMenu : BelviriaMenu
 					int nextSort = -1;
 
 					if(activeHeroSlots[i].savData != null)
-						nowSort = activeHeroSlots[i].savData.unitData.formationIndex;
+						nowSort = activeHeroSlots[i].savData.unitData.job.formationIndex;
 
 					if(activeHeroSlots[i+1].savData != null)
-						nextSort = activeHeroSlots[i+1].savData.level + activeHeroSlots[i+1].savData.unitData.formationIndex;
+						nextSort = activeHeroSlots[i+1].savData.level + activeHeroSlots[i+1].savData.unitData.job.formationIndex;
 
 					if (nowSort < nextSort) {
 						BelviriaHeroSlotList slot = activeHeroSlots[i];

@@ -1,13 +1,9 @@
-using UnityEngine;
-
 /// <summary>
 /// Google Play saved games: shows the native saved-games list.
 /// </summary>
 public class BelviriaServiceSavedGames : BelviriaMonoBehaviour
 {
 	public static BelviriaServiceSavedGames core;
-
-	bool Inited;
 
 	void Awake()
 	{
@@ -16,15 +12,6 @@ public class BelviriaServiceSavedGames : BelviriaMonoBehaviour
 
 	public void Init()
 	{
-		if (Inited)
-		{
-			return;
-		}
-		Inited = true;
-		if (BelviriaGameData.showLogs)
-		{
-			Debug.Log("Saved Games Inited");
-		}
 	}
 
 	public void ShowSavedGamesUI(int maxNumberOfSavedGamesToShow, bool allowDelete)

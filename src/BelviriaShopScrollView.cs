@@ -15,8 +15,6 @@ public class BelviriaShopScrollView : BelviriaEnhancedScrollView, IEnhancedScrol
 	public void LoadData(HGC.ShopCategory category, HGC.ShopSubCategory subCategory) {
 		scroller.Delegate = this;
 		scroller.cellViewVisibilityChanged = CellViewVisibilityChanged;
-		if (shopMenu == null)
-			shopMenu = gameObject.GetComponentInParent<BelviriaShopMenu>();
 
 		if (_data == null)
 			_data = new SmallList<BelviriaShopCellViewData>();
@@ -26,10 +24,7 @@ public class BelviriaShopScrollView : BelviriaEnhancedScrollView, IEnhancedScrol
 		SOBuildingData[] allBuildings = SOGameDatabase.core.allBuildingData;
 		for (int i = 0; i < allBuildings.Length; i++) {
 			SOBuildingData building = allBuildings[i];
-			// The cell prices and locks from the first upgrade entry, so a building without one is
-			// not listed.
-			if (building.category == category && building.subCategory == subCategory
-				&& building.upgradeData != null && building.upgradeData.Length > 0) {
+			if (building.category == category && building.subCategory == subCategory) {
 				BelviriaShopCellViewData data = new BelviriaShopCellViewData();
 				data.data = building;
 				_data.Add(data);

@@ -30,8 +30,6 @@ namespace Calnedor.Items
     {
         public ItemType itemType;
 
-        public Item() { }
-
         public virtual void Init()
         {
         }
