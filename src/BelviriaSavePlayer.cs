@@ -2148,13 +2148,14 @@ public class BelviriaSavePlayer
                 }
 
                 // Stackable items merge into one entry. Unstackable ones get one entry per unit.
-                // The returned id is the last created entry's id, or empty when only an existing
-                // stack grew.
+                // The returned id is the last created entry's id, or the grown entry's id when an
+                // existing stack grew.
                 if (itemData.stackable == true)
                 {
                     if (existentItem != null)
                     {
                         existentItem.quantity += quantity;
+                        createdID = existentItem.id;
                     }
                     else
                     {
@@ -2277,6 +2278,14 @@ public class BelviriaSavePlayer
         for (int i = 0; i < maxLength; ++i)
         {
             this.SaveItem(this.inventorySaveData[i].id);
+        }
+
+        // With an empty bag no SaveItem runs, so the currencies are saved here as SaveItem does.
+        if (maxLength == 0)
+        {
+            SaveGold();
+            SaveDiamond();
+            SaveGoods();
         }
     }
 

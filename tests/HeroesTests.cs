@@ -140,6 +140,7 @@ public class HeroesTests
         Assert.Equal((true, 0, "mage"), (mage.owned, Quantity("fragment_mage"), Game.Player.usedCharacterID));
         for (int i = 0; i < 19; i++) Game.Run("BelviriaHeroSubMenuInfo.OnLevelUpBtnTriggered", Game.Ok);   // 150 gold each
         Assert.Equal(20, mage.level);                                     // the cap of one star
+        Assert.Equal(550f, BelviriaSavePref.LoadFloat("golds"));          // saved, though the summon emptied the bag
         Assert.True(sub.promoteBtn.gameObject.activeSelf && !sub.levelUpBtn.gameObject.activeSelf);
         Game.Run("BelviriaHeroInfoMenu.OnTabSelected BelviriaTabListHeroInfo#2");
         for (int i = 0; i < 4; i++) Game.Run("BelviriaHeroInfoSkillList#0.OnEhanceSkill", Game.Ok);            // 100 gold each

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Xunit;
 
@@ -26,7 +27,9 @@ public class ShopsTests
     public void UnpaidPackAndTooFewDiamondsGrantNothingAndSayWhy()
     {
         Game.Village();
-        Game.Run("BelviriaMainController.OnMoreDiamondBtnTriggered", "BelviriaPremiumShopCellView#0.OnBuyButtonClicked", Game.Ok, "wait 1");
+        Game.Run("BelviriaMainController.OnMoreDiamondBtnTriggered");
+        Assert.Throws<InvalidOperationException>(() => Game.Run("AndroidInAppPurchaseManager.StandInAnswerPaidOnce"));   // no input line pays
+        Game.Run("BelviriaPremiumShopCellView#0.OnBuyButtonClicked", Game.Ok, "wait 1");
         Assert.Equal("Purchase was cancelled.\nNo charges have been made.", Game.Dialog);
         Game.Run(Game.Ok, "BelviriaPremiumShopMenu.OnPremiumShopTabSelected BelviriaTabListPremiumShop#1", "BelviriaPremiumShopCellView#0.OnBuyButtonClicked");
         Assert.Equal("Insufficient Diamonds!\nGo to Premium Shop?", Game.Dialog);
@@ -45,14 +48,14 @@ public class ShopsTests
         Game.Player.golds = 100; Game.Player.diamonds = 25;
         Game.Run("BelviriaMainController.OnBlackMarketTriggered");
         Assert.Equal(new[] { "wood 10 Item(s) Left", "iron_ore 5 Item(s) Left", "enhance_stone 3 Item(s) Left" }, Stock);
-        Game.Run("BelviriaBlackMarketCellView#0.OnBuyButtonClicked", Game.Ok, "BelviriaRewardsMenu.OKBtnTriggered");
-        Assert.Equal("wood 9 Item(s) Left", Stock[0]);
+        for (int i = 0; i < 2; i++) Game.Run("BelviriaBlackMarketCellView#0.OnBuyButtonClicked", Game.Ok, "BelviriaRewardsMenu.OKBtnTriggered");
+        Assert.Equal("wood 8 Item(s) Left", Stock[0]);
         Game.Run("BelviriaBlackMarketMenu.OnReRollBlackMarketBtnTriggered", Game.Ok);
         Assert.Equal(new[] { "plank 5 Item(s) Left", "fragment_mage 3 Item(s) Left", "crestWarrior 5 Item(s) Left" }, Stock);
         Assert.Equal("Black Market is just Refreshed", Game.Dialog);
         Game.NoErrors();
         Game.Village(save);
-        Assert.Equal((80, 5, 1, "market_b"), ((int)Game.Player.golds, (int)Game.Player.diamonds, Game.Player.GetSavedItemQuantity("wood"), Game.Player.lastBlackMarketID));
+        Assert.Equal((60, 5, 2, "market_b"), ((int)Game.Player.golds, (int)Game.Player.diamonds, Game.Player.GetSavedItemQuantity("wood"), Game.Player.lastBlackMarketID));
     }
 
     [Fact]

@@ -31,9 +31,9 @@ public class AndroidInAppPurchaseManager : SA.Common.Pattern.Singleton<AndroidIn
 
     public AndroidInventory Inventory { get; } = new AndroidInventory();
 
-    /// <summary>Test hook (stand-in only, not the plug-in's API): the NEXT purchase is answered paid, once, and the
+    /// <summary>Test hook (stand-in only, not the plug-in's API; internal, so only the tests reach it): the NEXT purchase is answered paid, once, and the
     /// product is put in the inventory so it can be consumed.</summary>
-    public static void StandInAnswerPaidOnce() { answerPaidOnce = true; }
+    internal static void StandInAnswerPaidOnce() { answerPaidOnce = true; }
 
     public void AddProduct(string SKU)
     {

@@ -37,9 +37,9 @@ namespace Facebook.Unity
         public static bool IsInitialized { get; private set; }
         public static bool IsLoggedIn { get; private set; }
 
-        /// <summary>Test hook (stand-in only, not the SDK's API): a stand-in player who will sign in on the next login.
+        /// <summary>Test hook (stand-in only, not the SDK's API; internal, so only the tests reach it): a stand-in player who will sign in on the next login.
         /// userJson answers graph queries on "me", friendsJson (a {"data":[...]} page) those on "me/friends".</summary>
-        public static void StandInSignIn(string userJson, string friendsJson)
+        internal static void StandInSignIn(string userJson, string friendsJson)
         {
             FB.userJson = userJson;
             FB.friendsJson = friendsJson;

@@ -46,7 +46,7 @@ namespace UnityEngine
         public static void EndBuild() => Resume();
         public static void SetTouches(params Touch[] t) { touches = t ?? new Touch[0]; }
 
-        /// <summary>Back to a blank player: every object and asset dropped (no messages), time 0, Random seeded 0,
+        /// <summary>Back to a blank player: every object and asset dropped (no messages), time 0, Random seeded from the clock (as each start in Unity),
         /// PlayerPrefs re-read from Application.persistentDataPath (BELVIRIA_DATA_PATH). Registered scenes stay.</summary>
         public static void Reset()
         {
@@ -57,7 +57,7 @@ namespace UnityEngine
             frameCount = 0; time = unscaledTime = 0; deltaTime = 0f; timeScale = 1f;
             QuitRequested = false; LoggedExceptions.Clear();
             touches = new Touch[0];
-            Random.InitState(0);
+            Random.InitState(Environment.TickCount);
             PlayerPrefs.Reload();
             var r = OnReset; if (r != null) Guard(r);
         }
