@@ -1,6 +1,7 @@
 // The scenes the code loads by name, built from the project's components as the Unity scenes would hold them. Each
 // builder runs inside StandInPlayer.LoadScene (messages held back); the engine stand-in then wires every serialized
-// field left unset (the scene's own object of the field's type, or a blank placeholder). A builder sets an inspector
+// field left unset (a blank placeholder of its own for an object, transform or UI field, else the scene's own object of
+// the field's type or a shared placeholder). A builder sets an inspector
 // value only where the code cannot run without one, and says why.
 using System;
 using System.Linq;
@@ -124,7 +125,10 @@ static class Scenes
         managers.GetComponent<BelviriaAchievementBroadcastMgr>().broadcastItem = Go("AchievementBanner", null, typeof(CanvasGroup), typeof(BelviriaAchievementBroadcastItem)).GetComponent<BelviriaAchievementBroadcastItem>();
         // The icon that flies to a counter (payouts in the village, XP on the map): needs its flight effect.
         managers.GetComponent<BelviriaGameResource>().spawnerItemRoot = Resources.Load<BelviriaObjectToUISpawnerItem>("UI/SpawnerItem");
-        Go("Events", null, typeof(BelviriaMenuEvents), typeof(Fungus.Flowchart), typeof(BelviriaRootTutorialUI));
+        var events = Go("Events", null, typeof(BelviriaMenuEvents), typeof(Fungus.Flowchart), typeof(BelviriaRootTutorialUI));
+        // The tutorial's pointing arrow is hidden until a block points with it (IsPlaying counts it as playing while shown).
+        var arrow = events.GetComponent<BelviriaMenuEvents>().tutorialArrowParticle = Go("TutorialArrow", events.transform);
+        arrow.SetActive(false);
         var energy = Go("Energy", null, typeof(BelviriaEnergyTimeSync), typeof(BelviriaTimeSync));
         energy.GetComponent<BelviriaEnergyTimeSync>().timeSync = energy.GetComponent<BelviriaTimeSync>();  // its own timer
         RewardsMenu();

@@ -88,15 +88,19 @@ public class BattleTests
     public void ActiveSkillChargesFromMergesAndAddsMovesAndPassiveAddsGold()
     {
         Game.Village();
-        Game.Run("BelviriaMenuEvents.EventFinish TutorialSkill");                  // what the skill tutorial's flowchart calls
+        Game.Run("BelviriaMenuEvents.EventFinish TutorialSkill", "BelviriaMenuEvents.EventFinish Tutorial13_2");   // what the skill tutorials' flowcharts call
         Map();
         Play(0);
         Game.Run(Win, "wait 20");
         Assert.Equal(110, (int)Game.Player.golds);                                  // passive gold bonus 10 % after the win
         Game.Run("BelviriaMenuGameOver.OnLevelSelectionTriggered", "wait 5");
+        Random.InitState(35);                                                      // spawns with which the swipes below charge the skill
         Play(1);
         var skills = Game.Live<BelviriaSkill2048Manager>();
-        SwipeWithoutWinning(() => Private<float>(skills, "curChargeAmount") >= 1f); // Second Wind: 0.25 a merge
+        int chargedAt = -1;                                                        // Second Wind: 0.25 a merge; the next merge once charged
+        string printed = Game.Printed(() => SwipeWithoutWinning(() => Private<float>(skills, "curChargeAmount") >= 1f
+            && Board.currentScore > (chargedAt < 0 ? chargedAt = Board.currentScore : chargedAt)));
+        Assert.Single(printed.Split('\n'), l => l == "Fungus: ExecuteBlock Tutorial14");   // the charged event, once
         Assert.True(Board.IsGamePlaying);
         int moves = Moves;
         Game.Run(Skill, "wait 3");

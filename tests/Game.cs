@@ -79,6 +79,17 @@ static class Game
         BelviriaSavePref.Save(key, string.Join(separator, fields));
     }
 
+    /// <summary>What the game printed (Debug.Log, OpenURL, the service stand-ins) while it ran.</summary>
+    public static string Printed(Action run)
+    {
+        var old = Console.Out;
+        var writer = new StringWriter();
+        Console.SetOut(writer);
+        try { run(); } finally { Console.SetOut(old); }
+        return writer.ToString();
+    }
+    public static string Printed(params string[] lines) => Printed(() => Run(lines));
+
     /// <summary>No game callback threw since the boot.</summary>
     public static void NoErrors() => Assert.Empty(StandInPlayer.LoggedExceptions);
 }

@@ -6,17 +6,6 @@ using Xunit;
 
 public class SocialTests
 {
-    /// <summary>What the game printed (Debug.Log, OpenURL, the service stand-ins) while it ran.</summary>
-    static string Printed(Action run)
-    {
-        var old = Console.Out;
-        var writer = new StringWriter();
-        Console.SetOut(writer);
-        try { run(); } finally { Console.SetOut(old); }
-        return writer.ToString();
-    }
-    static string Printed(params string[] lines) => Printed(() => Game.Run(lines));
-
     [Fact]
     public void SignedInPlayerSeesProfileAndFriendsAndAnInviteGives250GoldSaved()
     {
@@ -61,9 +50,9 @@ public class SocialTests
     {
         var save = Game.Village();
         Game.Run("BelviriaMainController.OnGameOptionsBtnTriggered", "BelviriaGameOptionSubGeneral.OnBGMSliderChange 0.3", "BelviriaGameOptionSubGeneral.OnSfxSliderChange 0.6");
-        string googlePlay = Printed("BelviriaGameOptionsMenu.OpenLeaderboard", "BelviriaGameOptionsMenu.OpenAchievement");
+        string googlePlay = Game.Printed("BelviriaGameOptionsMenu.OpenLeaderboard", "BelviriaGameOptionsMenu.OpenAchievement");
         Assert.Equal(2, googlePlay.Split("GooglePlay: Connect").Length - 1);
-        string links = Printed("BelviriaGameOptionsMenu.OnGameOptionTabSelected BelviriaTabListGameOption#2", "BelviriaGameOptionSubSocial.OnFacebookBtnTriggered",
+        string links = Game.Printed("BelviriaGameOptionsMenu.OnGameOptionTabSelected BelviriaTabListGameOption#2", "BelviriaGameOptionSubSocial.OnFacebookBtnTriggered",
             "BelviriaGameOptionSubSocial.OnYoutubeBtnTriggered", "BelviriaGameOptionSubSocial.OnWebsiteBtnTriggered");
         Assert.Contains("OpenURL: https://www.facebook.com/samplegamepage/", links);
         Assert.Contains("OpenURL: https://www.youtube.com/channel/SAMPLE_CHANNEL_ID", links);
@@ -114,11 +103,11 @@ public class SocialTests
     public void ATutorialEventAsksFungusUntilItFinishesThenNeverAgainEvenAfterARestart()
     {
         string save = null;
-        Assert.Contains("Fungus: ExecuteBlock Tutorial01", Printed(() => save = Game.Village()));
-        Assert.Contains("Fungus: ExecuteBlock Tutorial01", Printed("BelviriaMenuEvents.ExecuteEvent Tutorial01"));
+        Assert.Contains("Fungus: ExecuteBlock Tutorial01", Game.Printed(() => save = Game.Village()));
+        Assert.Contains("Fungus: ExecuteBlock Tutorial01", Game.Printed("BelviriaMenuEvents.ExecuteEvent Tutorial01"));
         Game.Run("BelviriaMenuEvents.EventFinish Tutorial01");   // the block's last command
-        Assert.DoesNotContain("ExecuteBlock", Printed("BelviriaMenuEvents.ExecuteEvent Tutorial01"));
-        Assert.DoesNotContain("ExecuteBlock", Printed(() => Game.Village(save)));
+        Assert.DoesNotContain("ExecuteBlock", Game.Printed("BelviriaMenuEvents.ExecuteEvent Tutorial01"));
+        Assert.DoesNotContain("ExecuteBlock", Game.Printed(() => Game.Village(save)));
         Assert.Equal("True", Game.Run("BelviriaMenuEvents.IsEventCompleted Tutorial01"));
         Game.NoErrors();
     }
@@ -128,7 +117,7 @@ public class SocialTests
     {
         Game.Village();
         BelviriaGameConfig.DeveloperMode = true;   // BelviriaPreInit's inspector flag: no button sets it
-        try { Assert.DoesNotContain("ExecuteBlock", Printed("BelviriaMenuEvents.ExecuteEvent Tutorial05")); }
+        try { Assert.DoesNotContain("ExecuteBlock", Game.Printed("BelviriaMenuEvents.ExecuteEvent Tutorial05")); }
         finally { BelviriaGameConfig.DeveloperMode = false; }
         Assert.Equal("False", Game.Run("BelviriaMenuEvents.IsEventCompleted Tutorial05"));
     }
@@ -140,7 +129,7 @@ public class SocialTests
         Console.SetIn(new StringReader(string.Join("\n", "BelviriaTitleScreenController.RegulerLogin", "wait 6",
             "BelviriaMainController.OnPlayerProfileBtnTriggered", "BelviriaMainController.OnRateDialogTriggered", "BelviriaRateDialog.RateUs",
             "BelviriaMainController.OnExitDialogTriggered", "BelviriaExitDialog.OnExit", "# not read")));
-        string run = Printed(() => Assert.Equal(0, BelviriaHost.Main(new[] { "--data", save })));
+        string run = Game.Printed(() => Assert.Equal(0, BelviriaHost.Main(new[] { "--data", save })));
         Assert.Contains("OpenURL: market://details?id=com.dradatec.fs", run);
         Assert.True(UnityEngine.StandInPlayer.QuitRequested);
         Assert.DoesNotContain("# not read", run);

@@ -84,7 +84,14 @@ public class VillageTests
         string save = Game.Village();
         Game.Run("BelviriaMainController.GetGold");
         Buy("inn");
-        GiveUpgradeMaterials();
+        Game.Give(("plank", 1), ("iron_ore", 1));          // one plank short: its row buys it for 2 diamonds
+        Tap(Placed);
+        var plankRow = Game.Nth<BelviriaBuildingUpgradeReqItem>(r => r.itemData.id == "plank");
+        Game.Run(plankRow + ".OnDiamondClicked");
+        Assert.Equal(0, (int)Game.Player.diamonds);
+        Assert.True(Game.Live<BelviriaUpgradeBuildingMenu>().upgradeBtn.interactable);
+        Game.Village(save);                                 // the plank and the diamonds were saved
+        Assert.Equal((2, 0), (Game.Player.GetSavedItemQuantity("plank"), (int)Game.Player.diamonds));
         Tap(Placed);
         Game.Run("BelviriaUpgradeBuildingMenu.OnUpgradeBuilding", Game.Ok);
         Assert.Equal(4800 - 400, Gold);
@@ -104,19 +111,26 @@ public class VillageTests
     [Fact]
     public void UpgradeNeedsItsMaterialsAndTheSpeedUpFiveDiamonds()
     {
-        Game.Village();
+        string save = Game.Village();
         Game.Run("BelviriaMainController.GetGold");
         Buy("inn");
         Tap(Placed);
         Assert.False(Game.Live<BelviriaUpgradeBuildingMenu>().upgradeBtn.interactable);   // no planks or ore yet
         Game.Run("BelviriaUpgradeBuildingMenu.Deactivate");
 
-        GiveUpgradeMaterials();
+        Game.Give(("plank", 1), ("iron_ore", 1));          // one plank short: its row buys it for 2 diamonds
+        Tap(Placed);
+        var plankRow = Game.Nth<BelviriaBuildingUpgradeReqItem>(r => r.itemData.id == "plank");
+        Game.Run(plankRow + ".OnDiamondClicked");
+        Assert.Equal(0, (int)Game.Player.diamonds);
+        Assert.True(Game.Live<BelviriaUpgradeBuildingMenu>().upgradeBtn.interactable);
+        Game.Village(save);                                 // the plank and the diamonds were saved
+        Assert.Equal((2, 0), (Game.Player.GetSavedItemQuantity("plank"), (int)Game.Player.diamonds));
         Tap(Placed);
         Game.Run("BelviriaUpgradeBuildingMenu.OnUpgradeBuilding", Game.Ok);
         Tap(Placed);                                        // an upgrading building opens its countdown
         Game.Run("BelviriaUpgradeBuildingMenu.OnSpeedUpUpgradeBuilding");
-        Assert.StartsWith("Insufficient Diamonds!", Game.Dialog);   // 2 of 5
+        Assert.StartsWith("Insufficient Diamonds!", Game.Dialog);   // 0 of 5
         Game.Run("BelviriaDialog.CallRightCallback");
         Assert.True(Placed.IsUpgrading);
 

@@ -159,8 +159,9 @@ namespace UnityEngine
     }
 
     /// <summary>What Unity's loader would give a serialized field the scene/prefab left unset: "" for strings, empty arrays
-    /// and lists, a new [Serializable] instance, and for object references the scene's own object of that type or a blank
-    /// placeholder made once per scene and type.</summary>
+    /// and lists, a new [Serializable] instance, and for object references: a GameObject, Transform or UI/TMPro/CanvasGroup
+    /// field gets a blank placeholder of its own, a child of the object that holds the field (live when it is); other
+    /// types get the scene's own object of that type or a blank placeholder made once per scene and type.</summary>
     internal static class Wiring
     {
         internal static readonly Dictionary<Type, Object> placeholders = new Dictionary<Type, Object>();
@@ -179,8 +180,9 @@ namespace UnityEngine
             finally { StandInPlayer.EndBuild(); }
         }
 
-        internal static void WireObject(object obj, int depth, bool objectRefs)
+        internal static void WireObject(object obj, int depth, bool objectRefs, GameObject holder = null)
         {
+            holder ??= (obj as Component)?.gameObject;
             foreach (var f in Ser.AllFields(obj.GetType()))
             {
                 if (!Ser.IsProjectType(f.DeclaringType) || !Ser.IsSerialized(f)) continue;
@@ -188,38 +190,45 @@ namespace UnityEngine
                 if (v == null || v is Object o && Object.IsNull(o))
                 {
                     if (JsonFields.ExplicitNulls.TryGetValue(obj, out var nulls) && nulls.Contains(f.Name)) continue;
-                    var nv = DefaultFor(f.FieldType, depth, objectRefs);
+                    var nv = DefaultFor(f, depth, objectRefs, holder);
                     if (nv != null) f.SetValue(obj, nv);
                 }
-                else if (depth < 6 && Ser.IsSerializableClass(v.GetType()) && Ser.IsProjectType(v.GetType())) WireObject(v, depth + 1, objectRefs);
+                else if (depth < 6 && Ser.IsSerializableClass(v.GetType()) && Ser.IsProjectType(v.GetType())) WireObject(v, depth + 1, objectRefs, holder);
             }
         }
 
-        static object DefaultFor(Type ft, int depth, bool objectRefs)
+        static object DefaultFor(FieldInfo f, int depth, bool objectRefs, GameObject holder)
         {
+            var ft = f.FieldType;
             if (ft == typeof(string)) return "";
             if (ft.IsArray) return Array.CreateInstance(ft.GetElementType(), 0);
             if (Ser.IsList(ft)) return Ser.NewList(ft, 0);
-            if (typeof(Object).IsAssignableFrom(ft)) return objectRefs ? Placeholder(ft, depth) : null;
+            if (typeof(Object).IsAssignableFrom(ft)) return !objectRefs ? null : OwnPlaceholder(ft) ? FieldPlaceholder(ft, f.Name, holder) : Placeholder(ft, depth);
             if (depth < 6 && Ser.IsSerializableClass(ft))
             {
                 var inst = Ser.CreateRaw(ft);
-                WireObject(inst, depth + 1, objectRefs);
+                WireObject(inst, depth + 1, objectRefs, holder);
                 return inst;
             }
             return null;
         }
 
+        static bool OwnPlaceholder(Type ft) => ft == typeof(GameObject) || typeof(Transform).IsAssignableFrom(ft)
+            || !ft.IsAbstract && typeof(Component).IsAssignableFrom(ft) && (ft.Namespace == "UnityEngine.UI" || ft.Namespace == "TMPro" || ft == typeof(CanvasGroup));
+
+        /// <summary>A blank object of its own for one field, under the object that holds the field.</summary>
+        static Object FieldPlaceholder(Type ft, string field, GameObject holder)
+        {
+            var go = NewLive(field + " (placeholder)");
+            if (holder != null) go.transform.SetParent(holder.transform, false);
+            if (ft == typeof(GameObject)) return go;
+            if (typeof(Transform).IsAssignableFrom(ft)) return ft.IsInstanceOfType(go.transform) ? go.transform : null;
+            return go.AddComponent(ft);
+        }
+
         static Object Placeholder(Type ft, int depth)
         {
             if (placeholders.TryGetValue(ft, out var p) && !Object.IsNull(p)) return p;
-            if (ft == typeof(GameObject) || typeof(Transform).IsAssignableFrom(ft))
-            {
-                if (!placeholders.TryGetValue(typeof(GameObject), out var g) || Object.IsNull(g))
-                    placeholders[typeof(GameObject)] = g = NewLive("GameObject (placeholder)");
-                var go = (GameObject)g;
-                return ft == typeof(GameObject) ? go : ft.IsInstanceOfType(go.transform) ? go.transform : null;
-            }
             if (typeof(Component).IsAssignableFrom(ft))
             {
                 // A scene cannot reference objects kept from an earlier scene (DontDestroyOnLoad).
