@@ -1,8 +1,8 @@
 // The scenes the code loads by name, built from the project's components as the Unity scenes would hold them. Each
 // builder runs inside StandInPlayer.LoadScene (messages held back); the engine stand-in then wires every serialized
 // field left unset (a blank placeholder of its own for an object, transform or UI field, else the scene's own object of
-// the field's type or a shared placeholder). A builder sets an inspector
-// value only where the code cannot run without one, and says why.
+// the field's type or a shared placeholder). A builder sets an inspector value only where the code cannot run without
+// one, and says why.
 using System;
 using System.Linq;
 using UnityEngine;
