@@ -35,7 +35,6 @@ namespace EnhancedUI.EnhancedScroller
 
     public class EnhancedScrollerCellView : MonoBehaviour
     {
-        public string cellIdentifier = "";
         [NonSerialized] public int dataIndex;
         [NonSerialized] public bool active;
     }
@@ -82,11 +81,11 @@ namespace EnhancedUI.EnhancedScroller
             }
         }
 
-        /// <summary>A recycled view with the prefab's cellIdentifier (and class), else a clone of the prefab.</summary>
+        /// <summary>A recycled view of the prefab's class, else a clone of the prefab.</summary>
         public EnhancedScrollerCellView GetCellView(EnhancedScrollerCellView cellPrefab)
         {
             recycledViews.RemoveAll(r => r == null);
-            var v = recycledViews.Find(r => r.cellIdentifier == cellPrefab.cellIdentifier && r.GetType() == cellPrefab.GetType());
+            var v = recycledViews.Find(r => r.GetType() == cellPrefab.GetType());
             if (v != null) recycledViews.Remove(v);
             else { v = Instantiate(cellPrefab); v.gameObject.SetActive(true); }
             v.transform.SetParent(Container, false);

@@ -67,8 +67,8 @@ namespace Spine
         public string Name => name;
         public Skin(string name) { this.name = name; }
         public void AddAttachment(int slotIndex, string name, Attachment attachment) { attachments[(slotIndex, name)] = attachment; }
-        public Attachment GetAttachment(int slotIndex, string name) => attachments.TryGetValue((slotIndex, name), out var a) ? a : null;
-        public IEnumerable<KeyValuePair<(int, string), Attachment>> Attachments => attachments;
+        internal Attachment GetAttachment(int slotIndex, string name) => attachments.TryGetValue((slotIndex, name), out var a) ? a : null;
+        internal IEnumerable<KeyValuePair<(int, string), Attachment>> Attachments => attachments;
     }
 
     public class SkeletonData
@@ -87,12 +87,12 @@ namespace Spine
             slots.Add(new SlotData(slots.Count, slotName));
             return slots.Count - 1;
         }
-        public Skin FindSkin(string skinName) => skins.Find(s => s.name == skinName);
-        public Animation FindAnimation(string animationName) => animations.Find(a => a.name == animationName);
+        internal Skin FindSkin(string skinName) => skins.Find(s => s.name == skinName);
+        internal Animation FindAnimation(string animationName) => animations.Find(a => a.name == animationName);
 
         /// <summary>The stand-in has no skeleton files: the data has the "default" skin and one more ("stand-in"); slots,
         /// skins and animations asked for by name are added on first use.</summary>
-        public static SkeletonData Blank()
+        internal static SkeletonData Blank()
         {
             var d = new SkeletonData();
             d.skins.Add(d.defaultSkin = new Skin("default"));
@@ -106,8 +106,8 @@ namespace Spine
         public SkeletonData data;
         public ExposedList<Slot> slots = new ExposedList<Slot>();
         public Skin skin;
-        public float r = 1f, g = 1f, b = 1f, a = 1f;
-        public bool flipX;
+        float r = 1f, g = 1f, b = 1f, a = 1f;
+        bool flipX;
 
         public Skeleton(SkeletonData data)
         {
@@ -139,7 +139,7 @@ namespace Spine
             SetSkin(s);
         }
         public void SetSkin(Skin newSkin) { skin = newSkin; }
-        public Attachment GetAttachment(int slotIndex, string attachmentName)
+        Attachment GetAttachment(int slotIndex, string attachmentName)
             => skin?.GetAttachment(slotIndex, attachmentName) ?? data.defaultSkin?.GetAttachment(slotIndex, attachmentName);
         public void SetAttachment(string slotName, string attachmentName)
         {
@@ -166,7 +166,7 @@ namespace Spine
 
     public class AnimationStateData
     {
-        public SkeletonData skeletonData;
+        internal SkeletonData skeletonData;
         public AnimationStateData(SkeletonData skeletonData) { this.skeletonData = skeletonData; }
     }
 
@@ -179,12 +179,11 @@ namespace Spine
         readonly ExposedList<TrackEntry> tracks = new ExposedList<TrackEntry>();
         readonly List<Action> queue = new List<Action>();
         bool draining;
-        public float timeScale = 1f;
         public event TrackEntryDelegate Complete;
         public event TrackEntryEventDelegate Event;
 
         public AnimationState(AnimationStateData data) { this.data = data ?? throw new ArgumentNullException(nameof(data)); }
-        public TrackEntry GetCurrent(int trackIndex) => trackIndex < tracks.Count ? tracks[trackIndex] : null;
+        TrackEntry GetCurrent(int trackIndex) => trackIndex < tracks.Count ? tracks[trackIndex] : null;
 
         /// <summary>Finds the animation; a name the data does not know becomes a 1 s animation.</summary>
         Animation Find(string animationName)
@@ -224,7 +223,6 @@ namespace Spine
 
         public void Update(float delta)
         {
-            delta *= timeScale;
             for (int i = 0; i < tracks.Count; i++)
             {
                 var cur = tracks[i];

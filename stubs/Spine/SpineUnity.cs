@@ -12,32 +12,29 @@ namespace Spine.Unity
         AnimationStateData stateData;
 
         public SkeletonData GetSkeletonData(bool quiet) => skeletonData ??= SkeletonData.Blank();
-        public AnimationStateData GetAnimationStateData() => stateData ??= new AnimationStateData(GetSkeletonData(true));
+        internal AnimationStateData GetAnimationStateData() => stateData ??= new AnimationStateData(GetSkeletonData(true));
         internal static SkeletonDataAsset OrBlank(ref SkeletonDataAsset asset)
             => asset != null ? asset : asset = CreateInstance<SkeletonDataAsset>();
     }
 
-    [RequireComponent(typeof(MeshRenderer), typeof(MeshFilter))]
+    [RequireComponent(typeof(MeshRenderer))]
     public class SkeletonRenderer : MonoBehaviour
     {
-        public SkeletonDataAsset skeletonDataAsset;
-        public string initialSkinName;
-        public bool initialFlipX;
+        SkeletonDataAsset skeletonDataAsset;
         [NonSerialized] public Skeleton skeleton;
         // Instance the state was built for: Instantiate copies the stand-ins' fields, so a copy rebuilds its own.
         [NonSerialized] int builtFor;
 
         public SkeletonDataAsset SkeletonDataAsset => SkeletonDataAsset.OrBlank(ref skeletonDataAsset);
-        public bool valid => skeleton != null && builtFor == GetInstanceID();
+        internal bool valid => skeleton != null && builtFor == instanceId;
 
         public virtual void Awake() { Initialize(false); }
 
         public virtual void Initialize(bool overwrite)
         {
             if (valid && !overwrite) return;
-            skeleton = new Skeleton(SkeletonDataAsset.GetSkeletonData(false)) { flipX = initialFlipX };
-            if (!string.IsNullOrEmpty(initialSkinName) && initialSkinName != "default") skeleton.SetSkin(initialSkinName);
-            builtFor = GetInstanceID();
+            skeleton = new Skeleton(SkeletonDataAsset.GetSkeletonData(false));
+            builtFor = instanceId;
         }
     }
 
@@ -45,15 +42,12 @@ namespace Spine.Unity
     {
         [NonSerialized] public AnimationState state;
         public float timeScale = 1f;
-        public bool loop;
-        [SerializeField] protected string _animationName;
 
         public override void Initialize(bool overwrite)
         {
             if (valid && !overwrite) return;
             base.Initialize(overwrite);
             state = new AnimationState(SkeletonDataAsset.GetAnimationStateData());
-            if (!string.IsNullOrEmpty(_animationName)) state.SetAnimation(0, _animationName, loop);
         }
 
         void Update()
@@ -66,19 +60,15 @@ namespace Spine.Unity
 
     public class SkeletonGraphic : UnityEngine.UI.MaskableGraphic
     {
-        public SkeletonDataAsset skeletonDataAsset;
-        public string initialSkinName;
+        SkeletonDataAsset skeletonDataAsset;
         public string startingAnimation;
-        public bool startingLoop;
-        public float timeScale = 1f;
-        public bool freeze;
         [NonSerialized] Skeleton skeleton;
         [NonSerialized] AnimationState state;
         [NonSerialized] int builtFor;
 
         public SkeletonDataAsset SkeletonDataAsset => SkeletonDataAsset.OrBlank(ref skeletonDataAsset);
         public Skeleton Skeleton { get { Initialize(false); return skeleton; } }
-        public bool IsValid => skeleton != null && builtFor == GetInstanceID();
+        bool IsValid => skeleton != null && builtFor == instanceId;
 
         void Awake() { Initialize(false); }
 
@@ -87,15 +77,14 @@ namespace Spine.Unity
             if (IsValid && !overwrite) return;
             skeleton = new Skeleton(SkeletonDataAsset.GetSkeletonData(false));
             state = new AnimationState(SkeletonDataAsset.GetAnimationStateData());
-            builtFor = GetInstanceID();
-            if (!string.IsNullOrEmpty(initialSkinName) && initialSkinName != "default") skeleton.SetSkin(initialSkinName);
-            if (!string.IsNullOrEmpty(startingAnimation)) state.SetAnimation(0, startingAnimation, startingLoop);
+            builtFor = instanceId;
+            if (!string.IsNullOrEmpty(startingAnimation)) state.SetAnimation(0, startingAnimation, false);
         }
 
         void Update()
         {
-            if (freeze || !IsValid) return;
-            state.Update(Time.deltaTime * timeScale);
+            if (!IsValid) return;
+            state.Update(Time.deltaTime);
             state.Apply(skeleton);
         }
     }
@@ -110,7 +99,7 @@ namespace Spine.Unity
 
     public static class SkeletonExtensions
     {
-        public static void SetColor(this Skeleton skeleton, Color color) { skeleton.r = color.r; skeleton.g = color.g; skeleton.b = color.b; skeleton.a = color.a; }
+        public static void SetColor(this Skeleton skeleton, Color color) { skeleton.R = color.r; skeleton.G = color.g; skeleton.B = color.b; skeleton.A = color.a; }
         public static void SetColor(this Skeleton skeleton, Color32 color) => SetColor(skeleton, (Color)color);
     }
 

@@ -8,7 +8,7 @@ namespace UnityEngine.Networking
     public class NetworkConnection
     {
         public bool isReady;
-        public readonly List<PlayerController> playerControllers = new List<PlayerController>();
+        internal readonly List<PlayerController> playerControllers = new List<PlayerController>();
     }
 
     public class PlayerController

@@ -1,5 +1,5 @@
 // Stand-in for Unity UI (UnityEngine.UI, uGUI): the graphics and controls src/ uses. They keep their state (nothing is
-// drawn, and nothing presses them, so their events never run listeners).
+// drawn; the host's `press` line runs a button's onClick listeners).
 using UnityEngine.Events;
 
 namespace UnityEngine.UI

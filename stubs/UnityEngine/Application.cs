@@ -96,8 +96,8 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static void Log(object message) { if (StandInPlayer.LogToConsole) Console.Out.WriteLine(Str(message)); }
-        public static void LogWarning(object message) { if (StandInPlayer.LogToConsole) Console.Error.WriteLine("Warning: " + Str(message)); }
+        public static void Log(object message) => Console.Out.WriteLine(Str(message));
+        public static void LogWarning(object message) => Console.Error.WriteLine("Warning: " + Str(message));
         public static void LogError(object message) => Console.Error.WriteLine("Error: " + Str(message));
         static string Str(object o) => o == null ? "Null" : o.ToString();
     }
@@ -138,8 +138,8 @@ namespace UnityEngine
         LeftShift = 304, JoystickButton0 = 330, JoystickButton1 = 331,
     }
 
-    /// <summary>file:// URLs (or plain paths) are read at once; any other address completes with an error, without touching the network.</summary>
-    public class WWW : CustomYieldInstruction, IDisposable
+    /// <summary>file:// URLs are read at once; any other address (a plain path too) completes with an error, without touching the network.</summary>
+    public class WWW : CustomYieldInstruction
     {
         public WWW(string url)
         {
@@ -156,13 +156,12 @@ namespace UnityEngine
             catch (Exception e) { error = e.Message; }
             if (bytes == null) bytes = new byte[0];
         }
-        public string url { get; }
+        readonly string url;
         public string error { get; }
-        public byte[] bytes { get; }
+        readonly byte[] bytes;
         public string text => Encoding.UTF8.GetString(bytes);
         public bool isDone => true;
         public Texture2D texture => new Texture2D(2, 2) { name = url ?? "" };
         public override bool keepWaiting => false;
-        public void Dispose() { }
     }
 }

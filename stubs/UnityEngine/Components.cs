@@ -108,7 +108,6 @@ namespace UnityEngine
         public Color color { get; set; } = Color.white;
     }
     public sealed class MeshRenderer : Renderer { }
-    public sealed class MeshFilter : Component { }
     public sealed class ParticleRenderer : Renderer { }
     public sealed class ParticleSystem : Component { }
     public sealed class Animator : Behaviour
@@ -169,7 +168,7 @@ namespace UnityEngine
         {
             get { var s = transform.lossyScale; var size = Size; return new Bounds(transform.position + (Vector3)Vector2.Scale(offset, s), new Vector3(Mathf.Abs(size.x * s.x), Mathf.Abs(size.y * s.y), 0f)); }
         }
-        public bool OverlapPoint(Vector2 point)
+        internal bool OverlapPoint(Vector2 point)
         {
             var b = bounds; return point.x >= b.min.x && point.x <= b.max.x && point.y >= b.min.y && point.y <= b.max.y;
         }

@@ -14,14 +14,8 @@ namespace UnityEngine
         /// <summary>The step Run uses (seconds of unscaled time per frame).</summary>
         public static float FixedStep { get; set; } = 1f / 60f;
         public static bool QuitRequested { get; internal set; }
-        /// <summary>Raised once per frame after Update, invokes and coroutines, before LateUpdate (DOTween/Spine stand-ins tick here).</summary>
-        public static event Action OnFrame;
-        /// <summary>Raised by Reset so other stand-ins can clear their own state.</summary>
-        public static event Action OnReset;
         /// <summary>Exceptions thrown by game callbacks (logged to stderr and kept here; cleared by Reset).</summary>
         public static readonly List<Exception> LoggedExceptions = new List<Exception>();
-        /// <summary>When false, Debug.Log/LogWarning are not written to the console (errors still are).</summary>
-        public static bool LogToConsole { get; set; } = true;
         public static string ActiveScene { get; private set; } = "";
 
         public static void RegisterScene(string name, Action build) { builders[name] = build; }
@@ -41,9 +35,6 @@ namespace UnityEngine
             while (unscaledTime < end && !QuitRequested) { if (cond()) return true; Frame(FixedStep); }
             return cond();
         }
-        /// <summary>Holds back Awake/OnEnable while building objects by hand; End runs them (nests).</summary>
-        public static void BeginBuild() => suspend++;
-        public static void EndBuild() => Resume();
         public static void SetTouches(params Touch[] t) { touches = t ?? new Touch[0]; }
 
         /// <summary>Back to a blank player: every object and asset dropped (no messages), time 0, Random seeded 0,
@@ -61,6 +52,15 @@ namespace UnityEngine
             PlayerPrefs.Reload();
             var r = OnReset; if (r != null) Guard(r);
         }
+
+        // ---------- for the other stand-ins ----------
+        /// <summary>Raised once per frame after Update, invokes and coroutines, before LateUpdate (DOTween/Spine stand-ins tick here).</summary>
+        internal static event Action OnFrame;
+        /// <summary>Raised by Reset so other stand-ins can clear their own state.</summary>
+        internal static event Action OnReset;
+        /// <summary>Holds back Awake/OnEnable while building objects by hand; End runs them (nests).</summary>
+        internal static void BeginBuild() => suspend++;
+        internal static void EndBuild() => Resume();
 
         // ---------- state ----------
         internal static int frameCount;
