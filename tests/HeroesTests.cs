@@ -175,9 +175,9 @@ public class HeroesTests
         Game.Run("BelviriaHeroInfoMenu.OnTabSelected BelviriaTabListHeroInfo#3");
         Assert.Equal(new[] { true, true, true, true }, Game.All<BelviriaHeroInfoRuneList>().Select(r => r.lockImg.gameObject.activeSelf));   // 1 star
         Game.Run("BelviriaHeroInfoMenu.Deactivate", "BelviriaHeroesMenu.Deactivate", "BelviriaMainController.OnRebirthTriggered");
-        Assert.NotNull(Game.Live<BelviriaMenuNews>());
+        Game.Live<BelviriaMenuNews>();   // throws unless the news menu is open
         Game.Run("BelviriaMenuNews.Deactivate", "wait 1", "BelviriaMainController.OnHeroTrainingTriggered");
-        Assert.NotNull(Game.Live<BelviriaMenuNews>());
+        Game.Live<BelviriaMenuNews>();
         Assert.Equal("none", Game.Player.GetCharacterData("warrior").rebirthCharID);
         Game.NoErrors();
     }

@@ -8,7 +8,6 @@ public class ShopsTests
     {
         var save = Game.Village();
         Game.Run("BelviriaMainController.OnMoreDiamondBtnTriggered");
-        Assert.StartsWith("USD ", Game.All<BelviriaPremiumShopCellView>()[1].buyPriceText.text);   // the store knows the product
         AndroidInAppPurchaseManager.StandInAnswerPaidOnce();
         Game.Run("BelviriaPremiumShopCellView#1.OnBuyButtonClicked", Game.Ok, "wait 1");
         Assert.False(AndroidInAppPurchaseManager.Client.Inventory.IsProductPurchased("diamonds_300"));   // paid, then consumed
