@@ -1,5 +1,5 @@
 // The console host: does the Unity player's part. It registers the scene builders (Scenes.cs), boots the first scene,
-// runs the frame loop at a fixed step of game time and turns input lines into the calls a tapped button would make.
+// runs the frame loop at a fixed step of game time and turns input lines into a player's presses, taps and swipes, or into calls.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -47,9 +47,11 @@ public static class BelviriaHost
         return title != null && title.buttonCG != null && title.buttonCG.gameObject.activeInHierarchy && title.buttonCG.alpha >= 1f;
     }
 
-    /// <summary>Runs one input line: "Type.Method arg ...", "Type#N.Method ...", "wait S", "press Type#N" (the UI button
-    /// on that object), "tap Type#N" (a touch on that object), "drag Type#N Type#M" (a touch moved from one object to
-    /// another) or a "#" comment. Returns the called method's return value as text ("" for void, waits and comments);
+    /// <summary>Runs one input line: "Type.Method arg ...", "Type#N.Method ..." (the call itself, past any button), "wait S",
+    /// "press Type#N" (the UI button on that object; "not interactable" unless it shows, is enabled and interactable),
+    /// "press Type#N.field" (the button that field holds), "tap Type#N" (a touch on that object), "drag Type#N Type#M" (a
+    /// touch moved from one object to another), "swipe Left|Right|Up|Down" (a touch across the screen) or a "#" comment.
+    /// Returns the called method's return value as text ("" for void, waits and comments);
     /// throws InvalidOperationException for an unknown type or method, no live component, or arguments that do not
     /// convert. Exceptions thrown by the game method are logged like the engine logs them (StandInPlayer.LoggedExceptions)
     /// and the line still returns "".</summary>
@@ -66,11 +68,23 @@ public static class BelviriaHost
         }
         if (words[0] == "press")
         {
-            if (words.Count != 2) throw new InvalidOperationException("usage: press Type#N");
-            var button = Find(words[1]).GetComponent<UnityEngine.UI.Button>() ?? throw new InvalidOperationException(words[1] + " has no Button");
-            if (!button.interactable) return "not interactable";   // a disabled button ignores the finger
+            if (words.Count != 2) throw new InvalidOperationException("usage: press Type#N | press Type#N.field");
+            var button = PressTarget(words[1]);
+            // A finger finds only a button that shows, is enabled and is interactable.
+            if (!button.gameObject.activeInHierarchy || !button.enabled || !button.interactable) return "not interactable";
             button.onClick.Invoke();
             StandInPlayer.Step(StandInPlayer.FixedStep);
+            return "";
+        }
+        if (words[0] == "swipe")
+        {
+            var directions = new Dictionary<string, Vector3> { ["Left"] = Vector3.left, ["Right"] = Vector3.right, ["Up"] = Vector3.up, ["Down"] = Vector3.down };
+            if (words.Count != 2 || !directions.TryGetValue(words[1], out var direction)) throw new InvalidOperationException("usage: swipe Left|Right|Up|Down");
+            // One finger across the middle of the screen, two world units (past the board's swipe distance).
+            var from = Camera.main.transform.position;
+            Touch(TouchPhase.Began, from);
+            Touch(TouchPhase.Moved, from + 2f * direction);
+            Touch(TouchPhase.Ended, from + 2f * direction);
             return "";
         }
         if (words[0] == "tap" || words[0] == "drag")
@@ -110,6 +124,24 @@ public static class BelviriaHost
             return m.ReturnType == typeof(void) ? "" : Show(result);
         }
         throw new InvalidOperationException(type.Name + "." + methodName + ": no overload takes " + args.Count + " argument(s)" + (why != null ? " (" + why + ")" : ""));
+    }
+
+    /// <summary>The button of "Type#N" (on that object) or of "Type#N.field" (the one the component's field holds).</summary>
+    static UnityEngine.UI.Button PressTarget(string name)
+    {
+        int dot = name.LastIndexOf('.');
+        if (dot < 0 || dot < name.IndexOf('#') || ComponentType(name) != null)
+            return Find(name).GetComponent<UnityEngine.UI.Button>() ?? throw new InvalidOperationException(name + " has no Button");
+        var owner = Find(name.Substring(0, dot));
+        var field = owner.GetType().GetField(name.Substring(dot + 1), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+            ?? throw new InvalidOperationException(owner.GetType().Name + " has no field " + name.Substring(dot + 1));
+        return field.GetValue(owner) switch
+        {
+            UnityEngine.UI.Button b => b,
+            Component c => c.GetComponent<UnityEngine.UI.Button>(),
+            GameObject g => g.GetComponent<UnityEngine.UI.Button>(),
+            _ => null,
+        } ?? throw new InvalidOperationException(name + " holds no Button");
     }
 
     /// <summary>A finger on the screen where the main camera sees this world point, for one frame.</summary>

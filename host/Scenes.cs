@@ -5,6 +5,7 @@
 // one, and says why.
 using System;
 using System.Linq;
+using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -172,6 +173,7 @@ static class Scenes
             {
                 var node = map.levelList[j] = Go("Level" + (j + 1), map.transform, typeof(Image), typeof(Button), typeof(BelviriaMapLevelList)).GetComponent<BelviriaMapLevelList>();
                 node.coreBtn = node.GetComponent<Button>();
+                UnityEventTools.AddObjectPersistentListener(node.coreBtn.onClick, levels.SelectLevel, node);   // a tap selects the level
                 node.playerPosition = Go("PlayerPosition", node.transform).transform;   // where the hero stands
                 node.lockTF = Go("Lock", node.transform).transform;                     // SetLocked toggles these
                 node.starTF = Go("Stars", node.transform).transform;
@@ -205,6 +207,8 @@ static class Scenes
         grid.tile_center = grid.tile_center2 = grid.tile_edge_long = grid.tile_edge_short = grid.tile_corner_out = grid.tile_corner_in = piece;
         var skills = New<BelviriaSkill2048Manager>("Skills");
         skills.skillPanel = Go("SkillPanel", skills.transform).transform;                         // Enable/DisableSkill toggle it
+        skills.skillBtn = New<Button>("SkillBtn", skills.skillPanel);                             // enabled while the bar is full
+        UnityEventTools.AddPersistentListener(skills.skillBtn.onClick, skills.ExecuteSkillFromButtonTrigger);
 
         var res = New<BelviriaTileResource>("TileResource");
         res.tileGO = Resources.Load<GameObject>("Battle/Tile");
