@@ -8,11 +8,11 @@ using Xunit;
 /// is two 4-tiles in the top row with the goal "make an 8": a left swipe wins it; level 1-2 is the same with 8s and 16.</summary>
 public class BattleTests
 {
-    const string Win = "Belviria2048Manager.Move Left", Skill = "BelviriaSkill2048Manager.ExecuteSkillFromButtonTrigger";
+    const string Win = "swipe Left", Skill = "press BelviriaSkill2048Manager.skillBtn";
 
     static void Map() => Game.Run("BelviriaMainController.OnAdventureButtonTriggered", "wait 5");
-    /// <summary>On the map: taps level node n of the first chapter and the start button.</summary>
-    static void Play(int node) => Game.Run("BelviriaMapLevelSelectionController.SelectLevel BelviriaMapLevelList#" + node, "BelviriaMapLevelSelectionController.CheckEnergy", "wait 12");
+    /// <summary>On the map: presses level node n of the first chapter, then the start button (the panel's, not in the views).</summary>
+    static void Play(int node) => Game.Run("press BelviriaMapLevelList#" + node, "BelviriaMapLevelSelectionController.CheckEnergy", "wait 12");
 
     static Belviria2048Manager Board => Belviria2048Manager.core;
     static T Private<T>(object owner, string field) => (T)owner.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
@@ -33,7 +33,7 @@ public class BattleTests
                 var line = Enumerable.Range(0, 3).Select(b => rows ? Board.tiles[a][b] : Board.tiles[b][a]).Where(t => t != null).Select(t => t.TileValue).ToList();
                 return line.Zip(line.Skip(1), (x, y) => x == half && y == half).Any(m => m);
             });
-            if (!meets) Game.Run("Belviria2048Manager.Move " + directions[i % 4], "wait 1");
+            if (!meets) Game.Run("swipe " + directions[i % 4], "wait 1");
         }
     }
 
@@ -42,16 +42,20 @@ public class BattleTests
     {
         string save = Game.Village();
         Map();
+        Assert.Equal("not interactable", Game.Run("press BelviriaMapLevelList#1"));   // locked until 1-1 is cleared
         Play(0);
         Assert.Equal("BattleField2048", StandInPlayer.ActiveScene);
         Assert.Equal(10, Moves);
         Game.Run(Win, "wait 20");
         Assert.Equal(HGC.GameEndType.SOLVED, Private<HGC.GameEndType>(BelviriaMenuGameOver.core, "gameOverType"));
         Assert.Equal(120f, BelviriaGameData.lastGameObtainedXP);   // xpFirst 60 x (1 + 3 stars / 3)
+        (int moves, int score) = (Moves, Board.currentScore);
+        Game.Run("swipe Right", "wait 2");                          // the board takes no swipe after the win
+        Assert.Equal((moves, score), (Moves, Board.currentScore));
 
         Game.Village(save);
         Assert.True(Level("1").finished);
-        Assert.Equal(3, Level("1").star);
+        Assert.Equal((3, score), (Level("1").star, Level("1").score));
         Assert.False(Level("2").locked);
         Assert.Equal(4, (int)Game.Player.energy);
         Assert.Equal(100, (int)Game.Player.golds);                                  // loot gold:100:100%
@@ -68,7 +72,7 @@ public class BattleTests
         Game.Run(Win, "wait 20", "BelviriaMenuGameOver.OnLevelSelectionTriggered", "wait 5");
         Random.InitState(4);                                                       // spawns with which the swipes below lose
         Play(1);
-        Game.Run(Skill, "wait 3");                                                 // skills are locked until their tutorial
+        Assert.Equal("not interactable", Game.Run(Skill));                         // skills are locked until their tutorial
         Assert.Equal(10, Moves);
         SwipeWithoutWinning();
         Game.Run("wait 1");
@@ -96,6 +100,7 @@ public class BattleTests
         Game.Run("BelviriaMenuGameOver.OnLevelSelectionTriggered", "wait 5");
         Random.InitState(35);                                                      // spawns with which the swipes below charge the skill
         Play(1);
+        Assert.Equal("not interactable", Game.Run(Skill));                         // the bar is empty
         var skills = Game.Live<BelviriaSkill2048Manager>();
         int chargedAt = -1;                                                        // Second Wind: 0.25 a merge; the next merge once charged
         string printed = Game.Printed(() => SwipeWithoutWinning(() => Private<float>(skills, "curChargeAmount") >= 1f

@@ -31,14 +31,14 @@ public class HeroesTests
         var menu = Game.Live<BelviriaCraftingMenu>();
         Assert.Equal(new[] { "plank", "enhance_stone", "sword_iron", "armor_chain" }, Game.All<BelviriaCraftItem>().Select(c => c.itemData.id));
         Assert.True(menu.craftItemData.id == "plank" && menu.craftBtn.interactable);
-        Game.Run("BelviriaCraftingMenu.OnCraftingItem", Game.Ok, "wait 1.5");
+        Game.Run("press BelviriaCraftingMenu.craftBtn", Game.Ok, "wait 1.5");
         Assert.Equal((0, 3), (Quantity("plank"), Quantity("wood")));      // CRAFTING_TIME (2 s) has not run out
         Game.Run("wait 1");
         Assert.Equal((1, 0, 20), (Quantity("plank"), Quantity("wood"), (int)Game.Player.golds));
         Assert.True(BelviriaRewardsMenu.core.IsShowing);
-        Assert.False(menu.craftBtn.interactable);                // nothing left for another
-        Game.Run(Game.Nth<BelviriaCraftItem>(c => c.itemData.id == "sword_iron") + ".OnItemClicked");
-        Assert.False(menu.craftBtn.interactable);                // no iron ore, too little gold
+        Assert.Equal("not interactable", Game.Run("press BelviriaCraftingMenu.craftBtn"));   // nothing left for another
+        Game.Run("press " + Game.Nth<BelviriaCraftItem>(c => c.itemData.id == "sword_iron"));
+        Assert.Equal("not interactable", Game.Run("press BelviriaCraftingMenu.craftBtn"));   // no iron ore, too little gold
         Game.NoErrors();
         Game.Village(save);
         Assert.Equal((1, 0, 20), (Quantity("plank"), Quantity("wood"), (int)Game.Player.golds));
@@ -97,21 +97,21 @@ public class HeroesTests
         Game.Run("BelviriaItem#0.OnItemClicked");
         var info = Game.Live<BelviriaInventoryItemInfoMenu>();
         var sword = info.selectedSavedItem;
-        Assert.False(info.modifyBtn.interactable);                        // a Rare item
-        Game.Run("BelviriaInventoryItemInfoMenu.OnEnhanceItem");
-        for (int i = 0; i < 10; i++) Game.Run("BelviriaEquipmentUpgradeMenu.OnEnhanceItem", Game.Ok);   // Rare weapon: 100 gold, 2 stones
+        Assert.Equal("not interactable", Game.Run("press BelviriaInventoryItemInfoMenu.modifyBtn"));   // a Rare item
+        Game.Run("press BelviriaInventoryItemInfoMenu.enhanceBtn");
+        for (int i = 0; i < 10; i++) Game.Run("press BelviriaEquipmentUpgradeMenu.upgradeBtn", Game.Ok);   // Rare weapon: 100 gold, 2 stones
         Assert.Equal((10, 0, 0), (sword.upgradeLevel, (int)Game.Player.golds, Quantity("enhance_stone")));
-        Assert.False(Game.Live<BelviriaEquipmentUpgradeMenu>().upgradeBtn.interactable);
+        Assert.Equal("not interactable", Game.Run("press BelviriaEquipmentUpgradeMenu.upgradeBtn"));
         Game.Run("BelviriaEquipmentUpgradeMenu.Deactivate", "wait 1");
         Assert.True(info.levelUpBtn.gameObject.activeSelf && !info.enhanceBtn.gameObject.activeSelf);
-        Game.Run("BelviriaInventoryItemInfoMenu.OnLevelUpItem", Game.Ok);
+        Game.Run("press BelviriaInventoryItemInfoMenu.levelUpBtn", Game.Ok);
         Assert.Equal((0, HGC.GradeTier.Special, 2), (sword.upgradeLevel, sword.gradeTier, sword.bonusData.Count));
         Game.Run("BelviriaInventoryItemInfoMenu.Deactivate", "BelviriaHeroItemList#1.OnItemClicked", "BelviriaItem#0.OnItemClicked");
         info = Game.Live<BelviriaInventoryItemInfoMenu>();
         var plate = info.selectedSavedItem;
         Assert.True(plate.item.id == "armor_plate" && info.modifyBtn.interactable);
         var before = plate.bonusData.ToList();
-        Game.Run("BelviriaInventoryItemInfoMenu.OnModifyItem", Game.Ok);
+        Game.Run("press BelviriaInventoryItemInfoMenu.modifyBtn", Game.Ok);
         Assert.Equal(3, plate.bonusData.Count);                           // Epic: tier - 1 fresh rolls
         Assert.Empty(plate.bonusData.Intersect(before));
         Assert.Equal(0, (int)Game.Player.golds);
@@ -132,21 +132,20 @@ public class HeroesTests
         Assert.Equal(new[] { "warrior", "mage" }, Game.All<BelviriaHeroItem>().Select(h => h.itemData.id));
         Game.Run("BelviriaHeroItem#1.OnItemClicked");
         var sub = Game.Live<BelviriaHeroSubMenuInfo>();
-        Assert.True(sub.craftBtn.interactable);
-        Game.Run("BelviriaHeroSubMenuInfo.OnCraftUnitTriggered", Game.Ok, "wait 9");
+        Game.Run("press BelviriaHeroSubMenuInfo.craftBtn", Game.Ok, "wait 9");
         Assert.True(Game.Live<BelviriaSpawnUnitAnimation>().okBtn.gameObject.activeSelf);
         Game.Run("BelviriaSpawnUnitAnimation.Deactivate", "wait 1", "BelviriaHeroInfoMenu.SelectCurrentHero");
         var mage = Game.Player.GetCharacterData("mage");
         Assert.Equal((true, 0, "mage"), (mage.owned, Quantity("fragment_mage"), Game.Player.usedCharacterID));
-        for (int i = 0; i < 19; i++) Game.Run("BelviriaHeroSubMenuInfo.OnLevelUpBtnTriggered", Game.Ok);   // 150 gold each
+        for (int i = 0; i < 19; i++) Game.Run("press BelviriaHeroSubMenuInfo.levelUpBtn", Game.Ok);   // 150 gold each
         Assert.Equal(20, mage.level);                                     // the cap of one star
         Assert.Equal(550f, BelviriaSavePref.LoadFloat("golds"));          // saved, though the summon emptied the bag
         Assert.True(sub.promoteBtn.gameObject.activeSelf && !sub.levelUpBtn.gameObject.activeSelf);
         Game.Run("BelviriaHeroInfoMenu.OnTabSelected BelviriaTabListHeroInfo#2");
-        for (int i = 0; i < 4; i++) Game.Run("BelviriaHeroInfoSkillList#0.OnEhanceSkill", Game.Ok);            // 100 gold each
+        for (int i = 0; i < 4; i++) Game.Run("press BelviriaHeroInfoSkillList#0.enhanceBtn", Game.Ok);         // 100 gold each
         Assert.Equal((5, 150), (mage.skills2048[0].level, (int)Game.Player.golds));
         Assert.False(Game.Live<BelviriaHeroInfoSkillList>().enhanceBtn.gameObject.activeSelf);   // its max level
-        Game.Run("BelviriaHeroInfoMenu.OnTabSelected BelviriaTabListHeroInfo#0", "BelviriaHeroSubMenuInfo.OnPromoteBtnTriggered", Game.Ok);
+        Game.Run("BelviriaHeroInfoMenu.OnTabSelected BelviriaTabListHeroInfo#0", "press BelviriaHeroSubMenuInfo.promoteBtn", Game.Ok);
         Assert.Equal((2, 1, 150), (mage.star, mage.level, (int)Game.Player.golds));   // promoting costs nothing
         Game.NoErrors();
         Game.Village(save);
@@ -160,11 +159,12 @@ public class HeroesTests
         Game.Village();
         Game.Give(("fragment_mage", 4), ("gold", 1000));
         OpenHero("mage");
-        Assert.False(Game.Live<BelviriaHeroSubMenuInfo>().craftBtn.interactable);   // 4 of 5 fragments
+        Assert.Equal("not interactable", Game.Run("press BelviriaHeroSubMenuInfo.craftBtn"));    // 4 of 5 fragments
         Game.Run("BelviriaHeroInfoMenu.OnPreviousPreviewTriggered");
-        Assert.False(Game.Live<BelviriaHeroSubMenuInfo>().levelUpBtn.interactable); // the warrior needs a crest
+        Assert.Equal("not interactable", Game.Run("press BelviriaHeroSubMenuInfo.levelUpBtn"));  // the warrior needs a crest
         Game.Run("BelviriaHeroInfoMenu.OnTabSelected BelviriaTabListHeroInfo#2");
-        Assert.All(Game.All<BelviriaHeroInfoSkillList>(), s => Assert.False(s.enhanceBtn.interactable));   // hero level 1 < 2
+        Assert.All(Game.All<BelviriaHeroInfoSkillList>(), s => Assert.Equal("not interactable", Game.Run("press " + Game.Name(s) + ".enhanceBtn")));   // hero level 1 < 2
+        Assert.Equal(1000, (int)Game.Player.golds);
         Game.NoErrors();
     }
 

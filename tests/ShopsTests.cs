@@ -47,7 +47,7 @@ public class ShopsTests
         Game.Player.golds = 100; Game.Player.diamonds = 25;
         Game.Run("BelviriaMainController.OnBlackMarketTriggered");
         Assert.Equal(new[] { "wood 10 Item(s) Left", "iron_ore 5 Item(s) Left", "enhance_stone 3 Item(s) Left" }, Stock);
-        for (int i = 0; i < 2; i++) Game.Run("BelviriaBlackMarketCellView#0.OnBuyButtonClicked", Game.Ok, "BelviriaRewardsMenu.OKBtnTriggered");
+        for (int i = 0; i < 2; i++) Game.Run("press BelviriaBlackMarketCellView#0.buyButton", Game.Ok, "BelviriaRewardsMenu.OKBtnTriggered");
         Assert.Equal("wood 8 Item(s) Left", Stock[0]);
         Game.Run("BelviriaBlackMarketMenu.OnReRollBlackMarketBtnTriggered", Game.Ok);
         Assert.Equal(new[] { "plank 5 Item(s) Left", "fragment_mage 3 Item(s) Left", "crestWarrior 5 Item(s) Left" }, Stock);
@@ -87,7 +87,7 @@ public class ShopsTests
         var ids = box.gachaItems.Select(l => l.item.id).Distinct().ToArray();
         var before = ids.ToDictionary(id => id, id => Game.Player.GetSavedItemQuantity(id));
         Game.Run("BelviriaMainController.OnGachaTriggered", "BelviriaMenuGachaShop.OnGachaTabSelected BelviriaTabListGacha#1",
-            "BelviriaGachaCellView#0.OnBuyButtonClicked", Game.Ok, "wait 3", "BelviriaGachaSceneAnimation.OnChestClicked", "wait 4");
+            "press BelviriaGachaCellView#0.buyButton", Game.Ok, "wait 3", "BelviriaGachaSceneAnimation.OnChestClicked", "wait 4");
         var chest = Game.Live<BelviriaGachaSceneAnimation>();
         var rolled = chest.gachaRewardItems.ToList();
         Assert.Equal(box.totalItem, rolled.Count);
@@ -106,15 +106,16 @@ public class ShopsTests
         Game.Village();
         Game.Player.golds = 300;   // 2 diamonds
         Game.Run("BelviriaMainController.OnBlackMarketTriggered");
-        for (int i = 0; i < 3; i++) Game.Run("BelviriaBlackMarketCellView#2.OnBuyButtonClicked", Game.Ok, "BelviriaRewardsMenu.OKBtnTriggered");
+        for (int i = 0; i < 3; i++) Game.Run("press BelviriaBlackMarketCellView#2.buyButton", Game.Ok, "BelviriaRewardsMenu.OKBtnTriggered");
         Assert.Equal("enhance_stone Sold Out !!", Stock[2]);
-        Assert.Equal(new[] { false, true, false }, Game.All<BelviriaBlackMarketCellView>().Select(c => c.buyButton.interactable));   // 0 gold left; 1 diamond is enough
+        Assert.Equal(new[] { "not interactable", "not interactable" }, new[] { 0, 2 }.Select(i => Game.Run("press BelviriaBlackMarketCellView#" + i + ".buyButton")));   // 0 gold left
+        Assert.True(Game.All<BelviriaBlackMarketCellView>()[1].buyButton.interactable);                                                  // 1 diamond is enough
         Game.Run("BelviriaBlackMarketMenu.OnReRollBlackMarketBtnTriggered");
         Assert.Equal("Insufficient Diamonds!\nGo to Premium Shop?", Game.Dialog);
         Game.Run(Game.Ok, "BelviriaPremiumShopMenu.Deactivate", "BelviriaBlackMarketMenu.Deactivate", "wait 1");
         Assert.Equal(("market_a", 2), (Game.Player.lastBlackMarketID, (int)Game.Player.diamonds));
         Game.Run("BelviriaMainController.OnGachaTriggered");
-        Assert.Equal(new[] { false }, Game.All<BelviriaGachaCellView>().Select(c => c.buyButton.interactable));   // the silver chest costs 10 diamonds
+        Assert.Equal("not interactable", Game.Run("press BelviriaGachaCellView#0.buyButton"));   // the silver chest costs 10 diamonds
         Game.NoErrors();
     }
 }

@@ -16,7 +16,7 @@ public class VillageTests
     static void Buy(string id)
     {
         Game.Run("BelviriaMainController.OnMarketBtnTriggered");
-        Game.Run(Game.Name(ShopCell(id)) + ".OnBuyButtonClicked");
+        Game.Run("press " + Game.Name(ShopCell(id)) + ".buyButton");
         Game.Run("press " + Game.Name(Game.Live<BelviriaDialog>().leftButton), "BelviriaMainController.OnPlaceDraggedBuilding", "wait 1");
     }
 
@@ -59,7 +59,7 @@ public class VillageTests
     {
         Game.Village();
         Game.Run("BelviriaMainController.OnMarketBtnTriggered");
-        Game.Run(Game.Name(ShopCell("inn")) + ".OnBuyButtonClicked", Game.Ok, "BelviriaMainController.OnPlaceDraggedBuilding");
+        Assert.Equal("not interactable", Game.Run("press " + Game.Name(ShopCell("inn")) + ".buyButton"));   // 200 gold
         Assert.Empty(Game.Player.buildingSaveData);
         Assert.Equal(0, Gold);
 
@@ -67,12 +67,11 @@ public class VillageTests
         Buy("farm");
         Game.Run("BelviriaMainController.OnMarketBtnTriggered");
         var farmCell = ShopCell("farm");
-        Assert.False(farmCell.buyButton.interactable);                             // level 1 allows one farm
+        Assert.Equal("not interactable", Game.Run("press " + Game.Name(farmCell) + ".buyButton"));   // level 1 allows one farm
         Assert.Equal("Owned", farmCell.buyPriceText.text);
-        Assert.True(ShopCell("inn").buyButton.interactable);
 
         // The inn is dropped on the farm's tile: it cannot be placed there.
-        Game.Run(Game.Name(ShopCell("inn")) + ".OnBuyButtonClicked", Game.Ok, "BelviriaMainController.OnPlaceDraggedBuilding");
+        Game.Run("press " + Game.Name(ShopCell("inn")) + ".buyButton", Game.Ok, "BelviriaMainController.OnPlaceDraggedBuilding");
         Assert.Single(Game.Player.buildingSaveData);
         Assert.Equal(5000 - 50, Gold);
         Game.NoErrors();
@@ -84,16 +83,9 @@ public class VillageTests
         string save = Game.Village();
         Game.Run("BelviriaMainController.GetGold");
         Buy("inn");
-        Game.Give(("plank", 1), ("iron_ore", 1));          // one plank short: its row buys it for 2 diamonds
+        GiveUpgradeMaterials();
         Tap(Placed);
-        var plankRow = Game.Nth<BelviriaBuildingUpgradeReqItem>(r => r.itemData.id == "plank");
-        Game.Run(plankRow + ".OnDiamondClicked");
-        Assert.Equal(0, (int)Game.Player.diamonds);
-        Assert.True(Game.Live<BelviriaUpgradeBuildingMenu>().upgradeBtn.interactable);
-        Game.Village(save);                                 // the plank and the diamonds were saved
-        Assert.Equal((2, 0), (Game.Player.GetSavedItemQuantity("plank"), (int)Game.Player.diamonds));
-        Tap(Placed);
-        Game.Run("BelviriaUpgradeBuildingMenu.OnUpgradeBuilding", Game.Ok);
+        Game.Run("press BelviriaUpgradeBuildingMenu.upgradeBtn", Game.Ok);
         Assert.Equal(4800 - 400, Gold);
         Assert.Equal(0, Game.Player.GetSavedItemQuantity("plank"));
 
@@ -115,7 +107,7 @@ public class VillageTests
         Game.Run("BelviriaMainController.GetGold");
         Buy("inn");
         Tap(Placed);
-        Assert.False(Game.Live<BelviriaUpgradeBuildingMenu>().upgradeBtn.interactable);   // no planks or ore yet
+        Assert.Equal("not interactable", Game.Run("press BelviriaUpgradeBuildingMenu.upgradeBtn"));   // no planks or ore yet
         Game.Run("BelviriaUpgradeBuildingMenu.Deactivate");
 
         Game.Give(("plank", 1), ("iron_ore", 1));          // one plank short: its row buys it for 2 diamonds
@@ -127,7 +119,7 @@ public class VillageTests
         Game.Village(save);                                 // the plank and the diamonds were saved
         Assert.Equal((2, 0), (Game.Player.GetSavedItemQuantity("plank"), (int)Game.Player.diamonds));
         Tap(Placed);
-        Game.Run("BelviriaUpgradeBuildingMenu.OnUpgradeBuilding", Game.Ok);
+        Game.Run("press BelviriaUpgradeBuildingMenu.upgradeBtn", Game.Ok);
         Tap(Placed);                                        // an upgrading building opens its countdown
         Game.Run("BelviriaUpgradeBuildingMenu.OnSpeedUpUpgradeBuilding");
         Assert.StartsWith("Insufficient Diamonds!", Game.Dialog);   // 0 of 5
@@ -170,7 +162,7 @@ public class VillageTests
         Buy("farm");
         float goods = Game.Player.goods;
         Tap(Placed);
-        Game.Run(Game.Nth<BelviriaFarmSeedCellView>(c => c.cellData.data.id == "wheat") + ".OnItemClicked");
+        Game.Run("press " + Game.Nth<BelviriaFarmSeedCellView>(c => c.cellData.data.id == "wheat") + ".buyButton");
         Assert.Equal(4950 - 10, Gold);
 
         Game.Village(save);                                 // the 30 s harvest timer goes on after a restart
