@@ -7,6 +7,7 @@ using System;
 using System.Linq;
 using UnityEditor.Events;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 static class Scenes
@@ -89,6 +90,10 @@ static class Scenes
         managers.AddComponent<BelviriaNativeBackBtnMgr>();
         // Looks at the middle of the map (tile 10,10 in iso space), where the shop drops a new building.
         Go("Cameras", null, typeof(Camera)).transform.position = new Vector3(0f, 6.4f, -500f);
+        // How far a drag may pan the camera (x, y the least centre, width, height the most), at orthographic size 2 and 4
+        // (interpolated between): the portrait view stays on the map (iso x -12.2..12.2, y 0..12.2). Zero pulls it to (0,0).
+        main.minCameraBoundary = new Rect(-11f, 2f, 11f, 10.2f);
+        main.maxCameraBoundary = new Rect(-9.9f, 4f, 9.9f, 8.2f);
         Go("UnitUI", null, typeof(BelviriaUnitUI));
 
         var iso = New<BelviriaIsometricMgr>("IsometricMgr");
@@ -231,6 +236,12 @@ static class Scenes
         over.medalSprites = new Sprite[3];
         over.buttons = Children(over.transform, "WinButton", 3);       // next, level selection, retry
         over.loseButtons = Children(over.transform, "LoseButton", 2);  // level selection, retry
+        // Each row is its button, calling its handler; a press finds it only once the animation shows the row.
+        over.nextBtn = RowButton(over.buttons[0], over.OnNextTriggered);
+        over.levelSelectionBtn = RowButton(over.buttons[1], over.OnLevelSelectionTriggered);
+        over.retryBtn = RowButton(over.buttons[2], over.OnRetryTriggered);
+        RowButton(over.loseButtons[0], over.OnLevelSelectionTriggered);
+        over.loseRetryBtn = RowButton(over.loseButtons[1], over.OnRetryTriggered);
         over.rewardItemRoot = Resources.Load<Transform>("UI/RewardItem"); // the loot prefab
         over.characterDisplay = UnityEngine.Object.Instantiate(Resources.Load<BelviriaUnit>("Characters/character"), over.transform);
         over.gameObject.SetActive(false);
@@ -238,6 +249,13 @@ static class Scenes
         win.fireworks = Children(win.transform, "Firework", 1).Select(t => t.gameObject).ToArray(); // fired one by one, at least one
         win.fireWorksSfx = new AudioClip[1];
         win.gameObject.SetActive(false);
+    }
+
+    static Button RowButton(Transform row, UnityAction handler)
+    {
+        var button = row.gameObject.AddComponent<Button>();
+        UnityEventTools.AddPersistentListener(button.onClick, handler);
+        return button;
     }
 
     static Transform[] Children(Transform parent, string name, int count)

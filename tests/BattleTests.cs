@@ -69,7 +69,7 @@ public class BattleTests
         Game.Village();
         Map();
         Play(0);
-        Game.Run(Win, "wait 20", "BelviriaMenuGameOver.OnLevelSelectionTriggered", "wait 5");
+        Game.Run(Win, "wait 20", "press BelviriaMenuGameOver.levelSelectionBtn", "wait 5");
         Random.InitState(4);                                                       // spawns with which the swipes below lose
         Play(1);
         Assert.Equal("not interactable", Game.Run(Skill));                         // skills are locked until their tutorial
@@ -77,11 +77,12 @@ public class BattleTests
         SwipeWithoutWinning();
         Game.Run("wait 1");
         Assert.Equal(HGC.GameEndType.OUT_OF_MOVES, Private<HGC.GameEndType>(BelviriaMenuGameOver.core, "gameOverType"));
+        Assert.Equal("not interactable", Game.Run("press BelviriaMenuGameOver.nextBtn"));   // only the lose rows show
         Assert.False(Level("2").finished);
         Assert.True(Level("3").locked);
         Assert.Equal(130f, BelviriaGameData.lastGameObtainedXP);                   // + xpLose 5 x (1 + 3 stars / 3)
 
-        Game.Run("BelviriaMenuGameOver.OnRetryTriggered", Game.Ok, "wait 15");           // one energy more, the stage again
+        Game.Run("press BelviriaMenuGameOver.loseRetryBtn", Game.Ok, "wait 15");           // one energy more, the stage again
         Assert.Equal(2, (int)Game.Player.energy);
         Assert.True(Board.IsGamePlaying);
         Assert.Equal(10, Moves);
@@ -97,7 +98,7 @@ public class BattleTests
         Play(0);
         Game.Run(Win, "wait 20");
         Assert.Equal(110, (int)Game.Player.golds);                                  // passive gold bonus 10 % after the win
-        Game.Run("BelviriaMenuGameOver.OnLevelSelectionTriggered", "wait 5");
+        Game.Run("press BelviriaMenuGameOver.levelSelectionBtn", "wait 5");
         Random.InitState(35);                                                      // spawns with which the swipes below charge the skill
         Play(1);
         Assert.Equal("not interactable", Game.Run(Skill));                         // the bar is empty
@@ -120,7 +121,7 @@ public class BattleTests
         string save = Game.Village();
         Map();
         Play(0);
-        Game.Run(Win, "wait 20", "BelviriaMenuGameOver.OnNextTriggered", "wait 15");
+        Game.Run(Win, "wait 20", "press BelviriaMenuGameOver.nextBtn", "wait 15");
         Assert.Equal("2", Game.Live<BelviriaLevelUpMenu>().levelText.text);
 
         Game.Village(save);
@@ -134,7 +135,7 @@ public class BattleTests
         Play(0);
         Game.Run(Win, "wait 20");
         Assert.Equal(40f, BelviriaGameData.lastGameObtainedXP);                    // xpRepeat 20 x (1 + 3 stars / 3)
-        Game.Run("BelviriaMenuGameOver.OnNextTriggered", "wait 15");
+        Game.Run("press BelviriaMenuGameOver.nextBtn", "wait 15");
         Assert.Equal("2", Game.Player.lastProgressLevel);
         Assert.Equal(2, (int)Game.Player.level);
         Game.NoErrors();

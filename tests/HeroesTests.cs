@@ -162,6 +162,11 @@ public class HeroesTests
         Assert.Equal("not interactable", Game.Run("press BelviriaHeroSubMenuInfo.craftBtn"));    // 4 of 5 fragments
         Game.Run("BelviriaHeroInfoMenu.OnPreviousPreviewTriggered");
         Assert.Equal("not interactable", Game.Run("press BelviriaHeroSubMenuInfo.levelUpBtn"));  // the warrior needs a crest
+        Game.Give(("crestWarrior", 1));
+        Game.Run("BelviriaHeroInfoMenu.OnNextPreviewTriggered", "BelviriaHeroInfoMenu.OnPreviousPreviewTriggered");
+        Assert.True(Game.Live<BelviriaHeroSubMenuInfo>().levelUpBtn.interactable);                // the warrior could level up now
+        Game.Run("BelviriaHeroInfoMenu.OnNextPreviewTriggered");
+        Assert.Equal("not interactable", Game.Run("press BelviriaHeroSubMenuInfo.levelUpBtn"));  // the mage is not summoned yet
         Game.Run("BelviriaHeroInfoMenu.OnTabSelected BelviriaTabListHeroInfo#2");
         Assert.All(Game.All<BelviriaHeroInfoSkillList>(), s => Assert.Equal("not interactable", Game.Run("press " + Game.Name(s) + ".enhanceBtn")));   // hero level 1 < 2
         Assert.Equal(1000, (int)Game.Player.golds);

@@ -10,11 +10,11 @@ public class ShopsTests
         var save = Game.Village();
         Game.Run("BelviriaMainController.OnMoreDiamondBtnTriggered");
         AndroidInAppPurchaseManager.StandInAnswerPaidOnce();
-        Game.Run("BelviriaPremiumShopCellView#1.OnBuyButtonClicked", Game.Ok, "wait 1");
+        Game.Run("press BelviriaPremiumShopCellView#1.buyButton", Game.Ok, "wait 1");
         Assert.False(AndroidInAppPurchaseManager.Client.Inventory.IsProductPurchased("diamonds_300"));   // paid, then consumed
         Assert.Equal(2 + 300 + 30, (int)Game.Player.diamonds);
         Game.Run("BelviriaRewardsMenu.OKBtnTriggered", "BelviriaPremiumShopMenu.OnPremiumShopTabSelected BelviriaTabListPremiumShop#1",
-            "BelviriaPremiumShopCellView#1.OnBuyButtonClicked", Game.Ok);
+            "press BelviriaPremiumShopCellView#1.buyButton", Game.Ok);
         Assert.Equal(332 - 45, (int)Game.Player.diamonds);
         Assert.Equal(5000 + 500, (int)Game.Player.golds);
         Game.NoErrors();
@@ -28,9 +28,9 @@ public class ShopsTests
         Game.Village();
         Game.Run("BelviriaMainController.OnMoreDiamondBtnTriggered");
         Assert.Throws<InvalidOperationException>(() => Game.Run("AndroidInAppPurchaseManager.StandInAnswerPaidOnce"));   // no input line pays
-        Game.Run("BelviriaPremiumShopCellView#0.OnBuyButtonClicked", Game.Ok, "wait 1");
+        Game.Run("press BelviriaPremiumShopCellView#0.buyButton", Game.Ok, "wait 1");
         Assert.Equal("Purchase was cancelled.\nNo charges have been made.", Game.Dialog);
-        Game.Run(Game.Ok, "BelviriaPremiumShopMenu.OnPremiumShopTabSelected BelviriaTabListPremiumShop#1", "BelviriaPremiumShopCellView#0.OnBuyButtonClicked");
+        Game.Run(Game.Ok, "BelviriaPremiumShopMenu.OnPremiumShopTabSelected BelviriaTabListPremiumShop#1", "press BelviriaPremiumShopCellView#0.buyButton");
         Assert.Equal("Insufficient Diamonds!\nGo to Premium Shop?", Game.Dialog);
         Game.Run(Game.Ok);
         Assert.Equal("diamonds", Game.All<BelviriaPremiumShopCellView>()[0].cellData.data.shopItemData.item.id);
@@ -49,7 +49,7 @@ public class ShopsTests
         Assert.Equal(new[] { "wood 10 Item(s) Left", "iron_ore 5 Item(s) Left", "enhance_stone 3 Item(s) Left" }, Stock);
         for (int i = 0; i < 2; i++) Game.Run("press BelviriaBlackMarketCellView#0.buyButton", Game.Ok, "BelviriaRewardsMenu.OKBtnTriggered");
         Assert.Equal("wood 8 Item(s) Left", Stock[0]);
-        Game.Run("BelviriaBlackMarketMenu.OnReRollBlackMarketBtnTriggered", Game.Ok);
+        Game.Run("press BelviriaBlackMarketMenu.rerollBtn", Game.Ok);
         Assert.Equal(new[] { "plank 5 Item(s) Left", "fragment_mage 3 Item(s) Left", "crestWarrior 5 Item(s) Left" }, Stock);
         Assert.Equal("Black Market is just Refreshed", Game.Dialog);
         Game.NoErrors();
@@ -110,7 +110,7 @@ public class ShopsTests
         Assert.Equal("enhance_stone Sold Out !!", Stock[2]);
         Assert.Equal(new[] { "not interactable", "not interactable" }, new[] { 0, 2 }.Select(i => Game.Run("press BelviriaBlackMarketCellView#" + i + ".buyButton")));   // 0 gold left
         Assert.True(Game.All<BelviriaBlackMarketCellView>()[1].buyButton.interactable);                                                  // 1 diamond is enough
-        Game.Run("BelviriaBlackMarketMenu.OnReRollBlackMarketBtnTriggered");
+        Game.Run("press BelviriaBlackMarketMenu.rerollBtn");
         Assert.Equal("Insufficient Diamonds!\nGo to Premium Shop?", Game.Dialog);
         Game.Run(Game.Ok, "BelviriaPremiumShopMenu.Deactivate", "BelviriaBlackMarketMenu.Deactivate", "wait 1");
         Assert.Equal(("market_a", 2), (Game.Player.lastBlackMarketID, (int)Game.Player.diamonds));

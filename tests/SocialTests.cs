@@ -49,7 +49,10 @@ public class SocialTests
     public void OptionsSaveTheVolumesPrintTheSocialLinksAndReachGooglePlaySignIn()
     {
         var save = Game.Village();
-        Game.Run("BelviriaMainController.OnGameOptionsBtnTriggered", "BelviriaGameOptionSubGeneral.OnBGMSliderChange 0.3", "BelviriaGameOptionSubGeneral.OnSfxSliderChange 0.6");
+        Game.Run("BelviriaMainController.OnGameOptionsBtnTriggered");
+        var general = Game.Live<BelviriaGameOptionSubGeneral>();
+        Assert.Equal((1f, 1f), (general.bgmSlider.value, general.sfxSlider.value));   // a new save: the full volumes
+        Game.Run("BelviriaGameOptionSubGeneral.OnBGMSliderChange 0.3", "BelviriaGameOptionSubGeneral.OnSfxSliderChange 0.6");
         string googlePlay = Game.Printed("BelviriaGameOptionsMenu.OpenLeaderboard", "BelviriaGameOptionsMenu.OpenAchievement");
         Assert.Equal(2, googlePlay.Split("GooglePlay: Connect").Length - 1);
         string links = Game.Printed("BelviriaGameOptionsMenu.OnGameOptionTabSelected BelviriaTabListGameOption#2", "BelviriaGameOptionSubSocial.OnFacebookBtnTriggered",
@@ -159,7 +162,7 @@ public class SocialTests
         var save = Game.Village();   // a new player: "0 2 1 0 0 1  1 0 0 0 "
         // Win stage 1-1 (a left swipe makes its 8) and go on: progress, gold, diamonds, player level, crest loot.
         Game.Run("BelviriaMainController.OnAdventureButtonTriggered", "wait 5", "BelviriaMapLevelSelectionController.SelectLevel BelviriaMapLevelList#0",
-            "BelviriaMapLevelSelectionController.CheckEnergy", "wait 12", "Belviria2048Manager.Move Left", "wait 20", "BelviriaMenuGameOver.OnNextTriggered", "wait 15",
+            "BelviriaMapLevelSelectionController.CheckEnergy", "wait 12", "Belviria2048Manager.Move Left", "wait 20", "press BelviriaMenuGameOver.nextBtn", "wait 15",
             "BelviriaLevelUpMenu.Deactivate", "BelviriaMapLevelSelectionController.BackToVillage", Game.Ok, "wait 6");
         // Level the warrior up (a crest and 100 gold), buy and place a building, claim its achievement into the mailbox.
         Game.Run("BelviriaMainController.OnHeroesBtnTriggered", "BelviriaHeroItem#0.OnItemClicked", "BelviriaHeroSubMenuInfo.OnLevelUpBtnTriggered", Game.Ok,

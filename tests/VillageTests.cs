@@ -97,6 +97,8 @@ public class VillageTests
 
         Game.Village(save);
         Assert.Equal(2, Placed.level);
+        Tap(Placed);
+        Assert.Equal("not interactable", Game.Run("press BelviriaUpgradeBuildingMenu.upgradeBtn"));   // the inn's last level
         Game.NoErrors();
     }
 
@@ -130,6 +132,19 @@ public class VillageTests
         Game.Run("BelviriaUpgradeBuildingMenu.OnSpeedUpUpgradeBuilding", Game.Ok);
         Assert.Equal(2, Placed.level);
         Assert.Equal(0, (int)Game.Player.diamonds);
+        Game.NoErrors();
+    }
+
+    [Fact]
+    public void DraggingTheMapPansTheCameraNoFurtherThanItsEdgeAndTheShopDropsThere()
+    {
+        Game.Village();
+        var tiles = BelviriaMainController.core.isoMgr.tiles;
+        Game.Run("drag " + Game.Name(tiles[13, 13]) + " " + Game.Name(tiles[7, 7]));   // the finger 3.84 down: the camera up, to the edge
+        Assert.Equal((0f, 7.2f), (Camera.main.transform.position.x, (float)System.Math.Round(Camera.main.transform.position.y, 3)));
+        Game.Run("BelviriaMainController.GetGold");
+        Buy("farm");
+        Assert.Equal((11, 11), (Placed.tileX, Placed.tileY));               // the middle of the view
         Game.NoErrors();
     }
 
