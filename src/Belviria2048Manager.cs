@@ -117,6 +117,7 @@ public class Belviria2048Manager : MonoBehaviour
     public bool IsFreezingTileSpawning;
     public float bonusGoldPercent;
     private bool passiveSkillAtStuckTriggered;
+    private bool isGameFinishPending;
     private BelviriaSavePlayer savPlayer;
 
     private void Awake()
@@ -150,6 +151,7 @@ public class Belviria2048Manager : MonoBehaviour
         IsFreezingGoalCollection = false;
         IsFreezingTileSpawning = false;
         passiveSkillAtStuckTriggered = false;
+        isGameFinishPending = false;
         battlePool = PoolManager.Pools["Battle"];
         currentCombo = 0;
         currentScore = 0;
@@ -618,6 +620,14 @@ public class Belviria2048Manager : MonoBehaviour
                 {
                     GameFinish();
                 }
+            }
+            else if (isGameFinishPending)
+            {
+                isGameFinishPending = false;
+                // The battle field reports a game over only while the game is playing, and clears
+                // the flag again itself.
+                IsGamePlaying = true;
+                gameMgr.GameOver(HGC.GameEndType.SOLVED);
             }
             else if (IsWinTileBonusCompleted)
             {
@@ -1280,7 +1290,8 @@ public class Belviria2048Manager : MonoBehaviour
     }
 
     /// <summary>
-    /// GameOver is reported as SOLVED only when no effects are waiting. In both cases play stops,
+    /// GameOver is reported as SOLVED at once when no effects are waiting, otherwise once the
+    /// queue drains. In both cases play stops,
     /// and the win bonus path takes over once the queue drains.
     /// </summary>
     public void GameFinish()
@@ -1288,6 +1299,10 @@ public class Belviria2048Manager : MonoBehaviour
         if (effectRequestQueue.Count == 0)
         {
             gameMgr.GameOver(HGC.GameEndType.SOLVED);
+        }
+        else
+        {
+            isGameFinishPending = true;
         }
         IsGamePlaying = false;
     }
@@ -2144,6 +2159,7 @@ public class Belviria2048Manager : MonoBehaviour
                 }
                 if (IsInArea(nextRow, nextCol))
                 {
+                    isAlreadyCounted = false;
                     curObstacleData = obstacles[nextRow][nextCol];
                     if (curObstacleData != null)
                     {
@@ -3424,12 +3440,13 @@ public class Belviria2048Manager : MonoBehaviour
 			}
 			else
 			{
-				tileVal *= 2;
+				tileVal = lastSpawnedTileValue * 2;
 				if (tileVal > currentLevelData.maxSpawnModeSequence)
 				{
 					tileVal = currentLevelData.minSpawnModeSequence;
 				}
 			}
+			lastSpawnedTileValue = tileVal;
 		}
 		else if (currentLevelData.spawnMode == HGC.LevelSpawnMode.SequenceDiamond)
 		{
@@ -3440,12 +3457,13 @@ public class Belviria2048Manager : MonoBehaviour
 			}
 			else
 			{
-				tileVal *= 2;
+				tileVal = lastSpawnedTileValue * 2;
 				if (tileVal > currentLevelData.maxSpawnModeSequence)
 				{
 					tileVal = currentLevelData.minSpawnModeSequence;
 				}
 			}
+			lastSpawnedTileValue = tileVal;
 		}
 		CacheNextTileValue = tileVal;
 		CacheNextTileTypeCombo = IsDiamond ? HGC.LevelTileTypeCombo.Diamond : HGC.LevelTileTypeCombo.Normal;
