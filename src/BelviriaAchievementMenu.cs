@@ -54,6 +54,10 @@ public class BelviriaAchievementMenu : BelviriaMenu {
 		defaultTab = allTabs [0];
 		defaultTab.Selected ();
 
+		// Deactivate cleared the list data, so the default tab must load again on open.
+		if (currentSelectedTab == defaultTab) {
+			currentSelectedTab = null;
+		}
 		OnAchievementTabSelected (defaultTab);
 	}
 
