@@ -69,11 +69,15 @@ public class BelviriaBlackMarketMenu : BelviriaMenu
 	{
 		if(timeSync.Initialized)
 		{
+			BelviriaTabListBlackMarket selectedTab = currentSelectedTab != null ? currentSelectedTab : defaultTab;
 			currentSelectedTab = null;
 			timeSync.DeInitialized();
-			// currentSelectedTab is null here, so this call passes null to
-			// OnBlackMarketTabSelected.
-			OnBlackMarketTabSelected (currentSelectedTab);			
+			// currentSelectedTab is cleared here, so the previously selected tab is passed to
+			// OnBlackMarketTabSelected without an early return.
+			if (selectedTab != null)
+			{
+				OnBlackMarketTabSelected (selectedTab);
+			}
 		}
 	}
 
