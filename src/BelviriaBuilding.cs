@@ -369,6 +369,12 @@ public class BelviriaBuilding : MonoBehaviour
     {
         IsPayoutReady = false;
 
+        if (currentPayoutNotif != null)
+        {
+            gamePool.Despawn(currentPayoutNotif.transform);
+            currentPayoutNotif = null;
+        }
+
         timeSync.DeInitialized();
         upgradeTimeSync.DeInitialized();
 
