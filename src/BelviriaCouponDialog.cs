@@ -25,6 +25,7 @@ public class BelviriaCouponDialog : BelviriaCustomDialog
     public void EnterCoupon()
     {
         string userCouponCode = inputField.text;
+        currentEnteredCoupon = userCouponCode;
         Debug.Log("Entering Coupon Code : " + userCouponCode);
 
         BelviriaDialogController.core.AddDialog(0, string.Empty, "Claiming Coupon...", 0, null, null, "Ok", "Cancel");
