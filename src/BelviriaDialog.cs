@@ -76,7 +76,7 @@ public class BelviriaDialog : MonoBehaviour {
     public void SelectDown()
     {
         // Stops at the last entry.
-        if (curIndex == selectionList.Length - 1) return;
+        if (curIndex >= selectionList.Length - 1) return;
         if (buttonType == ONE_BUTTON) return;
 
         BelviriaResource.core.PlaySelectSFX();
