@@ -38,6 +38,15 @@ public class BelviriaEffect : MonoBehaviour
         }
     }
 
+    protected virtual void OnEnable()
+    {
+        if (forceDestroy)
+        {
+            destroyElapsed = 0f;
+            IsForceDestroy = true;
+        }
+    }
+
     protected virtual void LateUpdate()
     {
         if (followingUnit && unit != null)
@@ -55,8 +64,8 @@ public class BelviriaEffect : MonoBehaviour
             transform.position = unitPos;
         }
 
-        // Counts once per activation. IsForceDestroy is set only in Start, which does not run
-        // again when a pooled effect is reused.
+        // Counts once per activation. IsForceDestroy is set in Start and again in OnEnable, so a
+        // pooled effect that is reused counts down again.
         if (IsForceDestroy && destroyElapsed < destroyDelay)
         {
             destroyElapsed += Time.deltaTime;
