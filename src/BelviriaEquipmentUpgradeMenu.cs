@@ -115,7 +115,7 @@ public class BelviriaEquipmentUpgradeMenu : BelviriaMenu
 			for (int i = 0; i < num; i++)
 			{
 				SOItemData item = array[i].item;
-				// Entries with a null item are skipped here. ProcessEnhance does not skip them.
+				// Entries with a null item are skipped here. ProcessEnhance skips them too.
 				if (item != null)
 				{
 					if (item.subCategory == HGC.ItemSubCategory.Golds || item.subCategory == HGC.ItemSubCategory.Diamonds)
@@ -260,6 +260,10 @@ public class BelviriaEquipmentUpgradeMenu : BelviriaMenu
 		for (int i = 0; i < num; i++)
 		{
 			BelviriaMaterialData belviriaMaterialData = array[i];
+			if (belviriaMaterialData.item == null)
+			{
+				continue;
+			}
 			selectedPlayerData.UseItemData(belviriaMaterialData.item.id, belviriaMaterialData.quantity);
 		}
 		selectedPlayerData.SaveGold();
