@@ -2,6 +2,7 @@ using ANMiniJSON;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -175,9 +176,9 @@ public class BelviriaFBUserInfo
 		}
 		if (JSON.Contains("birthday"))
 		{
-			// DateTime.Parse uses the current culture and throws on text it cannot read, so a
-			// badly formed birthday aborts the rest of the initialisation.
-			_Birthday = DateTime.Parse(Convert.ToString(JSON["birthday"]));
+			// DateTime.Parse reads month-first text under the invariant culture and throws on text
+			// it cannot read, so a badly formed birthday aborts the rest of the initialisation.
+			_Birthday = DateTime.Parse(Convert.ToString(JSON["birthday"]), CultureInfo.InvariantCulture);
 		}
 		if (JSON.Contains("name"))
 		{
