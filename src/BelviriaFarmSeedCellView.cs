@@ -67,7 +67,7 @@ public class BelviriaFarmSeedCellView : EnhancedScrollerCellView
         bool canBuy = true;
 
         //display button can buy or disable it
-        if((float)player.golds < priceValue)
+        if((float)player.golds < priceValue || playerLvl < unlockLevel)
         {
             canBuy = false;
         }

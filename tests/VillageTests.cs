@@ -177,6 +177,7 @@ public class VillageTests
         Buy("farm");
         float goods = Game.Player.goods;
         Tap(Placed);
+        Assert.Equal("not interactable", Game.Run("press " + Game.Nth<BelviriaFarmSeedCellView>(c => c.cellData.data.id == "carrot") + ".buyButton"));   // level 2 seed
         Game.Run("press " + Game.Nth<BelviriaFarmSeedCellView>(c => c.cellData.data.id == "wheat") + ".buyButton");
         Assert.Equal(4950 - 10, Gold);
 
