@@ -153,6 +153,7 @@ public class BelviriaFriendMenu : BelviriaMenu
 	{
 		if (!IsFBProcessing)
 		{
+			BelviriaServiceFB.OnInviteComplete -= HandleResultInvite;
 			BelviriaServiceFB.OnInviteComplete += HandleResultInvite;
 			BelviriaServiceFB.core.InviteFriends();
 			if (BelviriaResource.core != null)
