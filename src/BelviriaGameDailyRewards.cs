@@ -174,6 +174,10 @@ public class BelviriaGameDailyRewards : BelviriaCustomDialog
     {
         // The multiplier is set before the ad plays, and the ad callback claims selectedItem with
         // it.
+        var player = BelviriaUserData.GetSelectedPlayerData();
+        if (player == null || selectedItem == null || player.dailyRewardData[selectedItem.indexInArray].claimed)
+            return;
+
         bonusMultiplier = 2;
 
         if (BelviriaServiceAnalytics.core != null)
@@ -184,13 +188,12 @@ public class BelviriaGameDailyRewards : BelviriaCustomDialog
 
     public void ExecuteGetReward(int val)
     {
-        // Computed but never used; the mailbox gets rewardData's quantity, so the multiplier does
-        // not change what is sent.
+        // Not used below; the mailbox gets rewardData's quantity scaled by the multiplier.
         var rewardValue = selectedItem.rewardValue * bonusMultiplier;
         var player = BelviriaUserData.GetSelectedPlayerData();
         selectedItem.Obtained();
         player.AddNewMailbox("mailbox" + BelviriaMath.GetUniqueRandomPrefix(), selectedItem.rewardData.itemReward.item,
-            selectedItem.rewardData.itemReward.quantity, HGC.RewardSource.Daily_Login, BelviriaMath.GetEncodedCurrentTime(), string.Empty);
+            selectedItem.rewardData.itemReward.quantity * bonusMultiplier, HGC.RewardSource.Daily_Login, BelviriaMath.GetEncodedCurrentTime(), string.Empty);
         BelviriaDialogController.core.AddDialog(1, string.Empty, "Your reward is already sent to your Mailbox!", 1, null, null, "Ok", "Cancel");
         player.SaveAllMailBox();
         // The claim is marked after the mail is added, and UpdateDisplay runs after this so the

@@ -37,16 +37,16 @@ public class RewardsTests
         var mail = Assert.Single(Game.Player.mailboxSaveData);
         Assert.Equal(("gold", 100, HGC.RewardSource.Daily_Login, 0f), (mail.itemRewardData.id, mail.itemRewardCount, mail.source, (float)Game.Player.golds));
         Assert.False(menu.rewardsItem[1].claimBtn.interactable);   // day 2 counts down to tomorrow
-        // The double reward plays the ad and claims the selected day again; the x2 is computed but not sent.
-        Game.Run("BelviriaGameDailyRewards.DoubleRewardAccepted", Game.Ok);
-        Assert.Equal(new[] { 100, 100 }, Game.Player.mailboxSaveData.Select(m => m.itemRewardCount));
+        // The double reward does not claim a day that is already claimed.
+        Game.Run("BelviriaGameDailyRewards.DoubleRewardAccepted");
+        Assert.Equal(new[] { 100 }, Game.Player.mailboxSaveData.Select(m => m.itemRewardCount));
         DayPasses();
         BelviriaGameData.dailyRewardsHasBeenShowedUp = false;
         Game.Village(save);
         menu = Game.Live<BelviriaGameDailyRewards>();
         Assert.Equal("Days Attended : 2 Day(s)", menu.dayDetailedInfoText.text);
         Assert.True(menu.rewardsItem[1].claimBtn.interactable && Game.Player.dailyRewardData[0].claimed && !menu.rewardsItem[0].claimBtn.interactable);
-        Assert.Equal(2, Game.Player.mailboxSaveData.Count);
+        Assert.Single(Game.Player.mailboxSaveData);
         Game.NoErrors();
     }
 
@@ -75,21 +75,23 @@ public class RewardsTests
     public void MailboxListsTheMailAndClaimingOneClaimingAllAndDeletingAreSaved()
     {
         var save = DayOne();
-        Game.Run("BelviriaGameDailyRewards.GetReward BelviriaDailyRewardsItem#0", Game.Ok,
-            "BelviriaGameDailyRewards.DoubleRewardAccepted", Game.Ok, "BelviriaGameDailyRewards.Deactivate",
-            "BelviriaMainController.OnMailBoxBtnTriggered", "BelviriaMailBoxCellView#0.OnClaimButtonClicked", "BelviriaRewardsMenu.OKBtnTriggered");
+        Game.Run("BelviriaGameDailyRewards.GetReward BelviriaDailyRewardsItem#0", Game.Ok, "BelviriaGameDailyRewards.Deactivate");
+        DayPasses();
+        Game.Run("BelviriaMainController.OnDailyRewardsBtnTriggered", "BelviriaGameDailyRewards.GetReward BelviriaDailyRewardsItem#1", Game.Ok,
+            "BelviriaGameDailyRewards.Deactivate", "BelviriaMainController.OnMailBoxBtnTriggered", "BelviriaMailBoxCellView#0.OnClaimButtonClicked", "BelviriaRewardsMenu.OKBtnTriggered");
         var cells = Game.All<BelviriaMailBoxCellView>();
         Assert.Equal((2, 100f), (cells.Length, (float)Game.Player.golds));
         Assert.Equal(("Claimed", false, true), (cells[0].timeLeftText.text, cells[0].claimButton.interactable, cells[1].claimButton.interactable));
-        Assert.Equal("Received 100 Gold from Daily Login Reward", cells[1].descText.text);
+        Assert.Equal("Received 2 Energy from Daily Login Reward", cells[1].descText.text);
         Game.Run("BelviriaMailBoxCellView#0.OnDeleteButtonClicked", Game.Ok);
         Assert.Single(Game.Player.mailboxSaveData);
+        int energy = (int)Game.Player.energy;
         Game.Run("BelviriaMailBoxMenu.OnClaimAllMailItem", "BelviriaRewardsMenu.OKBtnTriggered", "BelviriaMailBoxMenu.Deactivate");
-        Assert.Equal(200f, (float)Game.Player.golds);
+        Assert.Equal(energy + 2, (int)Game.Player.energy);
         Game.NoErrors();
         Game.Village(save);
         Assert.True(Assert.Single(Game.Player.mailboxSaveData).rewardClaimed);
-        Assert.Equal(200f, (float)Game.Player.golds);
+        Assert.Equal((100f, energy + 2), ((float)Game.Player.golds, (int)Game.Player.energy));
     }
 
     [Fact]
