@@ -92,9 +92,9 @@ public class BelviriaHeroInfoMenu : BelviriaMenu
 
 		DeselectCurrentItemList ();
 
-		if (rebirthMode) {
-			// Rebirth mode always rebuilds the list; normal mode reuses a non-empty list, so
-			// entries left from rebirth mode persist.
+		if (rebirthMode || displayedUnitData.Count != SOGameDatabase.core.allUnitData.Length) {
+			// Rebirth mode always rebuilds the list; normal mode reuses the list only when it
+			// already holds every unit.
 			displayedUnitData.Clear ();
 		}
 
