@@ -175,7 +175,7 @@ public class BelviriaInventoryItemInfoMenu : MonoBehaviour {
                 enhanceBtn.gameObject.SetActive(false);
                 levelUpBtn.gameObject.SetActive(true);
 
-                if (itemData.grade == GradeTier.Legendary) {
+                if (itemSavData.gradeTier >= GradeTier.Legendary) {
                     levelUpBtn.interactable = false;
                 } else {
                     levelUpBtn.interactable = true;

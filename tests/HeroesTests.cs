@@ -124,6 +124,26 @@ public class HeroesTests
     }
 
     [Fact]
+    public void AnItemLevelsUpTierByTierAndNoFurtherThanLegendary()
+    {
+        Game.Village();
+        Game.Give(("armor_plate", 1), ("enhance_stone", 80), ("gold", 3200));   // 2 x 10 enhances of an Epic armor: 160 gold, 4 stones
+        OpenHero("warrior", 1);
+        Game.Run("BelviriaItem#0.OnItemClicked");
+        var plate = Game.Live<BelviriaInventoryItemInfoMenu>().selectedSavedItem;
+        for (int round = 0; round < 2; round++)
+        {
+            if (round > 0) Game.Run("press BelviriaInventoryItemInfoMenu.levelUpBtn", Game.Ok);
+            Game.Run("press BelviriaInventoryItemInfoMenu.enhanceBtn");
+            for (int i = 0; i < 10; i++) Game.Run("press BelviriaEquipmentUpgradeMenu.upgradeBtn", Game.Ok);
+            Game.Run("BelviriaEquipmentUpgradeMenu.Deactivate", "wait 1");
+        }
+        Assert.Equal((10, HGC.GradeTier.Legendary), (plate.upgradeLevel, plate.gradeTier));
+        Assert.Equal("not interactable", Game.Run("press BelviriaInventoryItemInfoMenu.levelUpBtn"));
+        Game.NoErrors();
+    }
+
+    [Fact]
     public void AHeroIsSummonedFromFragmentsSelectedLevelledToTheStarsCapSkilledAndPromotedAllSaved()
     {
         var save = Game.Village();
