@@ -148,9 +148,10 @@ public class BelviriaItem : MonoBehaviour
         }
         else
         {
-            // Empty slot: clear the upgrade text and hide the icon so the previous item's picture
-            // does not remain.
+            // Empty slot: clear the texts and icon so the previous item's details do not remain.
             upgradeText.text = string.Empty;
+            quantityText.text = string.Empty;
+            infoText.gameObject.SetActive(false);
             icon.sprite = null;
             icon.gameObject.SetActive(false);
         }
