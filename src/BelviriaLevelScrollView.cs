@@ -178,7 +178,7 @@ public class BelviriaLevelScrollView : BelviriaEnhancedScrollView, IEnhancedScro
 	public SmallList<BelviriaLevelCellViewData> _data;
 
 	/// <summary>
-	/// When the chapter has no levels, the list is cleared but ReloadData is not called.
+	/// When the chapter has no levels, the list is cleared and the scroller is reloaded empty.
 	/// </summary>
 	public void LoadData(BelviriaWorldData worldData, BelviriaChapterData chapterData)
 	{
@@ -196,6 +196,7 @@ public class BelviriaLevelScrollView : BelviriaEnhancedScrollView, IEnhancedScro
 		}
 		if (num <= 0)
 		{
+			scroller.ReloadData();
 			return;
 		}
 		for (int i = 0; i < num; i++)
