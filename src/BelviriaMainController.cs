@@ -1225,7 +1225,7 @@ public class BelviriaMainController : MonoBehaviour
 				}
 			}
 
-			if (isIntersecting || mulYStuff > 0)
+			if (mulYStuff > 0)
 			{
 				if (frac < 0 || frac > mulYStuff)
 				{
@@ -2392,7 +2392,7 @@ public class BelviriaMainController : MonoBehaviour
 
     /// <summary>
     /// Asks for confirmation before selling. The refund is half the gold price of the building's
-    /// current level, rounded. Level is 1-based here, so a level-0 building would index -1.
+    /// current level, rounded. Level is 1-based here, and a level-0 building uses the first level.
     /// </summary>
     public void OnRemoveDraggedBuilding()
     {
@@ -2407,7 +2407,7 @@ public class BelviriaMainController : MonoBehaviour
             currentBuildingData = data;
 
             BelviriaSavePlayer selectedPlayerData = BelviriaUserData.GetSelectedPlayerData();
-            float reducedPrice = Mathf.Round(data.upgradeData[currentDraggedBuilding.level - 1].goldPrice * 0.5f);
+            float reducedPrice = Mathf.Round(data.upgradeData[Mathf.Max(currentDraggedBuilding.level - 1, 0)].goldPrice * 0.5f);
 
             string price = BelviriaUI46Extension.ShortNotation(reducedPrice, false);
 
@@ -2428,7 +2428,7 @@ public class BelviriaMainController : MonoBehaviour
 
 		string soldBuildingID = currentBuildingData.id;
 
-		int reducedPrice = Mathf.RoundToInt(currentBuildingData.upgradeData[currentDraggedBuilding.level - 1].goldPrice * 0.5f);
+		int reducedPrice = Mathf.RoundToInt(currentBuildingData.upgradeData[Mathf.Max(currentDraggedBuilding.level - 1, 0)].goldPrice * 0.5f);
 		selectedPlayerData.golds += reducedPrice;
 
 		selectedPlayerData.SaveGold();
