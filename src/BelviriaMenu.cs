@@ -57,6 +57,7 @@ public class BelviriaMenu : MonoBehaviour
 
     public bool IsInited;
     public GraphicRaycaster raycaster;
+    private bool hasHiddenGO;
 
     public static bool freezeEscapeBtn = false;
     public static bool freezeMainController = false;
@@ -75,6 +76,7 @@ public class BelviriaMenu : MonoBehaviour
         // below.
         freezeEscapeBtn = true;
 
+        hasHiddenGO = lastActiveGO != null;
         if (lastActiveGO != null)
             lastDeactivateGO.Add(lastActiveGO);
         gameObject.SetActive(true);
@@ -130,11 +132,12 @@ public class BelviriaMenu : MonoBehaviour
         int lastDeactivateGOCnt = lastDeactivateGO.Count;
         // Pops the last hidden object, which is not necessarily the one this menu hid if menus
         // close out of order.
-        if (lastDeactivateGOCnt > 0)
+        if (hasHiddenGO && lastDeactivateGOCnt > 0)
         {
             lastDeactivateGO[lastDeactivateGOCnt - 1].SetActive(true);
             lastDeactivateGO.RemoveAt(lastDeactivateGOCnt - 1);
         }
+        hasHiddenGO = false;
 
         if (activeMenus.Contains(this))
             activeMenus.Remove(this);
