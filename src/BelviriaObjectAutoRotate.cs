@@ -19,7 +19,8 @@ public class BelviriaObjectAutoRotate : BelviriaObject {
 
 		if(rotationDirection == RotateDirection.X_DIRECTION){
 			// For example, speed 90 at 0.02 s per frame adds 1.8 degrees on the chosen axis.
-			newRotation.x += Time.deltaTime * rotationSpeed;
+			transform.Rotate(Time.deltaTime * rotationSpeed, 0f, 0f);
+			newRotation = transform.eulerAngles;
 		}
 		else if(rotationDirection == RotateDirection.Y_DIRECTION){
 			newRotation.y += Time.deltaTime * rotationSpeed;

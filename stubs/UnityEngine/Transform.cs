@@ -82,6 +82,8 @@ namespace UnityEngine
             set => lr = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value;
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+        /// <summary>Turns about the object's own axes (Space.Self, Unity's default).</summary>
+        public void Rotate(float xAngle, float yAngle, float zAngle) => lr = lr * Quaternion.Euler(xAngle, yAngle, zAngle);
         public Vector3 position
         {
             get => m_parent == null ? lp : m_parent.TransformPoint(lp);
