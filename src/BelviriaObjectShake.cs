@@ -70,10 +70,10 @@ public class BelviriaObjectShake : BelviriaObject
 				{
 					shakeDelayElapsed = 0f;
 
-					float newX = 0f;
-					float newY = 0f;
+					float newX = startPosition.x;
+					float newY = startPosition.y;
 
-					// A single-axis shake sets the other axis to zero, not to its start value.
+					// A single-axis shake keeps the other axis at its start value.
 					if (shakeDirection == ShakeDirection.SHAKE_X) 
 					{
 						newX = startPosition.x + Random.Range (-shakePower, shakePower);
