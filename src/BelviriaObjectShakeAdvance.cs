@@ -166,8 +166,8 @@ public class BelviriaObjectShakeAdvance : MonoBehaviour {
 			x *= magnitude * damper;
 			y *= magnitude * damper;
 
-			// Positions here are offsets around zero, not around the original x and y.
-			target.localPosition = new Vector3(x, y, originalTargetPos.z);
+			// Positions here are offsets around the original x and y.
+			target.localPosition = new Vector3(originalTargetPos.x + x, originalTargetPos.y + y, originalTargetPos.z);
 
 			yield return null;
 		}
