@@ -65,12 +65,6 @@ public class BelviriaObjectTransform : BelviriaObject {
 			// never leaves them short.
 			if (animElapsed >= animTime) {
 				IsAnimating = false;
-				if (finishCallback != null) 
-				{
-					// The callback runs before the final values are applied this frame.
-					finishCallback.Invoke();
-					finishCallback = null;
-				}
 
                 if (animatePosition) {
                     targetPos = this.targetPosition;
@@ -84,15 +78,9 @@ public class BelviriaObjectTransform : BelviriaObject {
                     targetAngle = this.targetAngle;
                 }
 
-                // The flags are cleared at the end, so Set* must be called again before the next
-                // Animate.
-                animatePosition = false;
-                animateScale = false;
-                animateAngle = false;
 			}
 
-			// Flags are checked after the clearing above, so the final values are applied only on
-			// frames before it.
+			// Flags are checked before they are cleared below, so the final values are applied too.
 			if (animatePosition)
 				this.transform.position = targetPos;
 			
@@ -101,6 +89,21 @@ public class BelviriaObjectTransform : BelviriaObject {
 			
 			if (animateAngle)
 				this.transform.eulerAngles = targetAngle;
+
+			if (animElapsed >= animTime) {
+                // The flags are cleared at the end, so Set* must be called again before the next
+                // Animate.
+                animatePosition = false;
+                animateScale = false;
+                animateAngle = false;
+				if (finishCallback != null) 
+				{
+					// The callback runs after the final values are applied this frame.
+					Action callback = finishCallback;
+					finishCallback = null;
+					callback.Invoke();
+				}
+			}
 
 		}
 	}
