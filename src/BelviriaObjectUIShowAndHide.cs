@@ -70,11 +70,15 @@ public class BelviriaObjectUIShowAndHide : MonoBehaviour
     {
         IsShowing = false;
 
+        if (animateAnchorPos && rectTransform != null) rectTransform.DOKill();
+        if (animateScale) transform.DOKill();
+        if (animateAlpha && canvasGroup != null) canvasGroup.DOKill();
+
 		if (animateAnchorPos)
 		{
 			if (rectTransform != null)
 			{
-				// Earlier tweens are not killed, so calling Hide during Show leaves both running.
+				// Earlier tweens are killed above, so calling Hide during Show stops the show tweens.
 				rectTransform.DOAnchorPos(hideAnchorPos, hideDuration).SetDelay(hideDelay);
 			}
 		}
@@ -92,6 +96,7 @@ public class BelviriaObjectUIShowAndHide : MonoBehaviour
             }
         }
 
+		StopAllCoroutines();
 		StartCoroutine(IEWaitForAnimationDelay(hideDuration + hideDelay));
     }
 

@@ -12,6 +12,7 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine) => StandInPlayer.StartCoroutine(this, routine);
         public void StopCoroutine(IEnumerator routine) => StandInPlayer.StopCoroutines(this, c => c.root == routine);
         public void StopCoroutine(Coroutine routine) => StandInPlayer.StopCoroutines(this, c => c == routine);
+        public void StopAllCoroutines() => StandInPlayer.StopCoroutines(this, c => true);
 
         public void Invoke(string methodName, float time) => StandInPlayer.AddInvoke(this, methodName, time);
         public void CancelInvoke(string methodName) => StandInPlayer.CancelInvokes(this, methodName);
