@@ -5,19 +5,20 @@ public class BelviriaRandomTalkMgr
     static BelviriaRandomTalkData[] allTalkData;
 
     /// <summary>
-    /// allTalkData is replaced for every GameRandomTalks element, so only the last element's talks
-    /// are kept.
+    /// allTalkData collects the talks of every GameRandomTalks element in the file.
     /// </summary>
     public static void InitData(TextAsset data)
     {
         BelviriaXML xml = new BelviriaXML(data);
 
         int gameTalkLen = xml.GetElementLength("GameRandomTalks");
+        allTalkData = new BelviriaRandomTalkData[0];
         for (int a = 0; a < gameTalkLen; a++)
         {
             BelviriaXMLNode xmlNode = new BelviriaXMLNode(xml.GetElementsByTagName("GameRandomTalks")[a]);
             int talkLen = xmlNode.GetNodesLength("RandomTalk");
-            allTalkData = new BelviriaRandomTalkData[talkLen];
+            int offset = allTalkData.Length;
+            System.Array.Resize(ref allTalkData, offset + talkLen);
             for (int b = 0; b < talkLen; b++)
             {
                 BelviriaXMLNode rndXMLNode = new BelviriaXMLNode(xmlNode.SelectNodes("RandomTalk")[b]);
@@ -36,7 +37,7 @@ public class BelviriaRandomTalkMgr
                     textXMLNode = null;
                 }
 
-                allTalkData[b] = rndData;
+                allTalkData[offset + b] = rndData;
                 rndXMLNode.Destroy();
                 rndXMLNode = null;
             }
