@@ -39,6 +39,8 @@ public class BelviriaSPTransition : BelviriaMonoBehaviour {
 		// Otherwise it fires when the title lands.
 		if(showLoading){
 			background.gameObject.SetActive(true);
+			background.color = new Color(background.color.r, background.color.g, background.color.b, 1);
+			loadingGO.alpha = 1;
 			loadingGO.transform.localScale   = new Vector3(0, 1, 1);
 			loadingGO.gameObject.SetActive(true);
 			loadingGO.transform.DOScaleX(1, duration).SetDelay(0.3f)
