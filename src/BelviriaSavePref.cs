@@ -18,8 +18,7 @@ public class BelviriaSavePref {
 	}
 
 	public static double GetDouble(string key, double defaultValue){
-		string defValue = DoubleToString(defaultValue);
-		return StringToDouble(PlayerPrefs.GetString(key, defValue));
+		return ObscuredPrefs.GetDouble(key, defaultValue);
 	}
 	public static double GetDouble(string key){
 		return GetDouble(key, 0.0);
