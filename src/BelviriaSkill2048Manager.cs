@@ -793,6 +793,7 @@ public class BelviriaSkill2048Manager : MonoBehaviour
         UpdateSkillInfoText();
         if (curRegistrationIndex >= totalRegistrationIndex)
         {
+            IsManualExecutionActive = false;
             BelviriaResource.core.PlaySE(skillSfx);
             // The swap uses the first two registered tiles; ManualExecutionFinish then clears the
             // selection and the active state.
