@@ -66,6 +66,8 @@ public class SocialTests
         Assert.Equal(0.6f, BelviriaResource.core.sfxSource.volume);
         Game.Run("BelviriaMainController.OnGameOptionsBtnTriggered");
         Assert.Equal(0.3f, Game.Live<BelviriaGameOptionSubGeneral>().bgmSlider.value);
+        Game.Run("BelviriaSubOptions.OnExitTriggered", Game.Ok);   // the village's exit option quits once confirmed
+        Assert.True(UnityEngine.StandInPlayer.QuitRequested);
     }
 
     [Fact]
