@@ -140,7 +140,6 @@ public class BelviriaUNETNetworkMgr : NetworkManager {
         // Always spawns the singleton's playerPrefab and adds it under controller id 0, while the
         // broadcast carries the playerControllerId that was passed in.
         var player = GameObject.Instantiate(NetworkManager.singleton.playerPrefab);
-        NetworkServer.Spawn(player);
         NetworkServer.AddPlayerForConnection(conn, player, (short)0);
 
         Debug.Log("====");

@@ -49,7 +49,6 @@ namespace UnityEngine.Networking
 
         public static void SetClientReady(NetworkConnection conn) { conn.isReady = true; }
         public static void UnregisterHandler(short msgType) { }
-        public static void Spawn(GameObject obj) { }
         public static bool AddPlayerForConnection(NetworkConnection conn, GameObject player, short playerControllerId)
         {
             conn.playerControllers.Add(new PlayerController { gameObject = player });
