@@ -149,7 +149,7 @@ public class BelviriaAchievementMenu : BelviriaMenu {
 				// items in the list give separate mails.
 				myPlayerData.AddNewMailbox("mailbox" + BelviriaMath.GetUniqueRandomPrefix(), achievementData.itemRewards[i].item, achievementData.itemRewards[i].quantity, HGC.RewardSource.Achievement, BelviriaMath.GetEncodedCurrentTime(), string.Empty );
 			}
-			BelviriaDialogController.core.AddDialog(HGC.MsgDialogType.OK, string.Empty, "Your reward is already sent to your Mailbox!", 1, null, null, "Ok", "Cancel");
+			BelviriaDialogController.core.AddDialog(HGC.MsgDialogType.OK, string.Empty, "Your reward is already sent to your Mailbox!", BelviriaDialog.ONE_BUTTON, null, null, "Ok", "Cancel");
 		}
 
 		// Mailbox is saved before the claim is recorded.

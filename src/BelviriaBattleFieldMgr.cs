@@ -85,7 +85,7 @@ public class BelviriaBattleFieldMgr : MonoBehaviour
             {
                 BelviriaResource.core.PlaySelectSFX();
             }
-            BelviriaDialogController.core.AddDialog(DialogType.TypeO, "Please Wait", "Fetching Custom Level from Server...", 0, null, null, "Ok", "Cancel");
+            BelviriaDialogController.core.AddDialog(DialogType.TypeO, "Please Wait", "Fetching Custom Level from Server...", BelviriaDialog.NONE, null, null, "Ok", "Cancel");
             StartCoroutine(IELoadExternalLevelXML("http://203.0.113.12/conn_fantasy_story/GameLevel.xml"));
         }
         else if (loadGameLevelLocalXML)

@@ -213,7 +213,7 @@ public class BelviriaBlackMarketMenu : BelviriaMenu
 		//black market just refresh, show dialog
 		if(BelviriaDialogController.core != null)
 		{
-			BelviriaDialogController.core.AddDialog(HGC.MsgDialogType.OK,string.Empty,"Black Market is just Refreshed",1,null,null,"Ok","Cancel");
+			BelviriaDialogController.core.AddDialog(HGC.MsgDialogType.OK,string.Empty,"Black Market is just Refreshed",BelviriaDialog.ONE_BUTTON,null,null,"Ok","Cancel");
 		}		
 	}
 
@@ -230,11 +230,11 @@ public class BelviriaBlackMarketMenu : BelviriaMenu
         // amount.
         if (myData.diamonds >= 20)
         {
-            BelviriaDialogController.core.AddDialog(HGC.MsgDialogType.YesNo, string.Empty, "Reroll Black Market list now?", 2, ProccessReroll, null, "Ok", "Cancel");
+            BelviriaDialogController.core.AddDialog(HGC.MsgDialogType.YesNo, string.Empty, "Reroll Black Market list now?", BelviriaDialog.TWO_BUTTON, ProccessReroll, null, "Ok", "Cancel");
         }
         else
         {
-            BelviriaDialogController.core.AddDialog(HGC.MsgDialogType.YesNo, string.Empty, "Insufficient Diamonds!\nGo to Premium Shop?", 2, BelviriaMainController.core.OnMoreDiamondBtnTriggered, null, "Ok", "Cancel");
+            BelviriaDialogController.core.AddDialog(HGC.MsgDialogType.YesNo, string.Empty, "Insufficient Diamonds!\nGo to Premium Shop?", BelviriaDialog.TWO_BUTTON, BelviriaMainController.core.OnMoreDiamondBtnTriggered, null, "Ok", "Cancel");
         }
     }
 
@@ -264,7 +264,7 @@ public class BelviriaBlackMarketMenu : BelviriaMenu
 	public void OnBuyBlackMarketContentItem(BelviriaBlackMarketCellViewData cellData)
 	{
 		selectedItemData = cellData;
-		BelviriaDialogController.core.AddDialog(HGC.MsgDialogType.YesNo,string.Empty,"Purchase this item?",2,ConfirmPurchase,null,"Ok","Cancel");
+		BelviriaDialogController.core.AddDialog(HGC.MsgDialogType.YesNo,string.Empty,"Purchase this item?",BelviriaDialog.TWO_BUTTON,ConfirmPurchase,null,"Ok","Cancel");
 		BelviriaResource.core.PlaySelectSFX();
 	}
 

@@ -28,7 +28,7 @@ public class BelviriaCouponDialog : BelviriaCustomDialog
         currentEnteredCoupon = userCouponCode;
         Debug.Log("Entering Coupon Code : " + userCouponCode);
 
-        BelviriaDialogController.core.AddDialog(0, string.Empty, "Claiming Coupon...", 0, null, null, "Ok", "Cancel");
+        BelviriaDialogController.core.AddDialog(BelviriaDialog.WAIT, string.Empty, "Claiming Coupon...", BelviriaDialog.NONE, null, null, "Ok", "Cancel");
         Invoke("CouponFailed", Random.Range(1f, 3f));
 
         if (BelviriaResource.core != null)
@@ -38,7 +38,7 @@ public class BelviriaCouponDialog : BelviriaCustomDialog
     private void CouponFailed()
     {
         BelviriaDialogController.core.RemoveAllDialog();
-        BelviriaDialogController.core.AddDialog(1, string.Empty, "Coupon Code Not Found!\nPlease try another one.", 1, null, null, "Ok", "Cancel");
+        BelviriaDialogController.core.AddDialog(BelviriaDialog.OK, string.Empty, "Coupon Code Not Found!\nPlease try another one.", BelviriaDialog.ONE_BUTTON, null, null, "Ok", "Cancel");
         if (BelviriaResource.core != null)
             BelviriaResource.core.PlaySelectSFX();
     }

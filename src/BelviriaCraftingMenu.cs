@@ -278,7 +278,7 @@ public class BelviriaCraftingMenu : BelviriaMenu
 	}
 
 	public void OnCraftingItem() {
-        BelviriaDialogController.core.AddDialog(HGC.MsgDialogType.YesNo,string.Empty,"Craft this item?",2,OnProcessCrafting,null,"Ok","Cancel");
+        BelviriaDialogController.core.AddDialog(HGC.MsgDialogType.YesNo,string.Empty,"Craft this item?",BelviriaDialog.TWO_BUTTON,OnProcessCrafting,null,"Ok","Cancel");
 
         if (BelviriaResource.core != null)
         {

@@ -229,7 +229,7 @@ public class BelviriaEquipmentUpgradeMenu : BelviriaMenu
 
 	public void OnEnhanceItem()
 	{
-		BelviriaDialogController.core.AddDialog(DialogType.OkCancel, string.Empty, "Upgrade this item?", 2, ProcessEnhance);
+		BelviriaDialogController.core.AddDialog(DialogType.OkCancel, string.Empty, "Upgrade this item?", BelviriaDialog.TWO_BUTTON, ProcessEnhance);
 		if (BelviriaResource.core != null)
 		{
 			BelviriaResource.core.PlaySelectSFX();

@@ -141,7 +141,7 @@ public class BelviriaFriendMenu : BelviriaMenu
 	{
 		if (!IsFBProcessing)
 		{
-			BelviriaDialogController.core.AddDialog(DialogType.OkCancel, string.Empty, "Disconnect from Facebook?", 2, DisconnectConfirm);
+			BelviriaDialogController.core.AddDialog(DialogType.OkCancel, string.Empty, "Disconnect from Facebook?", BelviriaDialog.TWO_BUTTON, DisconnectConfirm);
 			if (BelviriaResource.core != null)
 			{
 				BelviriaResource.core.PlaySelectSFX();
@@ -208,7 +208,7 @@ public class BelviriaFriendMenu : BelviriaMenu
 			{
 				BelviriaMainController.core.RefreshPlayerInfo();
 			}
-			BelviriaDialogController.core.AddDialog(DialogType.Ok, string.Empty, "Thank you for sharing\nYou have rewarded " + BelviriaGameData.INVITE_FRIEND_COIN_BONUS + " coins", 1);
+			BelviriaDialogController.core.AddDialog(DialogType.Ok, string.Empty, "Thank you for sharing\nYou have rewarded " + BelviriaGameData.INVITE_FRIEND_COIN_BONUS + " coins", BelviriaDialog.ONE_BUTTON);
 			if (BelviriaResource.core != null)
 			{
 				BelviriaResource.core.PlaySE(BelviriaResource.core.getGoldSfx);

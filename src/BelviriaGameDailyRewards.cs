@@ -194,7 +194,7 @@ public class BelviriaGameDailyRewards : BelviriaCustomDialog
         selectedItem.Obtained();
         player.AddNewMailbox("mailbox" + BelviriaMath.GetUniqueRandomPrefix(), selectedItem.rewardData.itemReward.item,
             selectedItem.rewardData.itemReward.quantity * bonusMultiplier, HGC.RewardSource.Daily_Login, BelviriaMath.GetEncodedCurrentTime(), string.Empty);
-        BelviriaDialogController.core.AddDialog(1, string.Empty, "Your reward is already sent to your Mailbox!", 1, null, null, "Ok", "Cancel");
+        BelviriaDialogController.core.AddDialog(BelviriaDialog.OK, string.Empty, "Your reward is already sent to your Mailbox!", BelviriaDialog.ONE_BUTTON, null, null, "Ok", "Cancel");
         player.SaveAllMailBox();
         // The claim is marked after the mail is added, and UpdateDisplay runs after this so the
         // day-7 rollover sees the new state.

@@ -89,7 +89,7 @@ public class BelviriaHeroSubMenuSkill : BelviriaSubMenu {
 		string sDesc = "Enhance this skill?";
 
 		// Add Message
-		BelviriaDialogController.core.AddDialog(2, "", sDesc, 2, ConfirmUpgrade, null, "Ok", "Cancel");
+		BelviriaDialogController.core.AddDialog(BelviriaDialog.CONFIRM, "", sDesc, BelviriaDialog.TWO_BUTTON, ConfirmUpgrade, null, "Ok", "Cancel");
 
 	}
 

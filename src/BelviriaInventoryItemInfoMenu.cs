@@ -370,7 +370,7 @@ public class BelviriaInventoryItemInfoMenu : MonoBehaviour {
     }
 
     public void OnLevelUpItem() {
-        BelviriaDialogController.core.AddDialog(HGC.DialogType.Conditional, string.Empty, "Level Up this item?", 2, ProcessLevelUp);
+        BelviriaDialogController.core.AddDialog(HGC.DialogType.Conditional, string.Empty, "Level Up this item?", BelviriaDialog.TWO_BUTTON, ProcessLevelUp);
 
         if (BelviriaResource.core != null) {
             BelviriaResource.core.PlaySelectSFX();
@@ -419,7 +419,7 @@ public class BelviriaInventoryItemInfoMenu : MonoBehaviour {
     }
 
     public void OnModifyItem() {
-        BelviriaDialogController.core.AddDialog(HGC.DialogType.Conditional, string.Empty, "Modify this item?", 2, ProcessModify);
+        BelviriaDialogController.core.AddDialog(HGC.DialogType.Conditional, string.Empty, "Modify this item?", BelviriaDialog.TWO_BUTTON, ProcessModify);
 
         if (BelviriaResource.core != null) {
             BelviriaResource.core.PlaySelectSFX();

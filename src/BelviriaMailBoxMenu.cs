@@ -68,7 +68,7 @@ public class BelviriaMailBoxMenu : BelviriaMenu
         // An expireElapsed of 0 or less is treated as already claimed.
         if (selectedCellViewData.saveData.expireElapsed <= 0)
         {
-            BelviriaDialogController.core.AddDialog(1, string.Empty, "You've already claimed the Rewards.", 1, null, null, "Ok", "Cancel");
+            BelviriaDialogController.core.AddDialog(BelviriaDialog.OK, string.Empty, "You've already claimed the Rewards.", BelviriaDialog.ONE_BUTTON, null, null, "Ok", "Cancel");
             return;
         }
 
@@ -123,7 +123,7 @@ public class BelviriaMailBoxMenu : BelviriaMenu
         }
         else
         {
-            BelviriaDialogController.core.AddDialog(1, string.Empty, "You've already claimed all Mail's Rewards.", 1, null, null, "Ok", "Cancel");
+            BelviriaDialogController.core.AddDialog(BelviriaDialog.OK, string.Empty, "You've already claimed all Mail's Rewards.", BelviriaDialog.ONE_BUTTON, null, null, "Ok", "Cancel");
         }
 
         if (BelviriaNotifSignMailbox.core != null)
@@ -148,12 +148,12 @@ public class BelviriaMailBoxMenu : BelviriaMenu
         // Deletion always asks first; the warning differs when the reward is still unclaimed.
         if (player.IsMailboxHasUnclaimedReward(selectedCellViewData.saveData.id))
         {
-            BelviriaDialogController.core.AddDialog(2, string.Empty,
-                "You haven't claim the reward,\nAre you sure you want to delete this mail?", 2, ExecuteDeleteMailbox, null, "Ok", "Cancel");
+            BelviriaDialogController.core.AddDialog(BelviriaDialog.CONFIRM, string.Empty,
+                "You haven't claim the reward,\nAre you sure you want to delete this mail?", BelviriaDialog.TWO_BUTTON, ExecuteDeleteMailbox, null, "Ok", "Cancel");
         }
         else
-            BelviriaDialogController.core.AddDialog(2, string.Empty,
-                "Delete this mail?", 2, ExecuteDeleteMailbox, null, "Ok", "Cancel");
+            BelviriaDialogController.core.AddDialog(BelviriaDialog.CONFIRM, string.Empty,
+                "Delete this mail?", BelviriaDialog.TWO_BUTTON, ExecuteDeleteMailbox, null, "Ok", "Cancel");
     }
 
     /// <summary>

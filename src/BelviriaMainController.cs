@@ -2411,7 +2411,7 @@ public class BelviriaMainController : MonoBehaviour
 
             string price = BelviriaUI46Extension.ShortNotation(reducedPrice, false);
 
-            BelviriaDialogController.core.AddDialog(2, "", "Sell this for " + price + " Golds?", 2, ConfirmRemoveBuilding, null);
+            BelviriaDialogController.core.AddDialog(BelviriaDialog.CONFIRM, "", "Sell this for " + price + " Golds?", BelviriaDialog.TWO_BUTTON, ConfirmRemoveBuilding, null);
         }
 
         if (BelviriaResource.core != null)

@@ -56,7 +56,7 @@ public class BelviriaMapChapterSelectionController : BelviriaMonoBehaviour {
 		{
 			if (BelviriaResource.core != null)
 				BelviriaResource.core.PlaySelectSFX();
-			BelviriaDialogController.core.AddDialog(1, "Please Wait", "Fetching Custom Level from Server...", 0, null, null, "Ok", "Cancel");
+			BelviriaDialogController.core.AddDialog(BelviriaDialog.OK, "Please Wait", "Fetching Custom Level from Server...", BelviriaDialog.NONE, null, null, "Ok", "Cancel");
 			StartCoroutine (IELoadExternalLevelXML ("http://203.0.113.12/custom_levels/GameLevel.xml"));
         } else
 			UpdateChapterData();

@@ -194,7 +194,7 @@ public class BelviriaMenuEvents : MonoBehaviour {
 
       ExecuteEvent(targetEvent);
     } else {
-      BelviriaDialogController.core.AddDialog(DialogType.Ok, string.Empty, "Please fill in your name.", 1);
+      BelviriaDialogController.core.AddDialog(DialogType.Ok, string.Empty, "Please fill in your name.", BelviriaDialog.ONE_BUTTON);
     }
   }
 

@@ -111,7 +111,7 @@ public class BelviriaMenuGachaShop : BelviriaMenu
         // With no optional price only a confirm dialog appears, which pays with priceData;
         // otherwise the purchase dialog picks the payment.
         if (cellData.data.optionalPriceData.item == null)
-            BelviriaDialogController.core.AddDialog(2, string.Empty, "Buy this Gacha?", 2, PurchaseSuccess, null, "Ok", "Cancel");
+            BelviriaDialogController.core.AddDialog(BelviriaDialog.CONFIRM, string.Empty, "Buy this Gacha?", BelviriaDialog.TWO_BUTTON, PurchaseSuccess, null, "Ok", "Cancel");
         else
         {
             purchaseDialog.Activate();

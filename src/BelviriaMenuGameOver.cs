@@ -690,7 +690,7 @@ public class BelviriaMenuGameOver : BelviriaCustomDialog
 			BelviriaResource.core.PlaySelectSFX();
 		}
 
-        BelviriaDialogController.core.AddDialog(2, string.Empty, "Retry Game?", 2, () => { CheckEnergy(); }, null, "Ok", "Cancel");
+        BelviriaDialogController.core.AddDialog(BelviriaDialog.CONFIRM, string.Empty, "Retry Game?", BelviriaDialog.TWO_BUTTON, () => { CheckEnergy(); }, null, "Ok", "Cancel");
     }
 
     void Retry()
@@ -751,11 +751,11 @@ public class BelviriaMenuGameOver : BelviriaCustomDialog
 			// otherwise only a notice is shown.
 			if(BelviriaServiceVideoAds.core.IsVideoAvailable("rewardedVideo"))
             {
-				BelviriaDialogController.core.AddDialog(2, string.Empty, "Insufficient Energy!\nGet Energy by Watching Video?", 2, () => { GetEnergyAction(); }, null, "Ok", "Cancel");
+				BelviriaDialogController.core.AddDialog(BelviriaDialog.CONFIRM, string.Empty, "Insufficient Energy!\nGet Energy by Watching Video?", BelviriaDialog.TWO_BUTTON, () => { GetEnergyAction(); }, null, "Ok", "Cancel");
 			}
             else
             {
-                BelviriaDialogController.core.AddDialog(1, string.Empty, "Insufficient Energy!", 1, null, null, "Ok", "Cancel");
+                BelviriaDialogController.core.AddDialog(BelviriaDialog.OK, string.Empty, "Insufficient Energy!", BelviriaDialog.ONE_BUTTON, null, null, "Ok", "Cancel");
             }
 		}
 

@@ -50,7 +50,7 @@ public class BelviriaPremiumShopMenu : BelviriaMenu {
         premiumShopScrollView.NormalizePosition();
 
         if (!BelviriaServiceBilling.core.IsInited) {
-            BelviriaDialogController.core.AddDialog(0, string.Empty, "Please Wait\nConnecting to the Store...", 0, null, null, "Ok", "Cancel");
+            BelviriaDialogController.core.AddDialog(BelviriaDialog.WAIT, string.Empty, "Please Wait\nConnecting to the Store...", BelviriaDialog.NONE, null, null, "Ok", "Cancel");
             Invoke("ConnectionFailed", 15);
             BelviriaServiceBilling.core.Activate(BillingConnected);
         } else  {
@@ -77,14 +77,14 @@ public class BelviriaPremiumShopMenu : BelviriaMenu {
         freezeEscapeBtn = true;
 
         if (cellData.data.shopItemData.price.item.subCategory == HGC.ItemSubCategory.InAppPurchase) {
-            BelviriaDialogController.core.AddDialog(2, string.Empty, "Purchase " + cellData.data.name + "?", 2, ConfirmPurchase, null, "Ok", "Cancel");
+            BelviriaDialogController.core.AddDialog(BelviriaDialog.CONFIRM, string.Empty, "Purchase " + cellData.data.name + "?", BelviriaDialog.TWO_BUTTON, ConfirmPurchase, null, "Ok", "Cancel");
         } else if (cellData.data.shopItemData.price.item.subCategory == HGC.ItemSubCategory.Diamonds) {
             BelviriaSavePlayer saveUser = BelviriaUserData.GetSelectedPlayerData();
             if (saveUser.diamonds >= cellData.data.shopItemData.price.quantity) {
-                BelviriaDialogController.core.AddDialog(2, string.Empty, "Purchase " + cellData.data.name + "?", 2, PurchaseSuccess, null, "Ok", "Cancel");
+                BelviriaDialogController.core.AddDialog(BelviriaDialog.CONFIRM, string.Empty, "Purchase " + cellData.data.name + "?", BelviriaDialog.TWO_BUTTON, PurchaseSuccess, null, "Ok", "Cancel");
             }
             else {
-                BelviriaDialogController.core.AddDialog(2, string.Empty, "Insufficient Diamonds!\nGo to Premium Shop?", 2, OpenDiamondTab, null, "Ok", "Cancel");
+                BelviriaDialogController.core.AddDialog(BelviriaDialog.CONFIRM, string.Empty, "Insufficient Diamonds!\nGo to Premium Shop?", BelviriaDialog.TWO_BUTTON, OpenDiamondTab, null, "Ok", "Cancel");
             }
         }
 
@@ -98,7 +98,7 @@ public class BelviriaPremiumShopMenu : BelviriaMenu {
     }
 
     private void ConfirmPurchase() {
-        BelviriaDialogController.core.AddDialog(0, string.Empty, "Please Wait...", 0, null, null, "Ok", "Cancel");
+        BelviriaDialogController.core.AddDialog(BelviriaDialog.WAIT, string.Empty, "Please Wait...", BelviriaDialog.NONE, null, null, "Ok", "Cancel");
         Invoke("ProccessPurchase", 0.65f);
     }
 
@@ -126,7 +126,7 @@ public class BelviriaPremiumShopMenu : BelviriaMenu {
             }
         }
         if (ws) {
-            BelviriaDialogController.core.AddDialog(0, string.Empty, "Please Wait\nVerifying your purchase...", 0, null, null, "Ok", "Cancel");
+            BelviriaDialogController.core.AddDialog(BelviriaDialog.WAIT, string.Empty, "Please Wait\nVerifying your purchase...", BelviriaDialog.NONE, null, null, "Ok", "Cancel");
             if (BelviriaResource.core != null) {
                 BelviriaResource.core.PlaySelectSFX();
             }
@@ -150,7 +150,7 @@ public class BelviriaPremiumShopMenu : BelviriaMenu {
 
     private void ConnectionFailed() {
         RemoveAllDialog();
-        BelviriaDialogController.core.AddDialog(1, string.Empty, "No Internet Connection", 1, null, null, "Ok", "Cancel");
+        BelviriaDialogController.core.AddDialog(BelviriaDialog.OK, string.Empty, "No Internet Connection", BelviriaDialog.ONE_BUTTON, null, null, "Ok", "Cancel");
         IsInited = false;
 
         if (BelviriaResource.core != null) {
@@ -166,11 +166,11 @@ public class BelviriaPremiumShopMenu : BelviriaMenu {
         BelviriaDialogController.core.RemoveAllDialog();
 
         if (result.IsSuccess) {
-            BelviriaDialogController.core.AddDialog(0, string.Empty, "Please Wait\nVerifying your purchase...", 0, null, null, "Ok", "Cancel");
+            BelviriaDialogController.core.AddDialog(BelviriaDialog.WAIT, string.Empty, "Please Wait\nVerifying your purchase...", BelviriaDialog.NONE, null, null, "Ok", "Cancel");
             BelviriaServiceBilling.core.Consume(result.purchase.SKU, ConsumeResult);
         } else {
             freezeEscapeBtn = false;
-            BelviriaDialogController.core.AddDialog(1, string.Empty, "Purchase was cancelled.\nNo charges have been made.", 1, null, null, "Ok", "Cancel");
+            BelviriaDialogController.core.AddDialog(BelviriaDialog.OK, string.Empty, "Purchase was cancelled.\nNo charges have been made.", BelviriaDialog.ONE_BUTTON, null, null, "Ok", "Cancel");
         }
 
         if (BelviriaResource.core != null) {

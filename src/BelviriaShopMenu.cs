@@ -67,7 +67,7 @@ public class BelviriaShopMenu : BelviriaMenu {
 
     public void OnBuyShopContentItem(BelviriaShopCellViewData cellData) {
         selectedCellViewData = cellData;
-        BelviriaDialogController.core.AddDialog(2, string.Empty, "Buy this Building?", 2, ProcessBuyBuilding, null, "Ok", "Cancel");
+        BelviriaDialogController.core.AddDialog(BelviriaDialog.CONFIRM, string.Empty, "Buy this Building?", BelviriaDialog.TWO_BUTTON, ProcessBuyBuilding, null, "Ok", "Cancel");
         if (BelviriaMenuEvents.core.IsEventCompleted("Tutorial29")) {
             BelviriaMenuEvents.core.ExecuteEvent("Tutorial29_2");
         }

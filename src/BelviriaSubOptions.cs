@@ -91,7 +91,7 @@ public class BelviriaSubOptions : MonoBehaviour {
         if (BelviriaResource.core != null) {
             BelviriaResource.core.PlaySelectSFX();
         }
-        BelviriaDialogController.core.AddDialog(2, "Exit Confirmation", "Are you sure want to exit?", 2, ExitComplete, null, "Ok", "Cancel");
+        BelviriaDialogController.core.AddDialog(BelviriaDialog.CONFIRM, "Exit Confirmation", "Are you sure want to exit?", BelviriaDialog.TWO_BUTTON, ExitComplete, null, "Ok", "Cancel");
     }
 
     private void ExitComplete() {

@@ -364,10 +364,10 @@ public class BelviriaUpgradeBuildingMenu : BelviriaMenu {
         // Speeding up costs a flat 5 diamonds. The check is repeated in ProcessSpeedUp because the
         // diamond count can change while the dialog is open.
         if (playerData.diamonds >= 5) {
-            BelviriaDialogController.core.AddDialog(BelviriaDialogController.DialogType.PopupTwoSelections, string.Empty, "Speed Up Now?", 2
+            BelviriaDialogController.core.AddDialog(BelviriaDialogController.DialogType.PopupTwoSelections, string.Empty, "Speed Up Now?", BelviriaDialog.TWO_BUTTON
                 , ProcessSpeedUp, null, "Ok", "Cancel");
         } else {
-			BelviriaDialogController.core.AddDialog(BelviriaDialogController.DialogType.PopupTwoSelections, string.Empty, "Insufficient Diamonds!\nGo to Premium Shop?", 2
+			BelviriaDialogController.core.AddDialog(BelviriaDialogController.DialogType.PopupTwoSelections, string.Empty, "Insufficient Diamonds!\nGo to Premium Shop?", BelviriaDialog.TWO_BUTTON
                 , BelviriaMainController.core.OnMoreDiamondBtnTriggered, null, "Ok", "Cancel");
         }
 
@@ -392,7 +392,7 @@ public class BelviriaUpgradeBuildingMenu : BelviriaMenu {
     }
 
     public void OnUpgradeBuilding() {
-        BelviriaDialogController.core.AddDialog(BelviriaDialogController.DialogType.PopupTwoSelections, string.Empty, "Upgrade this building?", 2
+        BelviriaDialogController.core.AddDialog(BelviriaDialogController.DialogType.PopupTwoSelections, string.Empty, "Upgrade this building?", BelviriaDialog.TWO_BUTTON
             , ProcessUpgrade, null, "Ok", "Cancel");
 
         if (BelviriaResource.core != null) {
