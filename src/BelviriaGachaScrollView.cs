@@ -22,7 +22,7 @@ public class BelviriaGachaScrollView : BelviriaEnhancedScrollView, IEnhancedScro
 	{
 		scroller.Delegate = this;
 		scroller.cellViewVisibilityChanged = CellViewVisibilityChanged;
-		int num = SOGameDatabase.core.allGachaData.Length;
+		int gachaCount = SOGameDatabase.core.allGachaData.Length;
 		if (_data == null)
 		{
 			_data = new SmallList<BelviriaGachaCellViewData>();
@@ -31,13 +31,13 @@ public class BelviriaGachaScrollView : BelviriaEnhancedScrollView, IEnhancedScro
 		{
 			_data.Clear();
 		}
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < gachaCount; i++)
 		{
-			SOGachaData sOGachaData = SOGameDatabase.core.allGachaData[i];
-			if (sOGachaData.category == category)
+			SOGachaData gachaData = SOGameDatabase.core.allGachaData[i];
+			if (gachaData.category == category)
 			{
 				BelviriaGachaCellViewData item = new BelviriaGachaCellViewData();
-				item.data = sOGachaData;
+				item.data = gachaData;
 				_data.Add(item);
 			}
 		}
@@ -51,8 +51,8 @@ public class BelviriaGachaScrollView : BelviriaEnhancedScrollView, IEnhancedScro
 
 	public EnhancedScrollerCellView GetCellView(EnhancedScroller scroller, int dataIndex, int cellIndex)
 	{
-		BelviriaGachaCellView belviriaGachaCellView = scroller.GetCellView(cellViewPrefab) as BelviriaGachaCellView;
-		return belviriaGachaCellView;
+		BelviriaGachaCellView gachaCellView = scroller.GetCellView(cellViewPrefab) as BelviriaGachaCellView;
+		return gachaCellView;
 	}
 
 	/// <summary>
@@ -61,15 +61,15 @@ public class BelviriaGachaScrollView : BelviriaEnhancedScrollView, IEnhancedScro
 	/// </summary>
 	private void CellViewVisibilityChanged(EnhancedScrollerCellView cellView)
 	{
-		BelviriaGachaCellView belviriaGachaCellView = cellView as BelviriaGachaCellView;
+		BelviriaGachaCellView gachaCellView = cellView as BelviriaGachaCellView;
 		if (cellView.active)
 		{
-			belviriaGachaCellView.OnBuyItemTriggered = gachaMenu.OnBuyGachaContentItem;
-			belviriaGachaCellView.SetData(_data[cellView.dataIndex]);
+			gachaCellView.OnBuyItemTriggered = gachaMenu.OnBuyGachaContentItem;
+			gachaCellView.SetData(_data[cellView.dataIndex]);
 		}
 		else
 		{
-			belviriaGachaCellView.OnBuyItemTriggered = null;
+			gachaCellView.OnBuyItemTriggered = null;
 		}
 	}
 }

@@ -72,19 +72,19 @@ public class BelviriaGachaCellView : EnhancedScrollerCellView
 		optionalBuyBtn.gameObject.SetActive(value: false);
 		// A balance equal to the price counts as affordable. For example, 500 golds against a
 		// price of 500 enables the button.
-		bool flag = true;
-		bool flag2 = true;
+		bool canAffordPrice = true;
+		bool canAffordOptionalPrice = true;
 		if (cellData.data.priceData.item.subCategory == HGC.ItemSubCategory.Golds)
 		{
-			flag = (float)selectedPlayerData.golds >= cellData.data.priceData.quantity;
+			canAffordPrice = (float)selectedPlayerData.golds >= cellData.data.priceData.quantity;
 		}
 		else if (cellData.data.priceData.item.subCategory == HGC.ItemSubCategory.Diamonds)
 		{
-			flag = (float)selectedPlayerData.diamonds >= cellData.data.priceData.quantity;
+			canAffordPrice = (float)selectedPlayerData.diamonds >= cellData.data.priceData.quantity;
 		}
 		else
 		{
-			flag = (float)selectedPlayerData.GetSavedItemQuantity(cellData.data.priceData.item.id) >= cellData.data.priceData.quantity;
+			canAffordPrice = (float)selectedPlayerData.GetSavedItemQuantity(cellData.data.priceData.item.id) >= cellData.data.priceData.quantity;
 		}
 		// With no optional price, only the main price decides whether the single button is
 		// interactable.
@@ -95,22 +95,22 @@ public class BelviriaGachaCellView : EnhancedScrollerCellView
 			buyIcon.SetNativeSize();
 			buyPriceText.text = cellData.data.priceData.quantity.ToString();
 			buyPriceText.ConvertToMoneyFormat();
-			buyButton.interactable = flag;
+			buyButton.interactable = canAffordPrice;
 		}
 		else
 		{
 			optionalBuyBtn.gameObject.SetActive(value: true);
 			if (cellData.data.optionalPriceData.item.subCategory == HGC.ItemSubCategory.Golds)
 			{
-				flag2 = (float)selectedPlayerData.golds >= cellData.data.optionalPriceData.quantity;
+				canAffordOptionalPrice = (float)selectedPlayerData.golds >= cellData.data.optionalPriceData.quantity;
 			}
 			else if (cellData.data.optionalPriceData.item.subCategory == HGC.ItemSubCategory.Diamonds)
 			{
-				flag2 = (float)selectedPlayerData.diamonds >= cellData.data.optionalPriceData.quantity;
+				canAffordOptionalPrice = (float)selectedPlayerData.diamonds >= cellData.data.optionalPriceData.quantity;
 			}
 			else
 			{
-				flag2 = (float)selectedPlayerData.GetSavedItemQuantity(cellData.data.optionalPriceData.item.id) >= cellData.data.optionalPriceData.quantity;
+				canAffordOptionalPrice = (float)selectedPlayerData.GetSavedItemQuantity(cellData.data.optionalPriceData.item.id) >= cellData.data.optionalPriceData.quantity;
 			}
 			// The option button shows the main price in its first slot and the optional price in
 			// its second.
@@ -133,7 +133,7 @@ public class BelviriaGachaCellView : EnhancedScrollerCellView
 				optionalBuyText2.text = "<color=#00FF00FF>" + quantity + "</color>";
 			}
 			// The option button is enabled when either price can be paid.
-			optionalBuyBtn.interactable = flag || flag2;
+			optionalBuyBtn.interactable = canAffordPrice || canAffordOptionalPrice;
 		}
 		buyIcon.SetNativeSize();
 	}

@@ -33,7 +33,7 @@ public class BelviriaHeroesScrollView : BelviriaEnhancedScrollView, IEnhancedScr
 	{
 		scroller.Delegate = this;
 		scroller.cellViewVisibilityChanged = CellViewVisibilityChanged;
-		int num = SOGameDatabase.core.allUnitData.Length;
+		int unitCount = SOGameDatabase.core.allUnitData.Length;
 		if (_data == null)
 		{
 			_data = new SmallList<BelviriaHeroesCellViewData>();
@@ -42,32 +42,32 @@ public class BelviriaHeroesScrollView : BelviriaEnhancedScrollView, IEnhancedScr
 		{
 			_data.Clear();
 		}
-		BelviriaHeroesCellViewData belviriaHeroesCellViewData = null;
-		bool flag = true;
+		BelviriaHeroesCellViewData row = null;
+		bool startNewRow = true;
 		BelviriaSavePlayer selectedPlayerData = BelviriaUserData.GetSelectedPlayerData();
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < unitCount; i++)
 		{
-			SOUnitData sOUnitData = SOGameDatabase.core.allUnitData[i];
+			SOUnitData unitData = SOGameDatabase.core.allUnitData[i];
 			// A row is created only when the next unit arrives, so a count divisible by three
 			// leaves no empty trailing row.
-			if (flag)
+			if (startNewRow)
 			{
-				belviriaHeroesCellViewData = new BelviriaHeroesCellViewData();
-				belviriaHeroesCellViewData.data = new List<SOUnitData>();
-				_data.Add(belviriaHeroesCellViewData);
-				flag = false;
+				row = new BelviriaHeroesCellViewData();
+				row.data = new List<SOUnitData>();
+				_data.Add(row);
+				startNewRow = false;
 			}
 			// Ends as the slot position of the last unit added to the row, counted from 0.
-			belviriaHeroesCellViewData.index = belviriaHeroesCellViewData.data.Count;
+			row.index = row.data.Count;
 			// If no unit matches the id, currentUnitData keeps its previous value.
-			if (sOUnitData.id == selectedUnitID)
+			if (unitData.id == selectedUnitID)
 			{
-				heroesMenu.currentUnitData = sOUnitData;
+				heroesMenu.currentUnitData = unitData;
 			}
-			belviriaHeroesCellViewData.data.Add(sOUnitData);
-			if (belviriaHeroesCellViewData.data.Count == 3)
+			row.data.Add(unitData);
+			if (row.data.Count == 3)
 			{
-				flag = true;
+				startNewRow = true;
 			}
 		}
 		scroller.ReloadData();
@@ -80,8 +80,8 @@ public class BelviriaHeroesScrollView : BelviriaEnhancedScrollView, IEnhancedScr
 
 	public EnhancedScrollerCellView GetCellView(EnhancedScroller scroller, int dataIndex, int cellIndex)
 	{
-		BelviriaHeroesCellView belviriaHeroesCellView = scroller.GetCellView(cellViewPrefab) as BelviriaHeroesCellView;
-		return belviriaHeroesCellView;
+		BelviriaHeroesCellView heroesCellView = scroller.GetCellView(cellViewPrefab) as BelviriaHeroesCellView;
+		return heroesCellView;
 
 	}
 
@@ -91,38 +91,38 @@ public class BelviriaHeroesScrollView : BelviriaEnhancedScrollView, IEnhancedScr
 	/// </summary>
 	private void CellViewVisibilityChanged(EnhancedScrollerCellView cellView)
 	{
-		BelviriaHeroesCellView belviriaHeroesCellView = cellView as BelviriaHeroesCellView;
+		BelviriaHeroesCellView heroesCellView = cellView as BelviriaHeroesCellView;
 		if (cellView.active)
 		{
-			BelviriaHeroesCellViewData belviriaHeroesCellViewData = _data[cellView.dataIndex];
-			belviriaHeroesCellView.SetData(_data[cellView.dataIndex]);
-			int num = belviriaHeroesCellView.items.Length;
-			for (int i = 0; i < num; i++)
+			BelviriaHeroesCellViewData row = _data[cellView.dataIndex];
+			heroesCellView.SetData(_data[cellView.dataIndex]);
+			int slotCount = heroesCellView.items.Length;
+			for (int i = 0; i < slotCount; i++)
 			{
-				if (i < belviriaHeroesCellViewData.data.Count)
+				if (i < row.data.Count)
 				{
-					belviriaHeroesCellView.items[i].graphic.gameObject.SetActive(value: true);
-					belviriaHeroesCellView.items[i].OnHeroClickTriggered = heroesMenu.OnClickHeroItem;
-					belviriaHeroesCellView.items[i].OnHeroAssignTriggered = heroesMenu.OnAssignHero;
-					belviriaHeroesCellView.items[i].OnHeroUnassignTriggered = heroesMenu.OnUnassignHero;
-					belviriaHeroesCellView.items[i].SetData(belviriaHeroesCellViewData, belviriaHeroesCellView, belviriaHeroesCellViewData.data[i]);
+					heroesCellView.items[i].graphic.gameObject.SetActive(value: true);
+					heroesCellView.items[i].OnHeroClickTriggered = heroesMenu.OnClickHeroItem;
+					heroesCellView.items[i].OnHeroAssignTriggered = heroesMenu.OnAssignHero;
+					heroesCellView.items[i].OnHeroUnassignTriggered = heroesMenu.OnUnassignHero;
+					heroesCellView.items[i].SetData(row, heroesCellView, row.data[i]);
 				}
 				else
 				{
-					belviriaHeroesCellView.items[i].graphic.gameObject.SetActive(value: false);
+					heroesCellView.items[i].graphic.gameObject.SetActive(value: false);
 				}
 			}
-			_data[cellView.dataIndex].cellView = belviriaHeroesCellView;
+			_data[cellView.dataIndex].cellView = heroesCellView;
 		}
 		else
 		{
 			// Callbacks are cleared on hide so a recycled row cannot fire for its old heroes.
-			int num2 = belviriaHeroesCellView.items.Length;
-			for (int j = 0; j < num2; j++)
+			int slotCount = heroesCellView.items.Length;
+			for (int j = 0; j < slotCount; j++)
 			{
-				belviriaHeroesCellView.items[j].OnHeroClickTriggered = null;
-				belviriaHeroesCellView.items[j].OnHeroAssignTriggered = null;
-				belviriaHeroesCellView.items[j].OnHeroUnassignTriggered = null;
+				heroesCellView.items[j].OnHeroClickTriggered = null;
+				heroesCellView.items[j].OnHeroAssignTriggered = null;
+				heroesCellView.items[j].OnHeroUnassignTriggered = null;
 			}
 			_data[cellView.dataIndex].cellView = null;
 		}

@@ -53,8 +53,8 @@ public class BelviriaInventoryScrollView : BelviriaEnhancedScrollView, IEnhanced
 		}
 		BelviriaSavePlayer selectedPlayerData = BelviriaUserData.GetSelectedPlayerData();
 		int count = selectedPlayerData.inventorySaveData.Count;
-		BelviriaInventoryCellViewData belviriaInventoryCellViewData = null;
-		bool flag = true;
+		BelviriaInventoryCellViewData row = null;
+		bool startNewRow = true;
 		for (int i = 0; i < count; i++)
 		{
 			SOItemData item = selectedPlayerData.inventorySaveData[i].item;
@@ -62,37 +62,37 @@ public class BelviriaInventoryScrollView : BelviriaEnhancedScrollView, IEnhanced
 			{
 				continue;
 			}
-			bool flag2 = true;
+			bool isListed = true;
 			if (unitData != null)
 			{
-				flag2 = false;
+				isListed = false;
 				if (item.category == category && item.subCategory == subCategory && IsAvailableForClass(unitData, item) && (string.IsNullOrEmpty(selectedPlayerData.inventorySaveData[i].usedByUnitID) || selectedPlayerData.inventorySaveData[i].usedByUnitID == unitData.id))
 				{
-					flag2 = true;
+					isListed = true;
 				}
 				if (category == HGC.ItemCategory.All && subCategory == HGC.ItemSubCategory.All)
 				{
-					flag2 = true;
+					isListed = true;
 				}
 			}
-			if (flag2)
+			if (isListed)
 			{
 				// Entries are packed four per row. For example, 10 matches give rows of 4, 4 and
 				// 2.
-				if (flag)
+				if (startNewRow)
 				{
-					belviriaInventoryCellViewData = new BelviriaInventoryCellViewData();
-					belviriaInventoryCellViewData.data = new List<BelviriaSavePlayer.InventorySaveData>();
-					_data.Add(belviriaInventoryCellViewData);
-					flag = false;
+					row = new BelviriaInventoryCellViewData();
+					row.data = new List<BelviriaSavePlayer.InventorySaveData>();
+					_data.Add(row);
+					startNewRow = false;
 				}
-				belviriaInventoryCellViewData.index = belviriaInventoryCellViewData.data.Count;
+				row.index = row.data.Count;
 				// Every row stores the unit it was filtered for.
-				belviriaInventoryCellViewData.unitData = unitData;
-				belviriaInventoryCellViewData.data.Add(selectedPlayerData.inventorySaveData[i]);
-				if (belviriaInventoryCellViewData.data.Count == 4)
+				row.unitData = unitData;
+				row.data.Add(selectedPlayerData.inventorySaveData[i]);
+				if (row.data.Count == 4)
 				{
-					flag = true;
+					startNewRow = true;
 				}
 			}
 		}
@@ -114,57 +114,57 @@ public class BelviriaInventoryScrollView : BelviriaEnhancedScrollView, IEnhanced
 
 	public EnhancedScrollerCellView GetCellView(EnhancedScroller scroller, int dataIndex, int cellIndex)
 	{
-		BelviriaInventoryCellView belviriaInventoryCellView = scroller.GetCellView(cellViewPrefab) as BelviriaInventoryCellView;
-		return belviriaInventoryCellView;
+		BelviriaInventoryCellView inventoryCellView = scroller.GetCellView(cellViewPrefab) as BelviriaInventoryCellView;
+		return inventoryCellView;
 	}
 	
 	private void CellViewVisibilityChanged(EnhancedScrollerCellView cellView)
 	{
-		BelviriaInventoryCellView belviriaInventoryCellView = cellView as BelviriaInventoryCellView;
+		BelviriaInventoryCellView inventoryCellView = cellView as BelviriaInventoryCellView;
 		if (cellView.active)
 		{
-			BelviriaInventoryCellViewData belviriaInventoryCellViewData = _data[cellView.dataIndex];
-			belviriaInventoryCellView.SetData(belviriaInventoryCellViewData);
-			int num = belviriaInventoryCellView.items.Length;
-			for (int i = 0; i < num; i++)
+			BelviriaInventoryCellViewData row = _data[cellView.dataIndex];
+			inventoryCellView.SetData(row);
+			int slotCount = inventoryCellView.items.Length;
+			for (int i = 0; i < slotCount; i++)
 			{
-				if (i < belviriaInventoryCellViewData.data.Count)
+				if (i < row.data.Count)
 				{
-					belviriaInventoryCellView.items[i].graphic.gameObject.SetActive(value: true);
-					belviriaInventoryCellView.items[i].OnItemClickTriggered = inventoryMenu.OnClickInventoryItem;
-					belviriaInventoryCellView.items[i].SetData(belviriaInventoryCellViewData, belviriaInventoryCellView, belviriaInventoryCellViewData.data[i]);
+					inventoryCellView.items[i].graphic.gameObject.SetActive(value: true);
+					inventoryCellView.items[i].OnItemClickTriggered = inventoryMenu.OnClickInventoryItem;
+					inventoryCellView.items[i].SetData(row, inventoryCellView, row.data[i]);
 					// Selection follows the saved item id, not the view, because slots are
 					// recycled. The matching slot becomes selectedItem again, and the other slots
 					// are deselected.
 					if (inventoryMenu.selectedSavedItem != null)
 					{
-						if (inventoryMenu.selectedSavedItem.id == belviriaInventoryCellView.items[i].itemSavData.id)
+						if (inventoryMenu.selectedSavedItem.id == inventoryCellView.items[i].itemSavData.id)
 						{
-							inventoryMenu.selectedItem = belviriaInventoryCellView.items[i];
-							belviriaInventoryCellView.items[i].Selected();
+							inventoryMenu.selectedItem = inventoryCellView.items[i];
+							inventoryCellView.items[i].Selected();
 						}
 						else
 						{
-							belviriaInventoryCellView.items[i].Deselected();
+							inventoryCellView.items[i].Deselected();
 						}
 					}
 				}
 				else
 				{
-					belviriaInventoryCellView.items[i].graphic.gameObject.SetActive(value: false);
+					inventoryCellView.items[i].graphic.gameObject.SetActive(value: false);
 				}
 			}
-			_data[cellView.dataIndex].cellView = belviriaInventoryCellView;
+			_data[cellView.dataIndex].cellView = inventoryCellView;
 		}
 		else
 		{
 			// On hide, callbacks are cleared and slots deselected, so a reused view does not carry
 			// a stale highlight.
-			int num2 = belviriaInventoryCellView.items.Length;
-			for (int j = 0; j < num2; j++)
+			int slotCount = inventoryCellView.items.Length;
+			for (int j = 0; j < slotCount; j++)
 			{
-				belviriaInventoryCellView.items[j].OnItemClickTriggered = null;
-				belviriaInventoryCellView.items[j].Deselected();
+				inventoryCellView.items[j].OnItemClickTriggered = null;
+				inventoryCellView.items[j].Deselected();
 			}
 			_data[cellView.dataIndex].cellView = null;
 		}

@@ -59,16 +59,16 @@ public class BelviriaLevelCellView : EnhancedScrollerCellView
 		nameText.text = "Stage " + _data.levelData.levelID;
 		SetLocked(levelSaveData.locked);
 		SetFinished(levelSaveData.finished);
-		int num = stars.Length;
-		for (int num2 = 0; num2 < num; num2++)
+		int starCount = stars.Length;
+		for (int starIndex = 0; starIndex < starCount; starIndex++)
 		{
-			if (num2 + 1 <= levelSaveData.star)
+			if (starIndex + 1 <= levelSaveData.star)
 			{
-				stars[num2].sprite = BelviriaMenuReferences.core.star_enable;
+				stars[starIndex].sprite = BelviriaMenuReferences.core.star_enable;
 			}
 			else
 			{
-				stars[num2].sprite = BelviriaMenuReferences.core.star_disable;
+				stars[starIndex].sprite = BelviriaMenuReferences.core.star_disable;
 			}
 		}
 		// A level with null or no loots returns here, after the stars and the lock state are
@@ -78,25 +78,25 @@ public class BelviriaLevelCellView : EnhancedScrollerCellView
 		{
 			return;
 		}
-		int num3 = levelData.loots.Length;
-		if (num3 <= 0)
+		int lootCount = levelData.loots.Length;
+		if (lootCount <= 0)
 		{
 			return;
 		}
 		// Loot icons are spawned every time the view is shown. RemoveAllLoots must run on hide, or
 		// icons pile up under dropsParent.
-		for (int num4 = 0; num4 < num3; num4++)
+		for (int lootIndex = 0; lootIndex < lootCount; lootIndex++)
 		{
-			BelviriaRewardItem component = mapPool.Spawn(mapSelectionController.rewardItemRoot).GetComponent<BelviriaRewardItem>();
-			component.SetItemData(levelData.loots[num4].item, levelData.loots[num4].quantity, activateTrail: false);
-			component.transform.SetParent(dropsParent, worldPositionStays: false);
+			BelviriaRewardItem rewardItem = mapPool.Spawn(mapSelectionController.rewardItemRoot).GetComponent<BelviriaRewardItem>();
+			rewardItem.SetItemData(levelData.loots[lootIndex].item, levelData.loots[lootIndex].quantity, activateTrail: false);
+			rewardItem.transform.SetParent(dropsParent, worldPositionStays: false);
 			// z is reset after reparenting so the icon lies flat in the UI. Scale is 0.7 in x and
 			// y.
-			Vector3 localPosition = component.transform.localPosition;
+			Vector3 localPosition = rewardItem.transform.localPosition;
 			localPosition.z = 0f;
-			component.transform.localPosition = localPosition;
-			component.transform.localScale = new Vector3(0.7f, 0.7f, 1f);
-			rewardItems.Add(component);
+			rewardItem.transform.localPosition = localPosition;
+			rewardItem.transform.localScale = new Vector3(0.7f, 0.7f, 1f);
+			rewardItems.Add(rewardItem);
 		}
 	}
 
@@ -185,7 +185,7 @@ public class BelviriaLevelScrollView : BelviriaEnhancedScrollView, IEnhancedScro
 		scroller.Delegate = this;
 		scroller.cellViewVisibilityChanged = CellViewVisibilityChanged;
 		BelviriaSavePlayer selectedPlayerData = BelviriaUserData.GetSelectedPlayerData();
-		int num = chapterData.levelData.Length;
+		int levelCount = chapterData.levelData.Length;
 		if (_data == null)
 		{
 			_data = new SmallList<BelviriaLevelCellViewData>();
@@ -194,19 +194,19 @@ public class BelviriaLevelScrollView : BelviriaEnhancedScrollView, IEnhancedScro
 		{
 			_data.Clear();
 		}
-		if (num <= 0)
+		if (levelCount <= 0)
 		{
 			scroller.ReloadData();
 			return;
 		}
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < levelCount; i++)
 		{
-			BelviriaLevelData belviriaLevelData = chapterData.levelData[i];
+			BelviriaLevelData levelData = chapterData.levelData[i];
 			BelviriaLevelCellViewData item = new BelviriaLevelCellViewData
 			{
 				worldData = worldData,
 				chapterData = chapterData,
-				levelData = belviriaLevelData
+				levelData = levelData
 			};
 			_data.Add(item);
 		}
@@ -220,25 +220,25 @@ public class BelviriaLevelScrollView : BelviriaEnhancedScrollView, IEnhancedScro
 
 	public EnhancedScrollerCellView GetCellView(EnhancedScroller scroller, int dataIndex, int cellIndex)
 	{
-		BelviriaLevelCellView belviriaLevelCellView = scroller.GetCellView(cellViewPrefab) as BelviriaLevelCellView;
-		return belviriaLevelCellView;
+		BelviriaLevelCellView levelCellView = scroller.GetCellView(cellViewPrefab) as BelviriaLevelCellView;
+		return levelCellView;
 	}
 
 	private void CellViewVisibilityChanged(EnhancedScrollerCellView cellView)
 	{
-		BelviriaLevelCellView belviriaLevelCellView = cellView as BelviriaLevelCellView;
+		BelviriaLevelCellView levelCellView = cellView as BelviriaLevelCellView;
 		if (cellView.active)
 		{
 			// This must come before SetData, which spawns loot under the controller's
 			// rewardItemRoot.
-			belviriaLevelCellView.SetMenuSelection(levelSelectionController);
-			belviriaLevelCellView.SetData(_data[cellView.dataIndex]);
+			levelCellView.SetMenuSelection(levelSelectionController);
+			levelCellView.SetData(_data[cellView.dataIndex]);
 		}
 		else
 		{
 			// Hiding returns the spawned loot icons to the pool.
-			belviriaLevelCellView.OnClickItemTriggered = null;
-			belviriaLevelCellView.RemoveAllLoots();
+			levelCellView.OnClickItemTriggered = null;
+			levelCellView.RemoveAllLoots();
 		}
 	}
 }

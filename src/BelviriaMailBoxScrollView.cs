@@ -62,8 +62,8 @@ public class BelviriaMailBoxCellView : EnhancedScrollerCellView
 		quantityText.text = cellData.saveData.itemRewardCount.ToString();
 		descText.text = "Received " + cellData.saveData.itemRewardCount + " " + cellData.saveData.itemRewardData.itemName + " from " + cellData.saveData.source.ToString().Replace("_", " ") + " Reward";
 		timeSync.Initialize(_data.saveData.expireElapsed, _data.saveData.encryptedDate, autoRun: false, null, DisableCallback, TickCallback, null);
-		float num = timeSync.CalculateElapsedBasedOnLastTimeDate();
-		timeLeftText.text = BelviriaMath.GetSmartElapsedWithTimeFormat(num, isLimitedToMax: true);
+		float timeLeft = timeSync.CalculateElapsedBasedOnLastTimeDate();
+		timeLeftText.text = BelviriaMath.GetSmartElapsedWithTimeFormat(timeLeft, isLimitedToMax: true);
 		// Claimed is checked before expiry, so a claimed mail always reads "Claimed". Both claimed
 		// and expired stop the timer and disable claiming.
 		if (cellData.saveData.rewardClaimed)
@@ -72,7 +72,7 @@ public class BelviriaMailBoxCellView : EnhancedScrollerCellView
 			timeLeftText.text = "Claimed";
 			timeSync.DeInitialized();
 		}
-		else if (num <= 0f)
+		else if (timeLeft <= 0f)
 		{
 			claimButton.interactable = false;
 			timeLeftText.text = "Expired";
@@ -176,8 +176,8 @@ public class BelviriaMailBoxScrollView : BelviriaEnhancedScrollView, IEnhancedSc
 
 	public EnhancedScrollerCellView GetCellView(EnhancedScroller scroller, int dataIndex, int cellIndex)
 	{
-		BelviriaMailBoxCellView belviriaMailBoxCellView = scroller.GetCellView(cellViewPrefab) as BelviriaMailBoxCellView;
-		return belviriaMailBoxCellView;
+		BelviriaMailBoxCellView mailCellView = scroller.GetCellView(cellViewPrefab) as BelviriaMailBoxCellView;
+		return mailCellView;
 	}
 	
 	/// <summary>
@@ -186,17 +186,17 @@ public class BelviriaMailBoxScrollView : BelviriaEnhancedScrollView, IEnhancedSc
 	/// </summary>
 	private void CellViewVisibilityChanged(EnhancedScrollerCellView cellView)
 	{
-		BelviriaMailBoxCellView belviriaMailBoxCellView = cellView as BelviriaMailBoxCellView;
+		BelviriaMailBoxCellView mailCellView = cellView as BelviriaMailBoxCellView;
 		if (cellView.active)
 		{
-			belviriaMailBoxCellView.OnClaimItemTriggered = mailboxMenu.OnClaimMailItem;
-			belviriaMailBoxCellView.OnDeleteItemTriggered = mailboxMenu.OnDeleteMailItem;
-			belviriaMailBoxCellView.SetData(_data[cellView.dataIndex]);
+			mailCellView.OnClaimItemTriggered = mailboxMenu.OnClaimMailItem;
+			mailCellView.OnDeleteItemTriggered = mailboxMenu.OnDeleteMailItem;
+			mailCellView.SetData(_data[cellView.dataIndex]);
 		}
 		else
 		{
-			belviriaMailBoxCellView.OnClaimItemTriggered = null;
-			belviriaMailBoxCellView.OnDeleteItemTriggered = null;
+			mailCellView.OnClaimItemTriggered = null;
+			mailCellView.OnDeleteItemTriggered = null;
 		}
 	}
 }
