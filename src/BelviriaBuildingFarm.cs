@@ -41,10 +41,10 @@ public class BelviriaBuildingFarm : BelviriaBuilding
     {
         timeSync.DeInitialized();
         timeSync.Initialize(savData.payoutElapsed, savData.encryptedDate, false, null, null, TickCallback, PayoutReady);
-        float num = timeSync.CalculateElapsedBasedOnLastTimeDate();
+        float remainingTime = timeSync.CalculateElapsedBasedOnLastTimeDate();
         // A fresh upgradeInfo is instantiated on every call, and PayoutReady destroys it.
         upgradeInfo = Object.Instantiate(BelviriaGameResource.core.buildingUpgradeInfo);
-        upgradeInfo.timeLabel.text = BelviriaMath.GetSmartElapsedWithTimeFormat(num);
+        upgradeInfo.timeLabel.text = BelviriaMath.GetSmartElapsedWithTimeFormat(remainingTime);
         upgradeInfo.headLabel.text = "Harvest in :";
         upgradeInfo.timeBar.fillAmount = 0f;
         if (upgradeInfo != null)
@@ -53,7 +53,7 @@ public class BelviriaBuildingFarm : BelviriaBuilding
         }
         // Zero time remaining means the harvest is already due, so the payout goes straight to
         // ready.
-        if (num == 0f)
+        if (remainingTime == 0f)
         {
             PayoutReady();
         }
@@ -64,7 +64,7 @@ public class BelviriaBuildingFarm : BelviriaBuilding
             if (selectedPlayerData != null)
             {
                 // Stores the remaining time and writes it to save data so it persists.
-                selectedPlayerData.UpdateBuilding(this, num, 0f);
+                selectedPlayerData.UpdateBuilding(this, remainingTime, 0f);
                 selectedPlayerData.SaveBuilding(this);
             }
         }

@@ -52,23 +52,23 @@ public class BelviriaCouponDialog : BelviriaCustomDialog
         BelviriaDialogController.core.RemoveAllDialog();
         if (xmlDoc != null)
         {
-            BelviriaXMLNode belviriaXMLNode = new BelviriaXMLNode(xmlDoc.SelectNodes("Data")[0]);
-            if (belviriaXMLNode != null)
+            BelviriaXMLNode dataNode = new BelviriaXMLNode(xmlDoc.SelectNodes("Data")[0]);
+            if (dataNode != null)
             {
-                string attributes = belviriaXMLNode.GetAttributes("error");
-                if (attributes == "0")
+                string errorCode = dataNode.GetAttributes("error");
+                if (errorCode == "0")
                 {
-                    string attributes2 = belviriaXMLNode.GetAttributes("data");
+                    string rewardData = dataNode.GetAttributes("data");
                     // Marks this code as claimed on the device before the reward is granted.
                     PlayerPrefs.SetInt("CouponClaimed_" + currentEnteredCoupon, 1);
                     // The data is expected as comma-separated key:value pairs in gold, diamonds,
                     // item order. For example, "gold:100,diamonds:5,item:none" gives 100 and 5.
-                    string[] array = attributes2.Split(',');
-                    if (array.Length > 0)
+                    string[] rewardEntries = rewardData.Split(',');
+                    if (rewardEntries.Length > 0)
                     {
-                        int gold = int.Parse(array[0].Split(':')[1]);
-                        int diamonds = int.Parse(array[1].Split(':')[1]);
-                        string itemGot = array[2].Split(':')[1];
+                        int gold = int.Parse(rewardEntries[0].Split(':')[1]);
+                        int diamonds = int.Parse(rewardEntries[1].Split(':')[1]);
+                        string itemGot = rewardEntries[2].Split(':')[1];
 
                         if (gold > 0 || diamonds > 0)
                         {
@@ -107,7 +107,7 @@ public class BelviriaCouponDialog : BelviriaCustomDialog
                         }
                     }
                 }
-                else if (attributes == "-2")
+                else if (errorCode == "-2")
                 {
                     notifDialog.Activate("Coupon code has expired.", BelviriaCouponNotifDialog.CouponMode.EXPIRED);
                 }

@@ -40,8 +40,7 @@ public class BelviriaEquipmentModifyMenu : BelviriaMenu
 			uiPool = PoolManager.Pools["UI"];
 		}
 		icon.gameObject.SetActive(true);
-		SOGradeData data = null;
-		data = SOGameDatabase.core.GetGradeData(itemData.grade);
+		SOGradeData data = SOGameDatabase.core.GetGradeData(itemData.grade);
 		itemBG.sprite = data.icon;
 		itemNameText.text = "<color=" + BelviriaMath.ColorToRGBHex(data.color) + ">[" + HinolanguageMgr.core.GetTranslateFromID(data.id.ToString(), "GRADES") + "]</color> " + itemData.itemName;
 		icon.sprite = itemData.icon;
@@ -68,44 +67,44 @@ public class BelviriaEquipmentModifyMenu : BelviriaMenu
 		{
 			for (int i = 0; i < count; i++)
 			{
-				BelviriaAttributesBonusData belviriaAttributesBonusData = itemSavData.bonusData[i];
+				BelviriaAttributesBonusData bonus = itemSavData.bonusData[i];
 				// Bonus i takes the color of grade entry i+1, so the color follows the bonus's
 				// position, not the item's grade. allGradeData must hold at least bonus count + 1
 				// entries.
-				SOGradeData sOGradeData = SOGameDatabase.core.allGradeData[i + 1];
+				SOGradeData bonusGradeData = SOGameDatabase.core.allGradeData[i + 1];
 				attributeBuilder.Append("\n");
 				attributeBuilder.Append("<color=");
-				attributeBuilder.Append(BelviriaMath.ColorToRGBHex(sOGradeData.color));
+				attributeBuilder.Append(BelviriaMath.ColorToRGBHex(bonusGradeData.color));
 				attributeBuilder.Append(">");
 				// An addType matching none of the three branches still gets an empty color tag
 				// pair, which leaves a blank line.
-				if (belviriaAttributesBonusData.addType == HGC.AdditionalType.Flat)
+				if (bonus.addType == HGC.AdditionalType.Flat)
 				{
 					attributeBuilder.Append("+");
-					attributeBuilder.Append(belviriaAttributesBonusData.value);
+					attributeBuilder.Append(bonus.value);
 					attributeBuilder.Append(" ");
-					attributeBuilder.Append(HinolanguageMgr.core.GetTranslateFromID(belviriaAttributesBonusData.attributes.ToString(), "ATTRIBUTES"));
+					attributeBuilder.Append(HinolanguageMgr.core.GetTranslateFromID(bonus.attributes.ToString(), "ATTRIBUTES"));
 				}
-				else if (belviriaAttributesBonusData.addType == HGC.AdditionalType.Percentage)
+				else if (bonus.addType == HGC.AdditionalType.Percentage)
 				{
 					attributeBuilder.Append("+");
-					attributeBuilder.Append(belviriaAttributesBonusData.value).Append("%");
+					attributeBuilder.Append(bonus.value).Append("%");
 					attributeBuilder.Append(" ");
-					attributeBuilder.Append(HinolanguageMgr.core.GetTranslateFromID(belviriaAttributesBonusData.attributes.ToString(), "ATTRIBUTES"));
+					attributeBuilder.Append(HinolanguageMgr.core.GetTranslateFromID(bonus.attributes.ToString(), "ATTRIBUTES"));
 				}
-				else if (belviriaAttributesBonusData.addType == HGC.AdditionalType.PercentageFrom)
+				else if (bonus.addType == HGC.AdditionalType.PercentageFrom)
 				{
 					attributeBuilder.Append(HinolanguageMgr.core.GetTranslateFromID("increase", "INFO"));
 					attributeBuilder.Append(" ");
-					attributeBuilder.Append(HinolanguageMgr.core.GetTranslateFromID(belviriaAttributesBonusData.attributes.ToString(), "ATTRIBUTES"));
+					attributeBuilder.Append(HinolanguageMgr.core.GetTranslateFromID(bonus.attributes.ToString(), "ATTRIBUTES"));
 					attributeBuilder.Append(" ");
 					attributeBuilder.Append(HinolanguageMgr.core.GetTranslateFromID("by", "INFO"));
 					attributeBuilder.Append(" ");
-					attributeBuilder.Append(belviriaAttributesBonusData.value).Append("%");
+					attributeBuilder.Append(bonus.value).Append("%");
 					attributeBuilder.Append(" ");
 					attributeBuilder.Append(HinolanguageMgr.core.GetTranslateFromID("of", "INFO"));
 					attributeBuilder.Append(" ");
-					attributeBuilder.Append(HinolanguageMgr.core.GetTranslateFromID(belviriaAttributesBonusData.fromAttribute.ToString(), "ATTRIBUTES"));
+					attributeBuilder.Append(HinolanguageMgr.core.GetTranslateFromID(bonus.fromAttribute.ToString(), "ATTRIBUTES"));
 				}
 				attributeBuilder.Append("</color>");
 			}

@@ -63,10 +63,9 @@ public class BelviriaEquipmentUpgradeMenu : BelviriaMenu
 	private void UpdateView()
 	{
 		icon.gameObject.SetActive(true);
-		SOGradeData sOGradeData = null;
-		sOGradeData = SOGameDatabase.core.GetGradeData(selectedItemData.grade);
-		itemBG.sprite = sOGradeData.icon;
-		itemNameText.text = "<color=" + BelviriaMath.ColorToRGBHex(sOGradeData.color) + ">[" + HinolanguageMgr.core.GetTranslateFromID(sOGradeData.id.ToString(), "GRADES") + "]</color> " + selectedItemData.itemName;
+		SOGradeData gradeData = SOGameDatabase.core.GetGradeData(selectedItemData.grade);
+		itemBG.sprite = gradeData.icon;
+		itemNameText.text = "<color=" + BelviriaMath.ColorToRGBHex(gradeData.color) + ">[" + HinolanguageMgr.core.GetTranslateFromID(gradeData.id.ToString(), "GRADES") + "]</color> " + selectedItemData.itemName;
 		icon.sprite = selectedItemData.icon;
 		icon.SetNativeSize();
 		string empty = string.Empty;
@@ -91,97 +90,97 @@ public class BelviriaEquipmentUpgradeMenu : BelviriaMenu
 			Destroy(craftReqItems[0].gameObject);
 			craftReqItems.RemoveAt(0);
 		}
-		BelviriaMaterialData[] array = null;
+		BelviriaMaterialData[] materials = null;
 		// Any category other than Weapon uses the armor material list.
 		if (selectedItemData.equipmentCategory == HGC.EquipmentCategory.Weapon)
 		{
-			array = sOGradeData.weaponUpgradeMaterials;
+			materials = gradeData.weaponUpgradeMaterials;
 		}
 		else
 		{
-			array = sOGradeData.armorUpgradeMaterials;
+			materials = gradeData.armorUpgradeMaterials;
 		}
 		// Stays "Free" with the icon hidden unless a gold or diamond entry is found. If the list
 		// holds several currency entries, only the last one is shown.
 		craftPriceText.text = "Free";
 		craftPriceIcon.gameObject.SetActive(false);
-		if (array != null)
+		if (materials != null)
 		{
-			int num = array.Length;
+			int materialCount = materials.Length;
 			// Starts true and turns false on any shortfall; it decides whether the upgrade button
 			// can be pressed.
-			bool flag = true;
+			bool canAfford = true;
 			BelviriaSavePlayer selectedPlayerData = BelviriaUserData.GetSelectedPlayerData();
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < materialCount; i++)
 			{
-				SOItemData item = array[i].item;
+				SOItemData item = materials[i].item;
 				// Entries with a null item are skipped here. ProcessEnhance skips them too.
 				if (item != null)
 				{
 					if (item.subCategory == HGC.ItemSubCategory.Golds || item.subCategory == HGC.ItemSubCategory.Diamonds)
 					{
-						int num2 = array[i].quantity;
-						craftPriceText.text = num2.ToString();
+						int price = materials[i].quantity;
+						craftPriceText.text = price.ToString();
 						craftPriceText.ConvertToMoneyFormat();
 						craftPriceIcon.gameObject.SetActive(true);
-						craftPriceIcon.sprite = array[i].item.icon;
+						craftPriceIcon.sprite = materials[i].item.icon;
 						craftPriceIcon.SetNativeSize();
 						if (item.subCategory == HGC.ItemSubCategory.Golds)
 						{
-							if (selectedPlayerData.golds < num2)
+							if (selectedPlayerData.golds < price)
 							{
-								flag = false;
+								canAfford = false;
 							}
 						}
-						else if (item.subCategory == HGC.ItemSubCategory.Diamonds && selectedPlayerData.diamonds < num2)
+						else if (item.subCategory == HGC.ItemSubCategory.Diamonds && selectedPlayerData.diamonds < price)
 						{
-							flag = false;
+							canAfford = false;
 						}
 						// Currency entries get no requirement row; they only fill the price label.
 						continue;
 					}
-					BelviriaCraftReqItem belviriaCraftReqItem = Instantiate(craftItemRoot);
-					belviriaCraftReqItem.transform.SetParent(craftTF, false);
-					belviriaCraftReqItem.item.sprite = item.icon;
-					belviriaCraftReqItem.item.SetNativeSize();
-					belviriaCraftReqItem.itemName.text = item.itemName;
+					BelviriaCraftReqItem requirementRow = Instantiate(craftItemRoot);
+					requirementRow.transform.SetParent(craftTF, false);
+					requirementRow.item.sprite = item.icon;
+					requirementRow.item.SetNativeSize();
+					requirementRow.itemName.text = item.itemName;
 					int savedItemQuantity = selectedPlayerData.GetSavedItemQuantity(item.id);
-					int num3 = array[i].quantity;
-					belviriaCraftReqItem.diamondPrice = item.diamondPrice;
-					if (savedItemQuantity < num3)
+					int requiredQuantity = materials[i].quantity;
+					requirementRow.diamondPrice = item.diamondPrice;
+					if (savedItemQuantity < requiredQuantity)
 					{
-						belviriaCraftReqItem.itemReqStatus.text = "<color=#FF0000FF>" + savedItemQuantity + "</color>/" + num3;
+						requirementRow.itemReqStatus.text = "<color=#FF0000FF>" + savedItemQuantity + "</color>/" + requiredQuantity;
 					}
 					else
 					{
-						belviriaCraftReqItem.itemReqStatus.text = "<color=#00FF00FF>" + savedItemQuantity + "</color>/" + num3;
+						requirementRow.itemReqStatus.text = "<color=#00FF00FF>" + savedItemQuantity + "</color>/" + requiredQuantity;
 					}
-					belviriaCraftReqItem.buyBtnText.text = belviriaCraftReqItem.diamondPrice.ToString();
+					requirementRow.buyBtnText.text = requirementRow.diamondPrice.ToString();
 					// Fill ratio of owned to required, capped at 1. Example: 3 owned of 5 needed
 					// gives 0.6, and 8 of 5 gives 1.
-					float num4 = (float)savedItemQuantity / (float)num3;
-					if (num4 > 1f)
+					float fillRatio = (float)savedItemQuantity / (float)requiredQuantity;
+					if (fillRatio > 1f)
 					{
-						num4 = 1f;
+						fillRatio = 1f;
 					}
-					belviriaCraftReqItem.quantBar.fillAmount = num4;
-					belviriaCraftReqItem.itemData = item;
-					craftReqItems.Add(belviriaCraftReqItem);
-					if (savedItemQuantity < num3)
+					requirementRow.quantBar.fillAmount = fillRatio;
+					requirementRow.itemData = item;
+					craftReqItems.Add(requirementRow);
+					if (savedItemQuantity < requiredQuantity)
 					{
-						flag = false;
-						belviriaCraftReqItem.checkImg.gameObject.SetActive(false);
-						belviriaCraftReqItem.buyBtn.gameObject.SetActive(true);
+						canAfford = false;
+						requirementRow.checkImg.gameObject.SetActive(false);
+						requirementRow.buyBtn.gameObject.SetActive(true);
 					}
 					else
 					{
-						belviriaCraftReqItem.checkImg.gameObject.SetActive(true);
-						belviriaCraftReqItem.buyBtn.gameObject.SetActive(false);
+						requirementRow.checkImg.gameObject.SetActive(true);
+						requirementRow.buyBtn.gameObject.SetActive(false);
 					}
 				}
 			}
 			// A null material list disables the button, while an empty array leaves it enabled.
-			upgradeBtn.interactable = flag;
+			upgradeBtn.interactable = canAfford;
 		}
 		else
 		{
@@ -245,26 +244,25 @@ public class BelviriaEquipmentUpgradeMenu : BelviriaMenu
 		BelviriaSavePlayer selectedPlayerData = BelviriaUserData.GetSelectedPlayerData();
 		selectedSavedItem.upgradeLevel++;
 		selectedPlayerData.SaveItem(selectedSavedItem.id);
-		SOGradeData sOGradeData = null;
-		sOGradeData = SOGameDatabase.core.GetGradeData(selectedItemData.grade);
-		BelviriaMaterialData[] array = null;
+		SOGradeData gradeData = SOGameDatabase.core.GetGradeData(selectedItemData.grade);
+		BelviriaMaterialData[] materials = null;
 		if (selectedItemData.equipmentCategory == HGC.EquipmentCategory.Weapon)
 		{
-			array = sOGradeData.weaponUpgradeMaterials;
+			materials = gradeData.weaponUpgradeMaterials;
 		}
 		else
 		{
-			array = sOGradeData.armorUpgradeMaterials;
+			materials = gradeData.armorUpgradeMaterials;
 		}
-		int num = array.Length;
-		for (int i = 0; i < num; i++)
+		int materialCount = materials.Length;
+		for (int i = 0; i < materialCount; i++)
 		{
-			BelviriaMaterialData belviriaMaterialData = array[i];
-			if (belviriaMaterialData.item == null)
+			BelviriaMaterialData material = materials[i];
+			if (material.item == null)
 			{
 				continue;
 			}
-			selectedPlayerData.UseItemData(belviriaMaterialData.item.id, belviriaMaterialData.quantity);
+			selectedPlayerData.UseItemData(material.item.id, material.quantity);
 		}
 		selectedPlayerData.SaveGold();
 		selectedPlayerData.SaveDiamond();

@@ -37,8 +37,8 @@ public class BelviriaFarmSeedListWindow : BelviriaCustomDialog
 		{
 			return;
 		}
-		BelviriaBuildingFarm belviriaBuildingFarm = currentSelectedFarmBuilding as BelviriaBuildingFarm;
-		if (belviriaBuildingFarm != null)
+		BelviriaBuildingFarm farmBuilding = currentSelectedFarmBuilding as BelviriaBuildingFarm;
+		if (farmBuilding != null)
 		{
 			BelviriaSavePlayer selectedPlayerData = BelviriaUserData.GetSelectedPlayerData();
 			// Both timers are stopped before the building record is updated with the seed's
@@ -47,7 +47,7 @@ public class BelviriaFarmSeedListWindow : BelviriaCustomDialog
 			currentSelectedFarmBuilding.upgradeTimeSync.DeInitialized();
 			BelviriaSavePlayer.BuildingSaveData buildingSaveData = selectedPlayerData.UpdateBuilding(currentSelectedFarmBuilding, data.data.harvestTime);
 			selectedPlayerData.SaveBuilding(currentSelectedFarmBuilding);
-			belviriaBuildingFarm.Plant(buildingSaveData, data.data.id);
+			farmBuilding.Plant(buildingSaveData, data.data.id);
 			// Gold is taken after planting; no balance check is made in this method.
 			selectedPlayerData.golds -= data.data.goldPrice;
 			selectedPlayerData.SaveGold();

@@ -179,23 +179,23 @@ public class BelviriaFriendMenu : BelviriaMenu
 		{
 			Debug.Log(result.RawResult);
 		}
-		IDictionary dictionary = ANMiniJSON.Json.Deserialize(result.RawResult) as IDictionary;
-		bool flag = false;
-		int num = -1;
+		IDictionary resultData = ANMiniJSON.Json.Deserialize(result.RawResult) as IDictionary;
+		bool didComplete = false;
+		int callbackId = -1;
 		// Coins are given only when didComplete is true; callback_id is only logged.
-		if (dictionary.Contains("didComplete"))
+		if (resultData.Contains("didComplete"))
 		{
-			flag = System.Convert.ToBoolean(dictionary["didComplete"]);
+			didComplete = System.Convert.ToBoolean(resultData["didComplete"]);
 		}
-		if (dictionary.Contains("callback_id"))
+		if (resultData.Contains("callback_id"))
 		{
-			num = int.Parse(System.Convert.ToString(dictionary["callback_id"]));
+			callbackId = int.Parse(System.Convert.ToString(resultData["callback_id"]));
 		}
 		if (BelviriaGameData.showLogs)
 		{
-			Debug.Log("Success : " + flag + " - Callback ID : " + num);
+			Debug.Log("Success : " + didComplete + " - Callback ID : " + callbackId);
 		}
-		if (flag)
+		if (didComplete)
 		{
 			if (BelviriaGameData.showLogs)
 			{
