@@ -38,18 +38,18 @@ public class BelviriaCinematicMgr : BelviriaMonoBehaviour
 	public void Show()
 	{
 		panel.SetActive(true);
-		Vector2 vector = new Vector2(cinematicUpShowPos.x, cinematicUpShowPos.y);
-		Vector2 vector2 = new Vector2(cinematicDownShowPos.x, cinematicDownShowPos.y);
-		cinematicUp.rectTransform.DOAnchorPos(vector, 1f).SetEase(Ease.OutQuint);
-		cinematicDown.rectTransform.DOAnchorPos(vector2, 1f).SetEase(Ease.OutQuint);
+		Vector2 upShowPos = new Vector2(cinematicUpShowPos.x, cinematicUpShowPos.y);
+		Vector2 downShowPos = new Vector2(cinematicDownShowPos.x, cinematicDownShowPos.y);
+		cinematicUp.rectTransform.DOAnchorPos(upShowPos, 1f).SetEase(Ease.OutQuint);
+		cinematicDown.rectTransform.DOAnchorPos(downShowPos, 1f).SetEase(Ease.OutQuint);
 	}
 
 	public void Hide()
 	{
-		Vector2 vector = new Vector2(cinematicUpHidePos.x, cinematicUpHidePos.y);
-		Vector2 vector2 = new Vector2(cinematicDownHidePos.x, cinematicDownHidePos.y);
-		cinematicUp.rectTransform.DOAnchorPos(vector, 1f).SetEase(Ease.OutQuint);
-		cinematicDown.rectTransform.DOAnchorPos(vector2, 1f).SetEase(Ease.OutQuint).OnComplete(HideComplete);
+		Vector2 upHidePos = new Vector2(cinematicUpHidePos.x, cinematicUpHidePos.y);
+		Vector2 downHidePos = new Vector2(cinematicDownHidePos.x, cinematicDownHidePos.y);
+		cinematicUp.rectTransform.DOAnchorPos(upHidePos, 1f).SetEase(Ease.OutQuint);
+		cinematicDown.rectTransform.DOAnchorPos(downHidePos, 1f).SetEase(Ease.OutQuint).OnComplete(HideComplete);
 	}
 
 	/// <summary>

@@ -115,8 +115,8 @@ public class BelviriaComboMgr : BelviriaMonoBehaviour
 		{
 			comboBarBG.color = Color.white;
 		}
-		float z = Random.Range(0f, 360f);
-		splashImg.transform.eulerAngles = new Vector3(0f, 0f, z);
+		float splashAngle = Random.Range(0f, 360f);
+		splashImg.transform.eulerAngles = new Vector3(0f, 0f, splashAngle);
 		IsSplashFading = true;
 		splashFadeElapsed = 0f;
 		splashColor.a = 1f;
@@ -131,12 +131,12 @@ public class BelviriaComboMgr : BelviriaMonoBehaviour
 			scaleElapsed += Time.deltaTime;
 			// Shrinks linearly from 4x to 0 over 0.2 s, e.g. 0.1 s elapsed gives 2; the end snaps
 			// to 1.
-			float num = comboImgScale - scaleElapsed / scaleDelay * comboImgScale;
-			float num2 = comboLabelScale - scaleElapsed / scaleDelay * comboLabelScale;
-			comboScale.x = num;
-			comboScale.y = num;
-			comboLScale.x = num2;
-			comboLScale.y = num2;
+			float imgScale = comboImgScale - scaleElapsed / scaleDelay * comboImgScale;
+			float labelScale = comboLabelScale - scaleElapsed / scaleDelay * comboLabelScale;
+			comboScale.x = imgScale;
+			comboScale.y = imgScale;
+			comboLScale.x = labelScale;
+			comboLScale.y = labelScale;
 			if (scaleElapsed >= scaleDelay)
 			{
 				comboScale.x = 1f;
@@ -152,8 +152,8 @@ public class BelviriaComboMgr : BelviriaMonoBehaviour
 		if (IsFadingOut && fadeElapsed < fadeDelay)
 		{
 			fadeElapsed += Time.deltaTime;
-			float a = 1f - fadeElapsed / fadeDelay;
-			comboBarBG.color = new Color(1f, 1f, 1f, a);
+			float fadeAlpha = 1f - fadeElapsed / fadeDelay;
+			comboBarBG.color = new Color(1f, 1f, 1f, fadeAlpha);
 			if (fadeElapsed >= fadeDelay)
 			{
 				IsFadingOut = false;

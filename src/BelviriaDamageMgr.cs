@@ -26,8 +26,8 @@ public class BelviriaDamageMgr : BelviriaMonoBehaviour
 		Vector3 position = target.position;
 		curDamage.transform.position = target.position;
 		// One random offset moves both x and y, so numbers drift along a diagonal.
-		float num = Random.Range(-0.2f, 0.2f);
-		curDamage.transform.DOMove(new Vector3(position.x + num, position.y + 1.3f + num, position.z + 1.7f), 0.7f).SetEase(Ease.OutQuint).OnComplete(delegate
+		float offset = Random.Range(-0.2f, 0.2f);
+		curDamage.transform.DOMove(new Vector3(position.x + offset, position.y + 1.3f + offset, position.z + 1.7f), 0.7f).SetEase(Ease.OutQuint).OnComplete(delegate
 		{
 			DamageComplete(curDamage);
 		});

@@ -152,8 +152,8 @@ public class BelviriaFBUserInfo
 	public BelviriaFBUserInfo(string data)
 	{
 		_rawJSON = data;
-		IDictionary data2 = Json.Deserialize(_rawJSON) as IDictionary;
-		InitializeData(data2);
+		IDictionary parsedData = Json.Deserialize(_rawJSON) as IDictionary;
+		InitializeData(parsedData);
 	}
 
 	/// <summary>
@@ -212,8 +212,8 @@ public class BelviriaFBUserInfo
 		{
 			// Location is a nested object whose "name" is read; if the value is not a dictionary
 			// the cast gives null and indexing it throws.
-			IDictionary iDictionary = JSON["location"] as IDictionary;
-			_location = Convert.ToString(iDictionary["name"]);
+			IDictionary locationData = JSON["location"] as IDictionary;
+			_location = Convert.ToString(locationData["name"]);
 		}
 		if (JSON.Contains("gender"))
 		{
@@ -229,12 +229,11 @@ public class BelviriaFBUserInfo
 	{
 		if (!string.IsNullOrEmpty(ProfileUrl))
 		{
-			BelviriaFBPictureLoader belviriaFBPictureLoader = BelviriaFBPictureLoader.Create();
-			BelviriaFBPictureLoader belviriaFBPictureLoader2 = belviriaFBPictureLoader;
+			BelviriaFBPictureLoader pictureLoader = BelviriaFBPictureLoader.Create();
 			// Adds this instance to the loader's OnLoad rather than replacing it, so other
 			// listeners are kept.
-			belviriaFBPictureLoader2.OnLoad = (Action<Texture2D>)Delegate.Combine(belviriaFBPictureLoader2.OnLoad, new Action<Texture2D>(OnProfilePictLoaded));
-			belviriaFBPictureLoader.LoadTexture("https://graph.facebook.com/" + Id + "/picture?type=square");
+			pictureLoader.OnLoad += OnProfilePictLoaded;
+			pictureLoader.LoadTexture("https://graph.facebook.com/" + Id + "/picture?type=square");
 		}
 	}
 

@@ -113,17 +113,16 @@ public class BelviriaSkill : BelviriaMonoBehaviour
 	/// </summary>
 	protected virtual bool HitEnemy(BelviriaUnit en)
 	{
-		float num = en.transform.position.x - spriteTransform.position.x;
-		float num2 = en.transform.position.y - spriteTransform.position.y;
-		float num3 = Mathf.Sqrt(num * num + num2 * num2);
-		float num4 = ((num > 0f) ? num : (0f - num));
-		return num3 <= targetRadius;
+		float dx = en.transform.position.x - spriteTransform.position.x;
+		float dy = en.transform.position.y - spriteTransform.position.y;
+		float distance = Mathf.Sqrt(dx * dx + dy * dy);
+		return distance <= targetRadius;
 	}
 
 	public virtual void DoDamage(BelviriaUnit unit)
 	{
-		float num = UnityEngine.Random.Range(damage[Level] * 0.75f, damage[Level] * 1.25f);
-		num = UnityEngine.Random.Range(50, 150);
+		float damageRoll = UnityEngine.Random.Range(damage[Level] * 0.75f, damage[Level] * 1.25f);
+		damageRoll = UnityEngine.Random.Range(50, 150);
 	}
 
 	protected virtual void ShowDamageEffect(BelviriaUnit unit)

@@ -83,11 +83,11 @@ public class BelviriaSmartGridWithEdge : MonoBehaviour
                 splitStr = new string[1];
                 splitStr[0] = gridData[i];
             }
-            int value = splitStr.Length;
-            if (value > 0)
+            int numCol = splitStr.Length;
+            if (numCol > 0)
             {
-                mapGrid[i] = new int[value];
-                for (int j = 0; j < value; j++)
+                mapGrid[i] = new int[numCol];
+                for (int j = 0; j < numCol; j++)
                 {
                     // int.Parse throws on any non numeric cell, including a trailing comma that
                     // yields an empty piece.

@@ -52,9 +52,9 @@ public class BelviriaSpawnUnitAnimation : BelviriaMenu
         characterGraphics.SetSkin(unit.id);
         characterGraphics.Spawn();
 
-        string text = HinolanguageMgr.core.GetTranslateFromID(curDisplayedUnit.id, "UNIT");
-        string text2 = HinolanguageMgr.core.GetTranslateFromID(curDisplayedUnit.job.id.ToString(), "CLASSES");
-        nameText.text = "You got\n" + text + "\n<color=#F9FF94FF>(" + text2 + ")</color>";
+        string unitName = HinolanguageMgr.core.GetTranslateFromID(curDisplayedUnit.id, "UNIT");
+        string className = HinolanguageMgr.core.GetTranslateFromID(curDisplayedUnit.job.id.ToString(), "CLASSES");
+        nameText.text = "You got\n" + unitName + "\n<color=#F9FF94FF>(" + className + ")</color>";
 
         if (BelviriaServiceAnalytics.core != null)
             BelviriaServiceAnalytics.core.Log("Summon_Unit_" + curDisplayedUnit.id, "Debug");

@@ -73,30 +73,29 @@ public class HinolanguageMgr : MonoBehaviour
 			langDatas.Clear();
 		}
 		langDatas = new Dictionary<string, LanguageData[]>();
-		BelviriaXML belviriaXML = xmlData[(int)langID];
-		int num = belviriaXML.GetElementLength("Texts");
-		for (int i = 0; i < num; i++)
+		BelviriaXML langXml = xmlData[(int)langID];
+		int textsCount = langXml.GetElementLength("Texts");
+		for (int i = 0; i < textsCount; i++)
 		{
-			BelviriaXMLNode belviriaXMLNode = new BelviriaXMLNode(belviriaXML.GetElementsByTagName("Texts")[i]);
-			string attributes = belviriaXMLNode.GetAttributes("id");
-			int nodesLength = belviriaXMLNode.GetNodesLength("Text");
-			LanguageData[] array = new LanguageData[nodesLength];
+			BelviriaXMLNode textsNode = new BelviriaXMLNode(langXml.GetElementsByTagName("Texts")[i]);
+			string categoryId = textsNode.GetAttributes("id");
+			int nodesLength = textsNode.GetNodesLength("Text");
+			LanguageData[] categoryTexts = new LanguageData[nodesLength];
 			for (int j = 0; j < nodesLength; j++)
 			{
-				BelviriaXMLNode belviriaXMLNode2 = new BelviriaXMLNode(belviriaXMLNode.SelectNodes("Text")[j]);
-				string attributes2 = belviriaXMLNode2.GetAttributes("id");
-				array[j] = default(LanguageData);
-				array[j].id = belviriaXMLNode2.GetAttributes("id");
-				array[j].value = belviriaXMLNode2.GetAttributes("value");
+				BelviriaXMLNode textNode = new BelviriaXMLNode(textsNode.SelectNodes("Text")[j]);
+				categoryTexts[j] = default(LanguageData);
+				categoryTexts[j].id = textNode.GetAttributes("id");
+				categoryTexts[j].value = textNode.GetAttributes("value");
 				// The XML marks line breaks as %br%, which is turned into a real newline here.
-				array[j].value = array[j].value.Replace("%br%", "\n");
-				belviriaXMLNode2.Destroy();
-				belviriaXMLNode2 = null;
+				categoryTexts[j].value = categoryTexts[j].value.Replace("%br%", "\n");
+				textNode.Destroy();
+				textNode = null;
 			}
 			// Dictionary.Add throws if two Texts elements share the same id.
-			langDatas.Add(attributes, array);
-			belviriaXMLNode.Destroy();
-			belviriaXMLNode = null;
+			langDatas.Add(categoryId, categoryTexts);
+			textsNode.Destroy();
+			textsNode = null;
 		}
 		if (BelviriaGameData.showLogs)
 		{
@@ -121,11 +120,11 @@ public class HinolanguageMgr : MonoBehaviour
 			// missing from the category.
 			return id + "_ERROR_0";
 		}
-		LanguageData[] array = langDatas[category];
+		LanguageData[] categoryTexts = langDatas[category];
 		int i = 0;
-		for (int num = array.Length; i < num; i++)
+		for (int textCount = categoryTexts.Length; i < textCount; i++)
 		{
-			LanguageData languageData = array[i];
+			LanguageData languageData = categoryTexts[i];
 			if (languageData.id == id)
 			{
 				if (toLower)
