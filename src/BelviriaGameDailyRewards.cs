@@ -188,8 +188,6 @@ public class BelviriaGameDailyRewards : BelviriaCustomDialog
 
     public void ExecuteGetReward(int val)
     {
-        // Not used below; the mailbox gets rewardData's quantity scaled by the multiplier.
-        var rewardValue = selectedItem.rewardValue * bonusMultiplier;
         var player = BelviriaUserData.GetSelectedPlayerData();
         selectedItem.Obtained();
         player.AddNewMailbox("mailbox" + BelviriaMath.GetUniqueRandomPrefix(), selectedItem.rewardData.itemReward.item,

@@ -140,7 +140,7 @@ public class BelviriaUNETNetworkMgr : NetworkManager {
         // Always spawns the singleton's playerPrefab and adds it under controller id 0, while the
         // broadcast carries the playerControllerId that was passed in.
         var player = GameObject.Instantiate(NetworkManager.singleton.playerPrefab);
-        NetworkServer.AddPlayerForConnection(conn, player, (short)0);
+        NetworkServer.AddPlayerForConnection(conn, player, 0);
 
         Debug.Log("====");
         // Logs all server connections, then the local ones.
