@@ -30,14 +30,11 @@ public class BelviriaEffect : MonoBehaviour
         // The "Game" pool is looked up in Start, so a force destroy set up before Start finds it
         // again when needed.
         gamePool = PathologicalGames.PoolManager.Pools["Game"];
-
-        if (forceDestroy)
-        {
-            destroyElapsed = 0f;
-            IsForceDestroy = true;
-        }
     }
 
+    /// <summary>
+    /// Runs before Start on the first activation and again each time a pooled effect is reused.
+    /// </summary>
     protected virtual void OnEnable()
     {
         if (forceDestroy)
@@ -64,8 +61,8 @@ public class BelviriaEffect : MonoBehaviour
             transform.position = unitPos;
         }
 
-        // Counts once per activation. IsForceDestroy is set in Start and again in OnEnable, so a
-        // pooled effect that is reused counts down again.
+        // Counts once per activation. IsForceDestroy is set in OnEnable, so a pooled effect that is
+        // reused counts down again.
         if (IsForceDestroy && destroyElapsed < destroyDelay)
         {
             destroyElapsed += Time.deltaTime;
