@@ -24,19 +24,6 @@ public class BelviriaSavePref {
 		return GetDouble(key, 0.0);
 	}
 
-	private static string DoubleToString(double target){
-		// The "R" format writes text that parses back to exactly the same double.
-		return target.ToString("R");
-	}
-
-	private static double StringToDouble(string target){
-		// A null or empty stored text reads as 0 rather than making the parse throw.
-		if(string.IsNullOrEmpty(target)){
-			return 0.0;
-		}
-		return Double.Parse(target);
-	}
-
 	public static void SaveBigInteger(string id, BigInteger val){
 		// The number is stored as its decimal text, and LoadBigInteger rebuilds it from that text.
 		ObscuredPrefs.SetString(id, val.ToString());
