@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 public class BelviriaSavePlayer
@@ -775,7 +776,7 @@ public class BelviriaSavePlayer
                                 bonusAttrData.fromAttribute = (HGC.UnitAttributes)System.Enum.Parse(typeof(HGC.UnitAttributes), bonusDataDetails[2]);
                                 // float.Parse uses the invariant culture, as does the
                                 // float-to-string in SaveItem, so the value never holds a comma.
-                                bonusAttrData.value = float.Parse(bonusDataDetails[3], System.Globalization.CultureInfo.InvariantCulture);
+                                bonusAttrData.value = float.Parse(bonusDataDetails[3], CultureInfo.InvariantCulture);
 
                                 invData.bonusData.Add(bonusAttrData);
                             }
@@ -1094,7 +1095,7 @@ public class BelviriaSavePlayer
                         mailboxData.itemRewardData = SOGameDatabase.core.GetItemData(data[2]);
                         mailboxData.itemRewardCount = int.Parse(data[3]);
                         mailboxData.source = (HGC.RewardSource)System.Enum.Parse(typeof(HGC.RewardSource), data[4]);
-                        mailboxData.expireElapsed = float.Parse(data[5], System.Globalization.CultureInfo.InvariantCulture);
+                        mailboxData.expireElapsed = float.Parse(data[5], CultureInfo.InvariantCulture);
                         mailboxData.sourceId = data[6];
                         mailboxData.rewardClaimed = int.Parse(data[7]) == 2;
                         mailboxData.encryptedDate = data[8];
@@ -1126,7 +1127,7 @@ public class BelviriaSavePlayer
                         CraftSaveData craftData = new CraftSaveData();
                         craftData.itemID = data[0];
                         craftData.quantity = int.Parse(data[1]);
-                        craftData.craftElapsed = float.Parse(data[2], System.Globalization.CultureInfo.InvariantCulture);
+                        craftData.craftElapsed = float.Parse(data[2], CultureInfo.InvariantCulture);
                         craftData.dateInfo = data[3];
 
                         this.craftSaveData.Add(craftData);
@@ -2332,7 +2333,7 @@ public class BelviriaSavePlayer
                     {
                         BelviriaAttributesBonusData info = this.inventorySaveData[i].bonusData[att];
 
-                        bonusData += info.attributes.ToString() + "^" + info.addType.ToString() + "^" + info.fromAttribute.ToString() + "^" + info.value.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                        bonusData += info.attributes.ToString() + "^" + info.addType.ToString() + "^" + info.fromAttribute.ToString() + "^" + info.value.ToString(CultureInfo.InvariantCulture);
 
                         if (att != maxBonus - 1)
                         {
@@ -2695,7 +2696,7 @@ public class BelviriaSavePlayer
         {
             MailBoxSaveData m_data = this.mailboxSaveData[i];
             // very frightening. lol.
-            string format = m_data.id + "," + (!m_data.read ? 1 : 2) + "," + m_data.itemRewardData.id + "," + m_data.itemRewardCount + "," + m_data.source.ToString() + "," + m_data.expireElapsed.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + m_data.sourceId + "," + (!m_data.rewardClaimed ? 1 : 2) + "," + m_data.encryptedDate;
+            string format = m_data.id + "," + (!m_data.read ? 1 : 2) + "," + m_data.itemRewardData.id + "," + m_data.itemRewardCount + "," + m_data.source.ToString() + "," + m_data.expireElapsed.ToString(CultureInfo.InvariantCulture) + "," + m_data.sourceId + "," + (!m_data.rewardClaimed ? 1 : 2) + "," + m_data.encryptedDate;
 
             BelviriaSavePref.Save("mailbox_" + i, format);
         }
@@ -2722,7 +2723,7 @@ public class BelviriaSavePlayer
                 m_data.encryptedDate = encryptDate;
 
                 // very frightening. lol.
-                string format = m_data.id + "," + (!m_data.read ? 1 : 2) + "," + m_data.itemRewardData.id + "," + m_data.itemRewardCount + "," + m_data.source.ToString() + "," + m_data.expireElapsed.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + m_data.sourceId + "," + (!m_data.rewardClaimed ? 1 : 2) + "," + m_data.encryptedDate;
+                string format = m_data.id + "," + (!m_data.read ? 1 : 2) + "," + m_data.itemRewardData.id + "," + m_data.itemRewardCount + "," + m_data.source.ToString() + "," + m_data.expireElapsed.ToString(CultureInfo.InvariantCulture) + "," + m_data.sourceId + "," + (!m_data.rewardClaimed ? 1 : 2) + "," + m_data.encryptedDate;
 
                 this.mailboxSaveData[i] = m_data;
 
@@ -2764,7 +2765,7 @@ public class BelviriaSavePlayer
         {
             CraftSaveData craftData = this.craftSaveData[i];
 
-            string format = craftData.itemID + "," + craftData.quantity + "," + craftData.craftElapsed.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + craftData.dateInfo;
+            string format = craftData.itemID + "," + craftData.quantity + "," + craftData.craftElapsed.ToString(CultureInfo.InvariantCulture) + "," + craftData.dateInfo;
 
             BelviriaSavePref.Save("craftingList_" + i, format);
         }
@@ -4110,7 +4111,7 @@ public class BelviriaSavePlayer
 
         if (refObj != null)
         {
-            string stream = refObj.id + "," + refObj.progressCount + "," + refObj.watchDelayElapsed.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + refObj.watchDelayEncryptedDate + "," + (!refObj.IsCompleted ? 1 : 2) + "," + (!refObj.IsReadyToWatch ? 1 : 2) + "," + refObj.dailyEncryptedDate;
+            string stream = refObj.id + "," + refObj.progressCount + "," + refObj.watchDelayElapsed.ToString(CultureInfo.InvariantCulture) + "," + refObj.watchDelayEncryptedDate + "," + (!refObj.IsCompleted ? 1 : 2) + "," + (!refObj.IsReadyToWatch ? 1 : 2) + "," + refObj.dailyEncryptedDate;
 
             BelviriaSavePref.Save("advancedVideoAds_" + refIndex, stream);
         }
@@ -4156,7 +4157,7 @@ public class BelviriaSavePlayer
                 AdvancedRewardedVideoAdsData saveData = new AdvancedRewardedVideoAdsData();
                 saveData.id = data[0];
                 saveData.progressCount = int.Parse(data[1]);
-                saveData.watchDelayElapsed = float.Parse(data[2], System.Globalization.CultureInfo.InvariantCulture);
+                saveData.watchDelayElapsed = float.Parse(data[2], CultureInfo.InvariantCulture);
                 saveData.watchDelayEncryptedDate = data[3];
                 // Flags are stored as 1 (false) or 2 (true).
                 saveData.IsCompleted = int.Parse(data[4]) == 1 ? false : true;
