@@ -34,16 +34,30 @@ public class BelviriaAssetMgr
 	public static List<StageAsset> stageBank = new List<StageAsset>();
 
 	/// <summary>
-	/// Each Destroy call removes only the entry whose id is the empty string, so other cached
-	/// entries stay in the lists.
+	/// Destroys every cached entry of each kind, first entry first, until the lists are empty.
 	/// </summary>
 	public static void DestroyAll()
 	{
-		DestroyBGM(string.Empty);
-		DestroyEnemy(string.Empty);
-		DestroyParticle(string.Empty);
-		DestroySkill(string.Empty);
-		DestroyStage(string.Empty);
+		while (bgmBank.Count > 0)
+		{
+			DestroyBGM(bgmBank[0].id);
+		}
+		while (enemyBank.Count > 0)
+		{
+			DestroyEnemy(enemyBank[0].id);
+		}
+		while (particleBank.Count > 0)
+		{
+			DestroyParticle(particleBank[0].id);
+		}
+		while (skillBank.Count > 0)
+		{
+			DestroySkill(skillBank[0].id);
+		}
+		while (stageBank.Count > 0)
+		{
+			DestroyStage(stageBank[0].id);
+		}
 	}
 
 	/// <summary>
@@ -254,7 +268,6 @@ public class BelviriaAssetMgr
 		{
 			if (id == skillBank[i].id)
 			{
-				Resources.UnloadAsset(skillBank[i].data);
 				Resources.UnloadUnusedAssets();
 				skillBank.RemoveAt(i);
 				return;
@@ -270,7 +283,6 @@ public class BelviriaAssetMgr
 		{
 			if (id == stageBank[i].id)
 			{
-				Resources.UnloadAsset(stageBank[i].data);
 				Resources.UnloadUnusedAssets();
 				stageBank.RemoveAt(i);
 				return;
@@ -286,7 +298,6 @@ public class BelviriaAssetMgr
 		{
 			if (id == particleBank[i].id)
 			{
-				Resources.UnloadAsset(particleBank[i].data);
 				Resources.UnloadUnusedAssets();
 				particleBank.RemoveAt(i);
 				return;
