@@ -69,13 +69,18 @@ public class BelviriaCouponDialog : BelviriaCustomDialog
                         int gold = int.Parse(rewardEntries[0].Split(':')[1]);
                         int diamonds = int.Parse(rewardEntries[1].Split(':')[1]);
                         string itemGot = rewardEntries[2].Split(':')[1];
+                        bool hasItem = !string.IsNullOrEmpty(itemGot) && itemGot != "none";
 
-                        if (gold > 0 || diamonds > 0)
+                        if (gold > 0 || diamonds > 0 || hasItem)
                         {
                             BelviriaSavePlayer selectedPlayerData = BelviriaUserData.GetSelectedPlayerData();
-                            // Only gold is added to the balance. The diamond count appears only in
-                            // the message.
+                            // The gold and diamonds go to the balance, and a named item to the bag.
                             selectedPlayerData.golds = (float)selectedPlayerData.golds + gold;
+                            selectedPlayerData.diamonds = (float)selectedPlayerData.diamonds + diamonds;
+                            if (hasItem)
+                            {
+                                selectedPlayerData.SaveItem(selectedPlayerData.GetNewItemData(itemGot));
+                            }
                             selectedPlayerData.SaveGold();
                             selectedPlayerData.SaveDiamond();
                             selectedPlayerData.SaveEnergy();
@@ -97,13 +102,17 @@ public class BelviriaCouponDialog : BelviriaCustomDialog
                             {
                                 changedData = diamonds + " Hints";
                             }
+                            if (hasItem)
+                            {
+                                changedData += (changedData.Length > 0 ? " and " : string.Empty) + SOGameDatabase.core.GetItemData(itemGot).itemName;
+                            }
                             notifDialog.Activate("You got " + changedData + ".\nHave a nice day!", BelviriaCouponNotifDialog.CouponMode.CLAIMED);
                             selectedPlayerData.Save();
                         }
                         else
                         {
-                            if(!string.IsNullOrEmpty(itemGot) && itemGot != "none")
-                                Deactivate();
+                            // A coupon that gives nothing is still claimed, and says so.
+                            notifDialog.Activate("You have claimed the coupon code.", BelviriaCouponNotifDialog.CouponMode.CLAIMED);
                         }
                     }
                 }
